@@ -1,0 +1,6 @@
+namespace soldaRen
+{
+    class SecurityDefCls
+    {
+    }
+}
