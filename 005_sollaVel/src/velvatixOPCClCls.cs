@@ -352,7 +352,7 @@ namespace sollaVel
 		}
         public Boolean velvatixQualifyItemName(UInt32 hConnect, ref String ItemName, ref Byte pQualifiedName, UInt32 BufSize)
         {
-            System.Text.StringBuilder sbString = new System.Text.StringBuilder();
+            System.Text.StringBuilder sbString = new System.Text.StringBuilder(ItemName);
             Boolean RetVal = QualifyItemName(hConnect, sbString, ref pQualifiedName, BufSize);
             if (RetVal == true)
             {
