@@ -1,7 +1,8 @@
 /* Stand-in for PBSOPCclient.dll (native OPC DA client library) and the OPC DA servers behind it. */
 /*
  * The servers, their items and the groups live in memory. WTclientCoInit reads them from the plain
- * text file named by the environment variable PBSOPCCLIENT_SERVERS; WTclientCoUninit forgets them.
+ * text file named by the environment variable PBSOPCCLIENT_SERVERS (no servers when it is unset); the
+ * last WTclientCoUninit forgets them.
  * File lines ('#' starts a comment):
  *     server <ProgID> [flat]                     a server; 'flat' gives it a flat namespace
  *     item <ItemID> <vartype> <rights> [value]   an item of the last server: VARTYPE number
