@@ -19,6 +19,7 @@ namespace JanusGrid_Test01
         String[] Decrypted_Users;
         String[] Decrypted_UsersLog;
         String Key = "REPLACE_WITH_32_CHARACTER_KEY___";
+        miraTor.Security_Class Aes256CbcEncrypter = new miraTor.Security_Class();
         List<string> Encrypted_Users = new List<string>();
 
         private String AdminPassword = string.Empty;

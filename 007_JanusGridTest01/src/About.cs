@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace JanusGrid_Test01
+{
+    public partial class About : Form
+    {
+        public About()
+        {
+            InitializeComponent();
+        }
+    }
+}

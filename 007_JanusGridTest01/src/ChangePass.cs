@@ -1,0 +1,40 @@
+using System;
+using System.Windows.Forms;
+
+namespace JanusGrid_Test01
+{
+    public partial class ChangePass : Form
+    {
+        public bool pass_changed = false;
+        public String Admin_new_Pass = string.Empty;
+        private String currentPassword;
+
+        public ChangePass(String currentPassword)
+        {
+            InitializeComponent();
+            this.currentPassword = currentPassword;
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            if (txtCurrent.Text != currentPassword)
+            {
+                MessageBox.Show(this, "Current password is wrong.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+            }
+            else if (String.IsNullOrWhiteSpace(txtPassword.Text))
+            {
+                MessageBox.Show(this, "New password could not be empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+            }
+            else if (txtPassword.Text != txtConfirm.Text)
+            {
+                MessageBox.Show(this, "New password and confirm password do not match.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+            }
+            else
+            {
+                Admin_new_Pass = txtPassword.Text;
+                pass_changed = true;
+                this.DialogResult = DialogResult.OK;
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+
+namespace JanusGrid_Test01
+{
+    public partial class EnterPass : Form
+    {
+        public String Admin_Pass = string.Empty;
+
+        public EnterPass()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            Admin_Pass = txtPassword.Text;
+            this.DialogResult = DialogResult.OK;
+        }
+    }
+}

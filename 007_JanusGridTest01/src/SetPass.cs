@@ -1,0 +1,32 @@
+using System;
+using System.Windows.Forms;
+
+namespace JanusGrid_Test01
+{
+    public partial class SetPass : Form
+    {
+        public String Admin_Pass = string.Empty;
+
+        public SetPass()
+        {
+            InitializeComponent();
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            if (String.IsNullOrWhiteSpace(txtPassword.Text))
+            {
+                MessageBox.Show(this, "Password could not be empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+            }
+            else if (txtPassword.Text != txtConfirm.Text)
+            {
+                MessageBox.Show(this, "Password and confirm password do not match.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+            }
+            else
+            {
+                Admin_Pass = txtPassword.Text;
+                this.DialogResult = DialogResult.OK;
+            }
+        }
+    }
+}
