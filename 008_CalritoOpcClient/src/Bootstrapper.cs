@@ -1,10 +1,17 @@
 using System.Windows;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.UnityExtensions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Calrito.Opc.Client.Certificates;
+using Calrito.Opc.Client.Interfaces.Services;
+using Calrito.Opc.Client.Interfaces.Services.DialogService;
 using Calrito.Opc.Client.Interfaces.ViewModel;
+using Calrito.Opc.Client.Model.Implementations;
+using Calrito.Opc.Client.Model.Project;
 using Calrito.Opc.Client.UIModel.MVVM;
+using Calrito.Opc.Client.ViewModels;
+using Calrito.Opc.Client.Views;
 
 namespace Calrito.Opc.Client
 {
@@ -17,10 +24,35 @@ namespace Calrito.Opc.Client
             splash.Show();
 
             Container.RegisterType<IShellViewModel, ShellViewModel>(new ContainerControlledLifetimeManager());
+            // Unity 5 keeps the lifetime of a mapping apart from the concrete type: without this
+            // line Resolve<Shell>() would build a second ShellViewModel.
+            Container.RegisterType<ShellViewModel>(new ContainerControlledLifetimeManager());
             Container.RegisterType<IView<IShellViewModel>, Shell>(new ContainerControlledLifetimeManager());
 
             Container.RegisterType<ICertificateApprovalViewModel, CertificateApprovalViewModel>();
             Container.RegisterType<IView<ICertificateApprovalViewModel>, CertificateApprovalView>();
+
+            // The project, the panes and the services exist once; the shell's toggles and the
+            // panes rely on Resolve returning the same instance.
+            Container.RegisterType<ProjectStructure>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<HelpProvider>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IDialogService, DialogService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IBusySpinnerControlService, BusySpinnerControlService>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IProjectViewModel, ProjectViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IConfigurationBrowseViewModel, ConfigurationBrowseViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IDataAccessDocumentViewModel, DataAccessDocumentViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IMessageLogViewModel, MessageLogViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
+            Container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());
+
+            // The dialogs are built anew each time they are shown.
+            Container.RegisterType<ICertificatesManagementViewModel, CertificatesManagementViewModel>();
+            Container.RegisterType<IView<ICertificatesManagementViewModel>, CertificatesManagementView>();
+            Container.RegisterType<IApplicationSettingsManagementViewModel, ApplicationSettingsManagementViewModel>();
+            Container.RegisterType<IView<IApplicationSettingsManagementViewModel>, ApplicationSettingsManagementView>();
+            Container.RegisterType<IAboutBoxViewModel, AboutBoxViewModel>();
+            Container.RegisterType<IView<IAboutBoxViewModel>, AboutBoxView>();
 
             _shell = Container.Resolve<Shell>();
 

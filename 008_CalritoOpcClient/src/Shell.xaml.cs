@@ -10,6 +10,7 @@ using System.Windows.Threading;
 using ActiproSoftware.Windows.Controls.Docking;
 using ActiproSoftware.Windows.Controls.Docking.Serialization;
 using Calrito.Opc.Client.ControlLibrary;
+using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.UIModel.ActiPro;
 using Calrito.Opc.Client.UIModel.MVVM;
 using Calrito.Opc.Ua.Toolkit;
@@ -19,7 +20,7 @@ namespace Calrito.Opc.Client
     /// <summary>
     /// Interaction logic for Shell.xaml
     /// </summary>
-    public partial class Shell : Window
+    public partial class Shell : Window, IView<IShellViewModel>
     {
         ShellViewModel _shellViewModel;
         DockSiteLayoutSerializer layoutSerializer;
@@ -40,6 +41,16 @@ namespace Calrito.Opc.Client
             {
                 return _shellViewModel;
             }
+        }
+
+        IShellViewModel IView<IShellViewModel>.ViewModel
+        {
+            get { return _shellViewModel; }
+        }
+
+        object IView.ViewModel
+        {
+            get { return _shellViewModel; }
         }
 
         /// <summary>

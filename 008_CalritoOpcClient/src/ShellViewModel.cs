@@ -15,7 +15,7 @@ namespace Calrito.Opc.Client
     using System.Xml.Linq;
 
     using Microsoft.Practices.Prism.Commands;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     using Calrito.Opc.Client.Interfaces.Services;
     using Calrito.Opc.Client.Interfaces.Services.DialogService;
@@ -1009,8 +1009,13 @@ namespace Calrito.Opc.Client
         {
             try
             {
-                // A failed load arrives here as null, which skips the events check below.
+                // A failed load arrives here as null and changes nothing more: the project stays
+                // as CloseProject left it, and the recent list keeps its entries.
                 var listSessions = e.Result as List<SessionDisplayItem>;
+                if (listSessions == null)
+                {
+                    return;
+                }
 
                 _projectStructure.LoadProject(_projectFilePath, listSessions);
 
@@ -1107,10 +1112,11 @@ namespace Calrito.Opc.Client
             catch (Exception exc)
             {
                 Calrito.Opc.Ua.Toolkit.Application.Log(TraceLevels.Error, TraceMasks.UnhandledException, "ShellViewModel.SaveProject", "Save error: " + exc.Message, exc);
+                return false;
             }
 
-            // Returns false only when the save dialog is cancelled; a save that throws is logged
-            // and still returns true, so CloseProject goes on to close the project.
+            // Returns false when the save dialog is cancelled or the save throws (logged), so
+            // CloseProject keeps the project open.
             return true;
         }
         

@@ -45,7 +45,7 @@ namespace Calrito.Opc.Client.Certificates
         {
             if (EndEdit())
             {
-                ShowDialogResult = true;
+                ShowDialogResult = false;
                 RequestCloseViews();
             }
         }

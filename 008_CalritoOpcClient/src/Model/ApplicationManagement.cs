@@ -1,0 +1,42 @@
+namespace Calrito.Opc.Client.Model
+{
+    using System;
+    using System.IO;
+
+    /// <summary>
+    /// Files and settings of the application: the toolkit configuration, where the layout and the
+    /// recently used projects are kept, and the project file extension.
+    /// </summary>
+    public class ApplicationManagement
+    {
+        public const string DefaultExt = "iod";
+
+        public const string ProjectName = "Project";
+
+        /// <summary>
+        /// The folder of the application's own files under the user's local application data.
+        /// </summary>
+        private static string ApplicationDataPath
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Calrito", "OpcClient"); }
+        }
+
+        public static string FilePathLayout
+        {
+            get { return Path.Combine(ApplicationDataPath, "Layout.xml"); }
+        }
+
+        public static string FilePathRecentlyUsedProjectsPath
+        {
+            get { return Path.Combine(ApplicationDataPath, "RecentlyUsedProjects.xml"); }
+        }
+
+        /// <summary>
+        /// Sets up the toolkit configuration for this client.
+        /// </summary>
+        public static void InitializeSimpleApi()
+        {
+            // TODO after 009 lands
+        }
+    }
+}

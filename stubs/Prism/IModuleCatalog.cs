@@ -1,0 +1,16 @@
+// Stand-in for the Prism 4 module catalog interface: the module types a bootstrapper initializes.
+using System;
+using System.Collections.Generic;
+
+namespace Microsoft.Practices.Prism.Modularity
+{
+    public interface IModuleCatalog
+    {
+        IEnumerable<Type> ModuleTypes { get; }
+    }
+
+    public interface IModule
+    {
+        void Initialize();
+    }
+}
