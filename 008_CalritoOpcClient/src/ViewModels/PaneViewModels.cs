@@ -1,9 +1,13 @@
 namespace Calrito.Opc.Client.ViewModels
 {
+    using System.Collections.ObjectModel;
+    using System.Threading;
+
     using Calrito.Opc.Client.Interfaces.ViewModel;
     using Calrito.Opc.Client.Model.Project;
     using Calrito.Opc.Client.Resources;
     using Calrito.Opc.Client.UIModel.MVVM;
+    using Calrito.Opc.Ua.Toolkit;
 
     /// <summary>
     /// Tool pane with the tree of the project's sessions, subscriptions and items.
@@ -36,17 +40,24 @@ namespace Calrito.Opc.Client.ViewModels
     }
 
     /// <summary>
-    /// Tool pane with the messages the application logs.
+    /// Tool pane with the messages the toolkit traces, the application's own logged errors among
+    /// them, as far as the trace level and mask of the toolkit configuration let them through.
     /// </summary>
     public class MessageLogViewModel : BaseViewModel, IMessageLogViewModel
     {
+        private readonly SynchronizationContext _context;
         private bool _isCloseMessageLogView;
 
         public MessageLogViewModel()
         {
             Name = "MessageLogView";
             Title = ResTexts.MnuViewLogTxt.Replace("_", string.Empty);
+            Messages = new ObservableCollection<string>();
+            _context = SynchronizationContext.Current;
+            Application.TraceEvent += Application_TraceEvent;
         }
+
+        public ObservableCollection<string> Messages { get; private set; }
 
         public bool IsCloseMessageLogView
         {
@@ -55,6 +66,23 @@ namespace Calrito.Opc.Client.ViewModels
             {
                 _isCloseMessageLogView = value;
                 OnPropertyChanged("IsCloseMessageLogView");
+            }
+        }
+
+        /// <summary>
+        /// Trace events arrive on worker threads; the line is added on the thread that built the
+        /// view model.
+        /// </summary>
+        void Application_TraceEvent(object sender, TraceEventArgs e)
+        {
+            var line = string.Format("{0:HH:mm:ss.fff} {1} {2}: {3}", e.Time, e.TraceLevel, e.ObjectId, e.Message);
+            if (_context != null)
+            {
+                _context.Post(state => Messages.Add(line), null);
+            }
+            else
+            {
+                Messages.Add(line);
             }
         }
     }
@@ -90,7 +118,7 @@ namespace Calrito.Opc.Client.ViewModels
     }
 
     /// <summary>
-    /// Document with the value changes received.
+    /// Document pane of the value change log; it starts closed and is opened from the View menu.
     /// </summary>
     public class ValuesLogViewModel : BaseViewModel, IValuesLogViewModel
     {
@@ -102,7 +130,7 @@ namespace Calrito.Opc.Client.ViewModels
     }
 
     /// <summary>
-    /// Document with the events received.
+    /// Document pane of the events log; it opens by itself when a loaded project has event items.
     /// </summary>
     public class EventsLogViewModel : BaseViewModel, IEventsLogViewModel
     {
