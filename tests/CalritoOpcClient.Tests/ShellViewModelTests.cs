@@ -214,5 +214,26 @@ namespace CalritoOpcClient.Tests
 			cancel.CancelCommand.Execute(null);
 			Assert.False(cancel.ShowDialogResult);
 		}
+
+		[Fact]
+		public void SettingsOkWritesTheToolkitConfigurationAndRefusesABadTimeout()
+		{
+			var config = Calrito.Opc.Ua.Toolkit.Application.Configuration;
+			var before = config.Client.DiscoveryOperationTimeout;
+			var settings = new Calrito.Opc.Client.ViewModels.ApplicationSettingsManagementViewModel();
+			settings.BeginEdit();
+			Assert.Equal(before, settings.DiscoveryOperationTimeout);
+
+			settings.DiscoveryOperationTimeout = 0;
+			settings.OkCommand.Execute(null);
+			Assert.Null(settings.ShowDialogResult);
+			Assert.Equal(before, config.Client.DiscoveryOperationTimeout);
+
+			settings.DiscoveryOperationTimeout = before + 1;
+			settings.OkCommand.Execute(null);
+			Assert.True(settings.ShowDialogResult);
+			Assert.Equal(before + 1, config.Client.DiscoveryOperationTimeout);
+			config.Client.DiscoveryOperationTimeout = before;
+		}
 	}
 }

@@ -3,6 +3,8 @@ namespace Calrito.Opc.Client.Model
     using System;
     using System.IO;
 
+    using Calrito.Opc.Ua.Toolkit;
+
     /// <summary>
     /// Files and settings of the application: the toolkit configuration, where the layout and the
     /// recently used projects are kept, and the project file extension.
@@ -32,11 +34,14 @@ namespace Calrito.Opc.Client.Model
         }
 
         /// <summary>
-        /// Sets up the toolkit configuration for this client.
+        /// Sets up the toolkit configuration for this client: the trusted and rejected server
+        /// certificates are kept under the application's own folder.
         /// </summary>
         public static void InitializeSimpleApi()
         {
-            // TODO after 009 lands
+            var security = Application.Configuration.Security;
+            security.TrustedStorePath = Path.Combine(ApplicationDataPath, "pki", "trusted");
+            security.RejectedStorePath = Path.Combine(ApplicationDataPath, "pki", "rejected");
         }
     }
 }

@@ -1,5 +1,8 @@
 namespace Calrito.Opc.Client.ViewModels
 {
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
     using System.Security.Cryptography.X509Certificates;
 
     using Microsoft.Practices.Prism.Commands;
@@ -11,7 +14,8 @@ namespace Calrito.Opc.Client.ViewModels
     using Calrito.Opc.Ua.Toolkit;
 
     /// <summary>
-    /// Puts a server certificate read from a file into the toolkit's trusted or rejected store.
+    /// Lists the toolkit's trusted and rejected server certificates and puts a certificate read
+    /// from a file into one of the two stores.
     /// </summary>
     public class CertificatesManagementViewModel : BaseViewModel, ICertificatesManagementViewModel
     {
@@ -42,6 +46,16 @@ namespace Calrito.Opc.Client.ViewModels
         public DelegateCommand<object> CloseCommand { get; private set; }
 
         /// <summary>
+        /// Subjects of the certificates in the trusted store.
+        /// </summary>
+        public List<string> TrustedCertificates { get; private set; }
+
+        /// <summary>
+        /// Subjects of the certificates in the rejected store.
+        /// </summary>
+        public List<string> RejectedCertificates { get; private set; }
+
+        /// <summary>
         /// Subject, issuer and validity of the certificate read, or empty.
         /// </summary>
         public string CertificateText
@@ -64,6 +78,7 @@ namespace Calrito.Opc.Client.ViewModels
             base.BeginEdit();
             SetCertificate(null);
             Status = string.Empty;
+            ReadStores();
         }
 
         void ExecuteOpenCertificateCommand(object argument)
@@ -97,6 +112,24 @@ namespace Calrito.Opc.Client.ViewModels
                 Application.Configuration.Security.AddCertificateToRejectedStore(_certificate);
                 Status = "Rejected: " + _certificate.Subject;
             }
+            ReadStores();
+        }
+
+        void ReadStores()
+        {
+            TrustedCertificates = ReadStore(Application.Configuration.Security.TrustedStorePath);
+            RejectedCertificates = ReadStore(Application.Configuration.Security.RejectedStorePath);
+            OnPropertyChanged("TrustedCertificates");
+            OnPropertyChanged("RejectedCertificates");
+        }
+
+        static List<string> ReadStore(string storePath)
+        {
+            if (string.IsNullOrEmpty(storePath) || !Directory.Exists(storePath))
+            {
+                return new List<string>();
+            }
+            return Directory.GetFiles(storePath, "*.der").Select(file => new X509Certificate2(file).Subject).ToList();
         }
 
         void SetCertificate(X509Certificate2 certificate)
