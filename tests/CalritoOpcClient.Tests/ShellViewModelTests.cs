@@ -216,6 +216,20 @@ namespace CalritoOpcClient.Tests
 		}
 
 		[Fact]
+		public void EditAddMarksTheProjectModifiedAndDeleteRemovesTheSelectedSession()
+		{
+			ProjectCommands.AddSessionCommand.Execute(null);
+			var session = Assert.Single(h.Project.Sessions);
+			Assert.StartsWith("opc.tcp://localhost:", session.EndpointUrl);
+			Assert.True(h.Project.ProjectIsModified);
+
+			Assert.True(ProjectCommands.DeleteCommand.CanExecute(null));
+			ProjectCommands.DeleteCommand.Execute(null);
+			Assert.Empty(h.Project.Sessions);
+			Assert.False(ProjectCommands.DeleteCommand.CanExecute(null));
+		}
+
+		[Fact]
 		public void SettingsOkWritesTheToolkitConfigurationAndRefusesABadTimeout()
 		{
 			var config = Calrito.Opc.Ua.Toolkit.Application.Configuration;
