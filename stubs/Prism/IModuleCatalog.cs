@@ -1,4 +1,4 @@
-// Stand-in for the Prism 4 module catalog interface: the module types a bootstrapper initializes.
+// Stand-in for the Prism 4 module catalog and module interfaces: the module types a bootstrapper resolves and initializes.
 using System;
 using System.Collections.Generic;
 
