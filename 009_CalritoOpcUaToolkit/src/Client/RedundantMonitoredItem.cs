@@ -890,7 +890,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                         TraceLevels.Error,
                         TraceMasks.ClientAPI,
                         "RedundantMonitoredItem.ReadDatatype",
-                        "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range");
+                        "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range", null);
                     throw new IndexOutOfRangeException("Redundant server index was out of range.");
                 }
 
@@ -930,7 +930,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     TraceLevels.Error,
                     TraceMasks.ClientAPI,
                     "RedundantMonitoredItem.Read",
-                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range");
+                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range", null);
                 throw new IndexOutOfRangeException("Redundant server index was out of range.");
             }
 
@@ -959,7 +959,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     TraceLevels.Error,
                     TraceMasks.ClientAPI,
                     "RedundantMonitoredItem.ReadDatatype",
-                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range");
+                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range", null);
                 throw new IndexOutOfRangeException("Redundant server index was out of range.");
             }
 
@@ -997,7 +997,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     TraceLevels.Error,
                     TraceMasks.ClientAPI,
                     "RedundantMonitoredItem.Write",
-                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range");
+                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range", null);
                 throw new IndexOutOfRangeException("Redundant server index was out of range.");
             }
 
@@ -1020,7 +1020,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     TraceLevels.Error,
                     TraceMasks.ClientAPI,
                     "RedundantMonitoredItem.GetRevisedQueueSize",
-                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range");
+                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range", null);
                 throw new IndexOutOfRangeException("Redundant server index was out of range.");
             }
 
@@ -1042,7 +1042,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     TraceLevels.Error,
                     TraceMasks.ClientAPI,
                     "RedundantMonitoredItem.GetRevisedSamplingInterval",
-                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range");
+                    "Throwing IndexOutOfRangeException: \"redundantServerIndex\" parameter was out of range", null);
                 throw new IndexOutOfRangeException("Redundant server index was out of range.");
             }
 

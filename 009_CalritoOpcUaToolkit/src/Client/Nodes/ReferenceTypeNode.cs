@@ -30,7 +30,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client.Nodes
                 IsAbstract = referenceTypeNode.IsAbstract;
                 // Always a non-null wrapper; a null SDK inverse name becomes an empty
                 // LocalizedText.
-                InverseName = new LocalizedText(referenceTypeNode.InverseName);
+                InverseName = new Calrito.Opc.Ua.Toolkit.LocalizedText(referenceTypeNode.InverseName);
                 Symmetric = referenceTypeNode.Symmetric;
             }
         }
@@ -69,7 +69,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client.Nodes
         //
         // Returns:
         //     Inverse name.
-        public LocalizedText InverseName
+        public Calrito.Opc.Ua.Toolkit.LocalizedText InverseName
         {
             get;
             internal set;
