@@ -1,0 +1,114 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Janus.Windows.GridEX;
+using JanusGrid_Test01;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace JanusGrid.Tests
+{
+	// Needs the local RTU: run .ci/rtu-sshd.sh first (as root).
+	public class Form1Tests : IDisposable
+	{
+		static readonly string Admin = "True,Admin,adm1,Eng," + Driver.MachineKey;
+		const string Bob = "True,bob,pw1,Opt,0123456789abcdef0123456789abcdef";
+		readonly string m_Temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+		public Form1Tests()
+		{
+			Directory.CreateDirectory(m_Temp);
+			Driver.Write(Driver.Lic, null);
+			Driver.Write(Driver.Log, null);
+		}
+
+		public void Dispose() => Directory.Delete(m_Temp, true);
+
+		[Fact]
+		public void StartsWithTheThreeArgumentsOnlyAndSaysSoWithout()
+		{
+			string exe = new Uri(typeof(Form1).Assembly.CodeBase).LocalPath;   // not the test runner's shadow copy
+			using (var with = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 127.0.0.1 {Driver.User} {Driver.Password}") { UseShellExecute = false }))
+			{
+				Driver.Pump(() => Driver.WindowNames().Contains("RTU Security Manager"));
+				Thread.Sleep(2000);
+				Assert.DoesNotContain("Information", Driver.WindowNames());
+				Assert.False(with.HasExited);
+				with.Kill();
+			}
+			using (var without = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false }))
+			{
+				Driver.Pump(() => Driver.WindowNames().Contains("Information"));
+				without.Kill();
+			}
+		}
+
+		[Fact]
+		public void UserModeGeneratesCopiesSavesAndClearsTheKey()
+		{
+			using (var ui = new Driver())
+			{
+				ui.Run("GeneratetoolStripButton_Click");
+				string key = ui.Field<TextBox>("txtKey").Text;
+				var macs = NetworkInterface.GetAllNetworkInterfaces().Select(n => string.Join(":", n.GetPhysicalAddress().GetAddressBytes().Select(b => b.ToString("X2"))));
+				Assert.Contains(key, macs.Select(m => string.Concat(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(m)).Select(b => b.ToString("x2")))));
+
+				ui.Run("copyKeybutton_Click");
+				Assert.Equal(key, Clipboard.GetText());
+
+				ui.FileName = Path.Combine(m_Temp, "Licence.lic");
+				ui.Run("SaveKeytoolStripButton_Click");
+				Assert.Equal(key, File.ReadAllText(ui.FileName));
+
+				ui.Run("NewtoolStripMenuItem_Click");
+				Assert.Equal("", ui.Field<TextBox>("txtKey").Text);
+			}
+		}
+
+		[Fact]
+		public void AdminModeWithoutFileDefinesSettingsAndEnableTransfersTheAdminLine()
+		{
+			using (var ui = new Driver())
+			{
+				ui.Admin();
+				Assert.Contains("Are you sure that you want to define RTU security settings?", ui.Messages);
+				Assert.True(ui.Field<GroupBox>("grpUserList").Visible);
+
+				ui.Typed.Enqueue(new[] { "adm1", "adm1" });
+				ui.Run("EnabletoolStripButton_Click");
+				Assert.Equal(new[] { Admin }, Driver.Read(Driver.Lic));
+			}
+		}
+
+		[Fact]
+		public void AdminModeNeedsThisMachinesKeyAndTheAdminPassword()
+		{
+			Driver.Write(Driver.Lic, "True,Admin,adm1,Eng," + MD5_Encryptor.MD5Hash("another machine"), Bob);
+			using (var ui = new Driver { EnterPass = "adm1" })
+			{
+				ui.Admin();
+				Assert.Equal(new[] { "Your have not Admin access to this RTU." }, ui.Messages);
+				Assert.True(ui.Field<RadioButton>("UserradioButton").Checked);
+
+				Driver.Write(Driver.Lic, Admin, Bob);
+				ui.EnterPass = "wrong";
+				ui.Admin();
+				Assert.Equal("Password is wrong.", ui.Messages.Last());
+				Assert.True(ui.Field<RadioButton>("UserradioButton").Checked);
+				Assert.Empty(ui.Users.Rows);
+
+				ui.EnterPass = "adm1";
+				ui.Admin();
+				Assert.True(ui.Field<GroupBox>("grpUserList").Visible);
+				Assert.Equal(new[] { "bob" }, ui.Users.Rows.Cast<System.Data.DataRow>().Select(r => r["UserName"]));
+			}
+		}
+	}
+}
