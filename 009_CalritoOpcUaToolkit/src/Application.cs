@@ -69,7 +69,7 @@ namespace Calrito.Opc.Ua.Toolkit
 			m_readOnlySessions = new ReadOnlyCollection<Calrito.Opc.Ua.Toolkit.Client.Session>(m_sessions);
 
 			m_applicationInstance = new ApplicationInstance();
-			m_applicationInstance.ApplicationType = ApplicationType.Client;
+			m_applicationInstance.ApplicationType = (Calrito.Opc.Ua.Sdk.ApplicationType)ApplicationType.Client;
 			m_applicationInstance.ApplicationConfiguration = m_Configuration.InternalApplicationConfiguration;
 			
 			// Monitor the default instance of SDK Trace
@@ -94,7 +94,7 @@ namespace Calrito.Opc.Ua.Toolkit
 				if (TraceEvent != null &&
 					Configuration != null &&
 					Configuration.Trace != null &&
-					e.TraceLevel <= Configuration.Trace.Tracelevel &&
+					(TraceLevels)e.TraceLevel >= Configuration.Trace.Tracelevel &&
 					((uint)e.TraceMask & Configuration.Trace.TraceMask) > 0)
 				{
 					TraceEventArgs args = new TraceEventArgs(e);
@@ -315,8 +315,8 @@ namespace Calrito.Opc.Ua.Toolkit
 		/// </summary>
 		private static bool ValidateServer(Calrito.Opc.Ua.Sdk.ApplicationDescription application)
 		{
-			if(application.ApplicationType != ApplicationType.Server &&
-			   application.ApplicationType != ApplicationType.ClientAndServer)
+			if((ApplicationType)application.ApplicationType != ApplicationType.Server &&
+			   (ApplicationType)application.ApplicationType != ApplicationType.ClientAndServer)
 			{
 				Log(
 					TraceLevels.Information,
@@ -466,7 +466,7 @@ namespace Calrito.Opc.Ua.Toolkit
 		/// </summary>
 		public static bool ActivateLicense(LicenseFeature licenseFeature, string licenseKey)
 		{
-			return ApplicationInstance.ActivateLicense(licenseFeature, licenseKey);
+			return ApplicationInstance.ActivateLicense((Calrito.Opc.Ua.Sdk.LicenseFeature)licenseFeature, licenseKey);
 		}
 		#endregion
 
@@ -477,7 +477,7 @@ namespace Calrito.Opc.Ua.Toolkit
 		/// </summary>
 		public static void Log(TraceLevels traceLevel, TraceMasks traceMask, string objectId, string message, Exception exception)
 		{
-			Calrito.Opc.Ua.Sdk.Trace.Instance.Log(traceLevel, traceMask, objectId, message, exception, m_Configuration.Trace.MaskProviderWrapper);
+			Calrito.Opc.Ua.Sdk.Trace.Instance.Log((Calrito.Opc.Ua.Sdk.TraceLevel)traceLevel, (uint)traceMask, objectId, message, exception, m_Configuration.Trace.MaskProviderWrapper);
 		}
 		#endregion
 

@@ -44,7 +44,7 @@ namespace Calrito.Opc.Ua.Toolkit
             }
             set
             {
-                this.m_wrapped.Trigger = value;
+                this.m_wrapped.Trigger = (Calrito.Opc.Ua.Sdk.DataChangeTrigger)value;
             }
         }
 

@@ -185,7 +185,7 @@ namespace Calrito.Opc.Ua.Toolkit
         {
             get
             {
-                return this.m_wrapped.IdType;
+                return (IdType)this.m_wrapped.IdType;
             }
         }
 

@@ -149,11 +149,11 @@ namespace Calrito.Opc.Ua.Toolkit
         {
             get
             {
-                return Wrapped.NodeClass;
+                return (NodeClass)Wrapped.NodeClass;
             }
             set
             {
-                Wrapped.NodeClass = value;
+                Wrapped.NodeClass = (global::Calrito.Opc.Ua.Sdk.NodeClass)value;
             }
         }
 

@@ -54,6 +54,11 @@ namespace Calrito.Opc.Ua.Toolkit
         /// <summary>
         ///   The wrapped status code.
         /// </summary>
+        private Calrito.Opc.Ua.Sdk.StatusCode m_wrapped;
+
+        /// <summary>
+        ///   The wrapped status code.
+        /// </summary>
         internal Calrito.Opc.Ua.Sdk.StatusCode Wrapped
         {
             get

@@ -17,8 +17,8 @@ namespace Calrito.Opc.Ua.Toolkit
 		/// <param name="args"></param>
 		internal TraceEventArgs(Calrito.Opc.Ua.Sdk.TraceEventArgs args)
 		{
-			this.TraceLevel = args.TraceLevel;
-			this.TraceMask = args.TraceMask;
+			this.TraceLevel = (TraceLevels)args.TraceLevel;
+			this.TraceMask = (TraceMasks)args.TraceMask;
 			this.ObjectId = args.ObjectId;
 			this.Message = args.Message;
 			this.Exception = args.Exception;

@@ -79,5 +79,15 @@ namespace Calrito.Opc.Ua.Toolkit
         /// User defined.
         /// </summary>
         User8 = 8388608,
+
+        /// <summary>
+        /// Traces messages of the application using the toolkit.
+        /// </summary>
+        External = 16777216,
+
+        /// <summary>
+        /// Traces exceptions the application did not handle.
+        /// </summary>
+        UnhandledException = 33554432,
     }
 }

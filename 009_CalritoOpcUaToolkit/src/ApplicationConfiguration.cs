@@ -1,0 +1,147 @@
+using System;
+using System.Security.Cryptography.X509Certificates;
+
+namespace Calrito.Opc.Ua.Toolkit
+{
+	/// <summary>
+	/// The configuration of the OPC UA application: security, client and trace settings
+	/// </summary>
+	public class ApplicationConfiguration
+	{
+		#region Constructors
+		/// <summary>
+		/// Creates the configuration with its default settings. Once an application instance has
+		/// validated it, the Application hooks its certificate validation handler.
+		/// </summary>
+		public ApplicationConfiguration()
+		{
+			InternalApplicationConfiguration = new Calrito.Opc.Ua.Sdk.Configuration.ApplicationConfiguration();
+			Security = new SecurityConfiguration(InternalApplicationConfiguration);
+			Client = new ClientConfiguration();
+			Trace = new TraceConfiguration();
+
+			InternalApplicationConfiguration.Validated += delegate { Application.OnConfigurationValidated(); };
+		}
+		#endregion
+
+		#region Public members
+		/// <summary>
+		/// The certificate stores
+		/// </summary>
+		public SecurityConfiguration Security { get; private set; }
+
+		/// <summary>
+		/// The client settings
+		/// </summary>
+		public ClientConfiguration Client { get; private set; }
+
+		/// <summary>
+		/// The trace filter settings
+		/// </summary>
+		public TraceConfiguration Trace { get; private set; }
+
+		/// <summary>
+		/// Raised when an application instance certificate is created for the application
+		/// </summary>
+		public event EventHandler<CreateApplicationInstanceCertificateEventArgs> ApplicationInstanceCertificateCreated;
+		#endregion
+
+		#region Internal members
+		/// <summary>
+		/// The SDK configuration handed to the application instance
+		/// </summary>
+		internal Calrito.Opc.Ua.Sdk.Configuration.ApplicationConfiguration InternalApplicationConfiguration { get; private set; }
+		#endregion
+	}
+
+	/// <summary>
+	/// The trusted and rejected certificate stores (directories of DER files)
+	/// </summary>
+	public class SecurityConfiguration
+	{
+		private Calrito.Opc.Ua.Sdk.Configuration.ApplicationConfiguration m_configuration;
+
+		internal SecurityConfiguration(Calrito.Opc.Ua.Sdk.Configuration.ApplicationConfiguration configuration)
+		{
+			m_configuration = configuration;
+		}
+
+		/// <summary>
+		/// The directory of the trusted certificates
+		/// </summary>
+		public string TrustedStorePath
+		{
+			get { return m_configuration.TrustedPeerCertificates.StorePath; }
+			set { m_configuration.TrustedPeerCertificates.StorePath = value; }
+		}
+
+		/// <summary>
+		/// The directory of the rejected certificates
+		/// </summary>
+		public string RejectedStorePath
+		{
+			get { return m_configuration.RejectedCertificates.StorePath; }
+			set { m_configuration.RejectedCertificates.StorePath = value; }
+		}
+
+		/// <summary>
+		/// Adds the certificate to the trust store, so it is accepted from now on
+		/// </summary>
+		public void AddCertificateToTrustStore(X509Certificate2 certificate)
+		{
+			m_configuration.TrustedPeerCertificates.Add(certificate);
+		}
+
+		/// <summary>
+		/// Adds the certificate to the rejected store
+		/// </summary>
+		public void AddCertificateToRejectedStore(X509Certificate2 certificate)
+		{
+			m_configuration.RejectedCertificates.Add(certificate);
+		}
+	}
+
+	/// <summary>
+	/// Client settings
+	/// </summary>
+	public class ClientConfiguration
+	{
+		internal ClientConfiguration()
+		{
+			DiscoveryOperationTimeout = 10000;
+		}
+
+		/// <summary>
+		/// The timeout of discovery calls, in milliseconds
+		/// </summary>
+		public int DiscoveryOperationTimeout { get; set; }
+	}
+
+	/// <summary>
+	/// Which trace messages reach Application.TraceEvent: those at Tracelevel or more severe, in
+	/// an area of TraceMask
+	/// </summary>
+	public class TraceConfiguration
+	{
+		internal TraceConfiguration()
+		{
+			Tracelevel = TraceLevels.Warning;
+			TraceMask = UInt32.MaxValue;
+		}
+
+		/// <summary>
+		/// The least severe level passed on
+		/// </summary>
+		public TraceLevels Tracelevel { get; set; }
+
+		/// <summary>
+		/// The areas passed on, a combination of <see cref="TraceMasks"/>
+		/// </summary>
+		public uint TraceMask { get; set; }
+
+		/// <summary>
+		/// The provider handed to the trace events to format their masks
+		/// </summary>
+		public MaskProviderWrapper MaskProviderWrapper { get; set; }
+	}
+}
