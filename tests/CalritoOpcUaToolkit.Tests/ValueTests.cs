@@ -78,6 +78,43 @@ namespace CalritoOpcUaToolkit.Tests
 			Assert.Throws<ArgumentNullException>(() => StatusCode.IsGood(null));
 		}
 
+		[Fact]
+		public void DefaultValuesForDataTypes()
+		{
+			var session = new Calrito.Opc.Ua.Toolkit.Client.Session("opc.tcp://localhost:48410", MessageSecurityMode.None, null, MessageEncoding.Binary, new AnonymousUserIdentity(), null, false);
+			// Standard types need no server.
+			Assert.Equal("", Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.String, 0), ValueRanks.Scalar, session));
+			Assert.Equal(new byte[0], Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.ByteString, 0), ValueRanks.Scalar, session));
+			Assert.Equal(0, Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.Int32, 0), ValueRanks.Scalar, session));
+			Assert.Equal(0.0, Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.Duration, 0), ValueRanks.Any, session));
+			Assert.Equal(0UL, Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.UInteger, 0), ValueRanks.Scalar, session));
+			Assert.Null(Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.Double, 0), ValueRanks.OneDimension, session));
+			Assert.Throws<ArgumentNullException>(() => Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.Double, 0), ValueRanks.Scalar, null));
+
+			var speed = new Sdk.NodeId(3001u, 1);
+			var mode = new Sdk.NodeId(3002u, 1);
+			using (var server = new Sdk.StandInServer("opc.tcp://localhost:48410", new Sdk.ApplicationDescription { ApplicationType = Sdk.ApplicationType.Server }, null))
+			{
+				server.AddDataType(speed, new Sdk.NodeId(DataTypes.Duration));
+				server.AddDataType(mode, new Sdk.NodeId(DataTypes.Enumeration));
+				session.Connect(false, true);
+				try
+				{
+					// Server types resolve through the server's type tree.
+					Assert.Equal(0d, Argument.GetDefaultValueForDatatype(new NodeId(3001u, 1), ValueRanks.Scalar, session));
+					Assert.IsType<EnumValue>(Argument.GetDefaultValueForDatatype(new NodeId(3002u, 1), ValueRanks.Scalar, session));
+					Assert.Null(Argument.GetDefaultValueForDatatype(new NodeId(3009u, 1), ValueRanks.Scalar, session));
+					Assert.Equal(new double[0, 0], Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.Double, 0), ValueRanks.TwoDimensions, session));
+					Assert.Equal(new string[0], Argument.GetDefaultValueForDatatype(new NodeId(DataTypes.String, 0), ValueRanks.OneOrMoreDimensions, session));
+					Assert.Null(Argument.GetDefaultValueForDatatype(new NodeId(3009u, 1), ValueRanks.OneDimension, session));
+				}
+				finally
+				{
+					session.Disconnect(true);
+				}
+			}
+		}
+
 		enum Fan { Off = 0, Low = 1, High = 2 }
 
 		[Fact]
