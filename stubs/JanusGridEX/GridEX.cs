@@ -26,10 +26,16 @@ namespace Janus.Windows.GridEX
         public GridEXColumn Column { get; }
     }
 
+    // The view is unbound: rows are copied from the DataTable and edits go back to its rows, a row staying in
+    // edit until the user leaves it. With AllowAddNew the last row is a blank new record: the first value typed
+    // into it starts a detached DataRow, and leaving that row raises AddingRecord and adds it to the table.
     public class GridEX : UserControl, ISupportInitialize
     {
         private readonly DataGridView view = new DataGridView();
-        private object dataSource;
+        private DataTable table;
+        private DataGridViewRow newRecordView, pendingView, lastRow, leavingRow;
+        private DataRow pendingRow;
+        private bool syncing;
         private InheritableBoolean allowAddNew, allowDelete, rowHeaders;
         private EditMode editMode;
 
@@ -37,16 +43,16 @@ namespace Janus.Windows.GridEX
         {
             RootTable = new GridEXTable(this);
             view.Dock = DockStyle.Fill;
-            view.AutoGenerateColumns = false;
             view.AllowUserToAddRows = false;
             view.AllowUserToDeleteRows = false;
             view.RowHeadersVisible = false;
             view.MultiSelect = false;
             view.SelectionMode = DataGridViewSelectionMode.CellSelect;
             view.CellContentClick += View_CellContentClick;
+            view.CellValueChanged += View_CellValueChanged;
             view.CellEndEdit += (s, e) => CellEdited?.Invoke(this, new ColumnActionEventArgs(RootTable.Columns[e.ColumnIndex]));
-            view.RowValidating += View_RowValidating;
-            view.DefaultValuesNeeded += View_DefaultValuesNeeded;
+            view.CurrentCellChanged += View_CurrentCellChanged;
+            view.UserDeletingRow += View_UserDeletingRow;
             view.CellFormatting += View_CellFormatting;
             view.EditingControlShowing += View_EditingControlShowing;
             Controls.Add(view);
@@ -62,7 +68,7 @@ namespace Janus.Windows.GridEX
         public InheritableBoolean AllowAddNew
         {
             get { return allowAddNew; }
-            set { allowAddNew = value; view.AllowUserToAddRows = value == InheritableBoolean.True; }
+            set { allowAddNew = value; RebuildRows(); }
         }
 
         public InheritableBoolean AllowDelete
@@ -83,7 +89,7 @@ namespace Janus.Windows.GridEX
             set { editMode = value; view.ReadOnly = value == EditMode.EditOff; }
         }
 
-        // One cell at a time is what the view selects already; the group-by box is not drawn.
+        // One cell at a time is what the view selects already; the group-by box is not drawn; rows are updated when left.
         public CellSelectionMode CellSelectionMode { get; set; }
         public UpdateMode UpdateMode { get; set; }
         public bool GroupByBoxVisible { get; set; }
@@ -91,12 +97,36 @@ namespace Janus.Windows.GridEX
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public object DataSource
         {
-            get { return dataSource; }
-            set { dataSource = value; view.DataSource = value; }
+            get { return table; }
+            set
+            {
+                if (table != null)
+                {
+                    table.RowChanged -= Table_Changed;
+                    table.RowDeleted -= Table_Changed;
+                    table.TableCleared -= Table_Changed;
+                }
+                table = value as DataTable;
+                if (table != null)
+                {
+                    table.RowChanged += Table_Changed;
+                    table.RowDeleted += Table_Changed;
+                    table.TableCleared += Table_Changed;
+                }
+                RebuildRows();
+            }
         }
 
+        // While AddingRecord runs, the current row is the record being added.
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public GridEXRow CurrentRow => view.CurrentRow == null ? null : new GridEXRow(this, view.CurrentRow);
+        public GridEXRow CurrentRow
+        {
+            get
+            {
+                DataGridViewRow row = leavingRow ?? view.CurrentRow;
+                return row == null ? null : new GridEXRow(this, row);
+            }
+        }
 
         public GridEXRow GetRow() => CurrentRow;
 
@@ -104,7 +134,7 @@ namespace Janus.Windows.GridEX
         public void RetrieveStructure(bool retrieveChildTables)
         {
             RootTable.Columns.Clear();
-            if (dataSource is DataTable table)
+            if (table != null)
             {
                 foreach (DataColumn column in table.Columns)
                 {
@@ -115,23 +145,34 @@ namespace Janus.Windows.GridEX
 
         public void ClearStructure()
         {
-            RootTable.Columns.Clear();
             DataSource = null;
+            RootTable.Columns.Clear();
         }
 
-        // Drops the edit of the current cell and of the current record (a record being added is removed).
+        // Drops the edit of the current record: its row goes back to its values, a new record is dropped.
         public void CancelCurrentEdit()
         {
             view.CancelEdit();
-            if (dataSource != null && BindingContext != null)
+            DataGridViewRow row = leavingRow ?? view.CurrentRow;
+            if (row == null) return;
+            if (row == pendingView)
             {
-                BindingContext[dataSource].CancelCurrentEdit();
+                pendingView = null;
+                pendingRow = null;
+                BeginInvoke(new Action(() => { if (row.Index >= 0) view.Rows.Remove(row); }));
+            }
+            else if (row.Tag is DataRow record && record.HasVersion(DataRowVersion.Proposed))
+            {
+                record.CancelEdit();
+                Fill(row, record);
             }
         }
 
         public void BeginInit() { }
 
         public void EndInit() { }
+
+        internal DataRow Record(DataGridViewRow row) => row == pendingView ? pendingRow : row.Tag as DataRow;
 
         internal DataGridViewCell ViewCell(DataGridViewRow row, GridEXColumn column) => row.Cells[RootTable.Columns.IndexOf(column)];
 
@@ -142,6 +183,150 @@ namespace Janus.Windows.GridEX
             {
                 view.Columns.Add(column.CreateViewColumn());
             }
+            RebuildRows();
+        }
+
+        private void RebuildRows()
+        {
+            syncing = true;
+            pendingView = newRecordView = lastRow = null;
+            pendingRow = null;
+            view.Rows.Clear();
+            if (table != null && view.Columns.Count > 0)
+            {
+                foreach (DataRow record in table.Rows)
+                {
+                    if (record.RowState == DataRowState.Deleted) continue;
+                    DataGridViewRow row = view.Rows[view.Rows.Add()];
+                    row.Tag = record;
+                    Fill(row, record);
+                }
+                AddNewRecordRow();
+            }
+            syncing = false;
+        }
+
+        // The blank row at the end, holding the columns' default values.
+        private void AddNewRecordRow()
+        {
+            if (allowAddNew != InheritableBoolean.True || table == null || view.Columns.Count == 0) return;
+            syncing = true;
+            newRecordView = view.Rows[view.Rows.Add()];
+            foreach (GridEXColumn column in RootTable.Columns)
+            {
+                if (column.DefaultValue != null) ViewCell(newRecordView, column).Value = column.DefaultValue;
+            }
+            syncing = false;
+        }
+
+        private void Fill(DataGridViewRow row, DataRow record)
+        {
+            bool wasSyncing = syncing;
+            syncing = true;
+            foreach (GridEXColumn column in RootTable.Columns)
+            {
+                if (column.DataMember != null) ViewCell(row, column).Value = record[column.DataMember];
+            }
+            syncing = wasSyncing;
+        }
+
+        private void Table_Changed(object sender, EventArgs e)
+        {
+            if (!syncing) RebuildRows();
+        }
+
+        private void View_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (syncing || e.RowIndex < 0) return;
+            DataGridViewRow row = view.Rows[e.RowIndex];
+            if (row == newRecordView)
+            {
+                // The first value typed into the blank row starts a new record.
+                pendingView = row;
+                pendingRow = table.NewRow();
+                newRecordView = null;
+                foreach (GridEXColumn column in RootTable.Columns)
+                {
+                    if (column.DataMember != null && ViewCell(row, column).Value != null) pendingRow[column.DataMember] = ViewCell(row, column).Value;
+                }
+                AddNewRecordRow();
+            }
+            GridEXColumn changed = RootTable.Columns[e.ColumnIndex];
+            DataRow record = Record(row);
+            if (record == null || changed.DataMember == null) return;
+            if (record.RowState != DataRowState.Detached && !record.HasVersion(DataRowVersion.Proposed)) record.BeginEdit();
+            syncing = true;
+            record[changed.DataMember] = row.Cells[e.ColumnIndex].Value ?? DBNull.Value;
+            syncing = false;
+        }
+
+        private void View_CurrentCellChanged(object sender, EventArgs e)
+        {
+            DataGridViewRow row = view.CurrentRow;
+            if (row == null || row == lastRow) return;
+            DataGridViewRow left = lastRow;
+            lastRow = row;
+            if (left != null && left.Index >= 0 && !syncing && !LeaveRow(left))
+            {
+                BeginInvoke(new Action(() => { if (left.Index >= 0) view.CurrentCell = left.Cells[view.CurrentCell?.ColumnIndex ?? 0]; }));
+            }
+        }
+
+        // Leaving a row ends its edit; a new record is offered to AddingRecord and then added. False keeps the user in the row.
+        private bool LeaveRow(DataGridViewRow row)
+        {
+            leavingRow = row;
+            try
+            {
+                if (row == pendingView)
+                {
+                    var args = new CancelEventArgs();
+                    AddingRecord?.Invoke(this, args);
+                    if (args.Cancel) return false;
+                    if (row != pendingView) return true;
+                    syncing = true;
+                    table.Rows.Add(pendingRow);
+                    row.Tag = pendingRow;
+                    pendingView = null;
+                    pendingRow = null;
+                }
+                else if (row.Tag is DataRow record && record.HasVersion(DataRowVersion.Proposed))
+                {
+                    syncing = true;
+                    record.EndEdit();
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                syncing = false;
+                MessageBox.Show(this, ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            finally
+            {
+                syncing = false;
+                leavingRow = null;
+            }
+        }
+
+        private void View_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
+        {
+            if (e.Row == newRecordView)
+            {
+                e.Cancel = true;
+            }
+            else if (e.Row == pendingView)
+            {
+                pendingView = null;
+                pendingRow = null;
+            }
+            else if (e.Row.Tag is DataRow record)
+            {
+                syncing = true;
+                table.Rows.Remove(record);
+                syncing = false;
+            }
         }
 
         private void View_CellContentClick(object sender, DataGridViewCellEventArgs e)
@@ -149,27 +334,6 @@ namespace Janus.Windows.GridEX
             if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && view.Columns[e.ColumnIndex] is DataGridViewButtonColumn)
             {
                 ColumnButtonClick?.Invoke(this, new ColumnActionEventArgs(RootTable.Columns[e.ColumnIndex]));
-            }
-        }
-
-        private void View_RowValidating(object sender, DataGridViewCellCancelEventArgs e)
-        {
-            if (view.Rows[e.RowIndex].DataBoundItem is DataRowView record && record.IsNew)
-            {
-                var args = new CancelEventArgs();
-                AddingRecord?.Invoke(this, args);
-                e.Cancel = args.Cancel;
-            }
-        }
-
-        private void View_DefaultValuesNeeded(object sender, DataGridViewRowEventArgs e)
-        {
-            foreach (GridEXColumn column in RootTable.Columns)
-            {
-                if (column.DefaultValue != null && column.DataMember != null)
-                {
-                    ViewCell(e.Row, column).Value = column.DefaultValue;
-                }
             }
         }
 
@@ -238,6 +402,7 @@ namespace Janus.Windows.GridEX
         private bool hasValueList;
         private EditType editType;
         private GridEXValueListItemCollection valueList, editValueList;
+        private object defaultValue;
 
         internal GridEX Grid;
         internal string DataMember;
@@ -257,8 +422,7 @@ namespace Janus.Windows.GridEX
         public CellButtonDisplayMode ButtonDisplayMode { get; set; }
         public ButtonStyle ButtonStyle { get; set; }
 
-        // Read when a new record starts and when a cell is drawn or edited.
-        public object DefaultValue { get; set; }
+        public object DefaultValue { get { return defaultValue; } set { defaultValue = value; Changed(); } }
         public char PasswordChar { get; set; }
 
         private void Changed() => Grid?.RebuildView();
@@ -314,16 +478,18 @@ namespace Janus.Windows.GridEX
 
     public class GridEXRow
     {
+        private readonly GridEX grid;
         private readonly DataGridViewRow row;
 
         internal GridEXRow(GridEX grid, DataGridViewRow row)
         {
+            this.grid = grid;
             this.row = row;
             Cells = new GridEXCellCollection(grid, row);
         }
 
-        // -1 for a record that is still being added.
-        public int RowIndex => row.IsNewRow || (row.DataBoundItem is DataRowView record && record.IsNew) ? -1 : row.Index;
+        // The record's index in the table; -1 for a record that is still being added.
+        public int RowIndex => grid.Record(row) is DataRow record && record.RowState != DataRowState.Detached ? record.Table.Rows.IndexOf(record) : -1;
 
         public GridEXCellCollection Cells { get; }
     }

@@ -110,5 +110,47 @@ namespace JanusGrid.Tests
 				Assert.Equal(new[] { "bob" }, ui.Users.Rows.Cast<System.Data.DataRow>().Select(r => r["UserName"]));
 			}
 		}
+
+		[Fact]
+		public void EditedUserListIsTransferredAndRefreshedBack()
+		{
+			Driver.Write(Driver.Lic, Admin);
+			using (var ui = new Driver { EnterPass = "adm1" })
+			{
+				ui.Admin();
+				var grid = ui.Field<GridEX>("gridEX1");
+				var view = grid.Controls.OfType<DataGridView>().Single();
+				var keyButton = new ColumnActionEventArgs(grid.RootTable.Columns["..."]);
+				// A new record in the blank last row: name, password, then a key file through the "..." button.
+				Edit(view, view.Rows.Count - 1, 1, "bob");
+				Edit(view, 0, 2, "pw1");
+				File.WriteAllText(ui.FileName = Path.Combine(m_Temp, "short.lic"), "0123");
+				ui.Run("gridEX1_ColumnButtonClick", grid, keyButton);
+				Assert.Equal("Licence file is invalid.", ui.Messages.Last());
+				File.WriteAllText(ui.FileName = Path.Combine(m_Temp, "bob.lic"), "0123456789abcdef0123456789abcdef");
+				ui.Run("gridEX1_ColumnButtonClick", grid, keyButton);
+				view.CurrentCell = view.Rows[view.Rows.Count - 1].Cells[1];
+
+				Edit(view, 0, 2, " ");
+				Assert.Equal("Password cell could not be empty.", ui.Messages.Last());
+				Assert.Equal("pw1", ui.Users.Rows[0]["Password"]);
+
+				ui.Run("TransfertoolStripButton_Click");
+				Assert.Equal(new[] { Admin, "False,bob,pw1,Eng,0123456789abcdef0123456789abcdef" }, Driver.Read(Driver.Lic));
+
+				ui.Run("NewtoolStripMenuItem_Click");
+				Assert.Empty(ui.Users.Rows);
+				ui.Run("RefreshStripButton_Click");
+				Assert.Equal("bob", ui.Users.Rows.Cast<System.Data.DataRow>().Single()["UserName"]);
+			}
+		}
+
+		static void Edit(DataGridView view, int row, int column, string text)
+		{
+			view.CurrentCell = view.Rows[row].Cells[column];
+			view.BeginEdit(true);
+			view.EditingControl.Text = text;
+			view.EndEdit();
+		}
 	}
 }
