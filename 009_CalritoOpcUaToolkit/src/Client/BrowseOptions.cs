@@ -1,7 +1,8 @@
 namespace Calrito.Opc.Ua.Toolkit.Client
 {
     /// <summary>
-    /// How a session browses: direction, reference type (null for all), and the most references
+    /// How a session browses: direction, reference type (by default the hierarchical ones; null
+    /// for all), and the most references
     /// the server returns at once (0 for no limit) before it hands back a continuation point.
     /// </summary>
     public class BrowseOptions
@@ -9,6 +10,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         public BrowseOptions()
         {
             BrowseDirection = BrowseDirection.Forward;
+            ReferenceTypeId = new NodeId(33u, 0);
             IncludeSubtypes = true;
         }
 

@@ -74,6 +74,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             }
 
             m_primarySession = m_sessions[0];
+            m_primarySession.PublishError += OnPublishError;
             Application.RegisterSession(this);
         }
 

@@ -598,9 +598,11 @@ namespace Calrito.Opc.Ua.Sdk
 				}
 			}
 
-			foreach (NodeId typeId in new NodeId[] { ObjectTypeIds.BaseObjectType, ObjectTypeIds.FolderType, ObjectTypeIds.BaseDataVariableType, ObjectTypeIds.PropertyType, ObjectTypeIds.BaseEventType })
+			NodeId[] types = { ObjectTypeIds.BaseObjectType, ObjectTypeIds.FolderType, ObjectTypeIds.BaseDataVariableType, ObjectTypeIds.PropertyType, ObjectTypeIds.BaseEventType };
+			string[] typeNames = { "BaseObjectType", "FolderType", "BaseDataVariableType", "PropertyType", "BaseEventType" };
+			for (int i = 0; i < types.Length; i++)
 			{
-				ServerNode type = NewNode(typeId, typeId == ObjectTypeIds.BaseDataVariableType || typeId == ObjectTypeIds.PropertyType ? NodeClass.VariableType : NodeClass.ObjectType, "Type" + typeId.Identifier);
+				ServerNode type = NewNode(types[i], i == 2 || i == 3 ? NodeClass.VariableType : NodeClass.ObjectType, typeNames[i]);
 				m_nodes.Add(type.NodeId, type);
 			}
 		}
