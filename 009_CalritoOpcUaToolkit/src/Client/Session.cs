@@ -30,7 +30,6 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         private readonly ReadOnlyCollection<Method> m_methods = new ReadOnlyCollection<Method>(new List<Method>());
         private int m_keepAliveInterval = DefaultKeepAliveInterval;
         private bool m_reconnectEnabled = true;
-        private bool m_modified;
         private Timer m_keepAliveTimer;
         private Calrito.Opc.Ua.Sdk.Client.Session m_coreSession;
         private readonly List<Subscription> m_subscriptions = new List<Subscription>();
@@ -649,7 +648,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 throw new ObjectDisposedException("Session");
             }
 
-            if (m_coreSession != null && m_coreSession.Connected && !m_modified)
+            if (m_coreSession != null && m_coreSession.Connected)
             {
                 return;
             }
@@ -675,7 +674,6 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
             core.PublishError += OnCorePublishError;
             m_coreSession = core;
-            m_modified = false;
 
             if (reconnecting)
             {
@@ -723,19 +721,23 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         }
 
         /// <summary>
-        /// Marks the settings as changed: an open session takes them now, a closed one on the
-        /// next connect.
+        /// Tells an open session that the settings changed; a closed one takes them on the next
+        /// connect.
         /// </summary>
         internal virtual void SetModified()
         {
             Calrito.Opc.Ua.Sdk.Client.Session core = m_coreSession;
-            if (core == null)
+            if (core != null)
             {
-                m_modified = true;
-                return;
+                try
+                {
+                    core.Update(m_userIdentity == null ? null : m_userIdentity.InternalUserIdentity, m_locales);
+                }
+                catch (Exception exception)
+                {
+                    throw Fail("Session.SetModified", exception);
+                }
             }
-
-            core.Update(m_userIdentity == null ? null : m_userIdentity.InternalUserIdentity, m_locales);
         }
 
         internal override List<BaseStateManagement> GetChildren()
@@ -878,6 +880,20 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             }
         }
 
+        /// <summary>
+        /// After a lost connection the object and its children are Disconnected; their target
+        /// states stay for the reconnect.
+        /// </summary>
+        private static void MarkDisconnected(BaseStateManagement target)
+        {
+            foreach (BaseStateManagement child in target.GetChildren())
+            {
+                MarkDisconnected(child);
+            }
+
+            target.CurrentState = State.Disconnected;
+        }
+
         private static void ReconnectChild(BaseStateManagement child)
         {
             lock (child.StateTransitionSync)
@@ -926,7 +942,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     Application.Log(TraceLevels.Warning, TraceMasks.ClientAPI, "Session.OnKeepAlive",
                         "Connection to \"" + m_url + "\" lost.", null);
                     CloseCoreSession();
-                    CurrentState = State.Disconnected;
+                    MarkDisconnected(this);
                 }
 
                 if (m_reconnectEnabled)

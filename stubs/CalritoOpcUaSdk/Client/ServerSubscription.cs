@@ -201,7 +201,8 @@ namespace Calrito.Opc.Ua.Sdk
 
 		/// <summary>
 		/// Takes the requested settings as the server revises them: a negative sampling interval
-		/// is the publishing interval, the queue holds 1 to 1000 entries.
+		/// is the publishing interval, the queue holds 1 to 1000 entries (0 asks for the default:
+		/// 1 value, 1000 events).
 		/// </summary>
 		public void Revise(double samplingInterval, uint queueSize, bool discardOldest, MonitoringFilter filter)
 		{
@@ -211,7 +212,7 @@ namespace Calrito.Opc.Ua.Sdk
 			}
 
 			SamplingInterval = samplingInterval < 0 ? m_subscription.PublishingInterval : samplingInterval;
-			QueueSize = Math.Min(Math.Max(queueSize, 1), 1000);
+			QueueSize = queueSize == 0 ? (IsEventItem ? 1000u : 1u) : Math.Min(queueSize, 1000);
 			DiscardOldest = discardOldest;
 			Filter = filter;
 			while (m_queue.Count > QueueSize)
