@@ -582,7 +582,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 catch (Exception ex)
                 {
                     Application.Log(TraceLevels.Error, TraceMasks.ClientAPI,
-                                    "RedundantSession.SecurityMode",
+                                    "RedundantSession.Update",
                                     "Session #" + i + " \"" + sess.SessionName + "\" update locales error: " + ex.Message, ex);
 
                     if (sess == m_primarySession)
@@ -866,7 +866,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 {
                     ++errorSessionCount;
                     Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "RedundantSession.InternalConnect",
-                        "Session #" + i + " \"" + sess.SessionName + "\" disconnect error: " + ex.Message, ex);
+                        "Session #" + i + " \"" + sess.SessionName + "\" connect error: " + ex.Message, ex);
 
                     if (errorConnect == null)
                     {
