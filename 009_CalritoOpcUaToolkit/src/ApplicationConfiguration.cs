@@ -44,6 +44,21 @@ namespace Calrito.Opc.Ua.Toolkit
 		/// Raised when an application instance certificate is created for the application
 		/// </summary>
 		public event EventHandler<CreateApplicationInstanceCertificateEventArgs> ApplicationInstanceCertificateCreated;
+
+		/// <summary>
+		/// Validates the configuration with the application instance, once its stores are set. When
+		/// the own store holds no application instance certificate, one is created there and
+		/// ApplicationInstanceCertificateCreated is raised.
+		/// </summary>
+		public void Validate()
+		{
+			Application.ApplicationInstance.ApplicationConfiguration = InternalApplicationConfiguration;
+			if (Application.ApplicationInstance.CheckApplicationInstanceCertificate() && ApplicationInstanceCertificateCreated != null)
+			{
+				ApplicationInstanceCertificateCreated(this, new CreateApplicationInstanceCertificateEventArgs(String.Format(
+					"A new application instance certificate was created in \"{0}\".", Security.OwnStorePath)));
+			}
+		}
 		#endregion
 
 		#region Internal members
@@ -55,7 +70,7 @@ namespace Calrito.Opc.Ua.Toolkit
 	}
 
 	/// <summary>
-	/// The trusted and rejected certificate stores (directories of DER files)
+	/// The own, trusted and rejected certificate stores (directories of certificate files)
 	/// </summary>
 	public class SecurityConfiguration
 	{
@@ -64,6 +79,15 @@ namespace Calrito.Opc.Ua.Toolkit
 		internal SecurityConfiguration(Calrito.Opc.Ua.Sdk.Configuration.ApplicationConfiguration configuration)
 		{
 			m_configuration = configuration;
+		}
+
+		/// <summary>
+		/// The directory of the application's own instance certificate
+		/// </summary>
+		public string OwnStorePath
+		{
+			get { return m_configuration.ApplicationCertificate.StorePath; }
+			set { m_configuration.ApplicationCertificate.StorePath = value; }
 		}
 
 		/// <summary>

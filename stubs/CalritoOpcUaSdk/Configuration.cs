@@ -8,7 +8,7 @@ using System.Security.Cryptography.X509Certificates;
 namespace Calrito.Opc.Ua.Sdk.Configuration
 {
 	/// <summary>
-	/// Security settings of an application: trusted and rejected certificate stores and the validator.
+	/// Security settings of an application: own, trusted and rejected certificate stores and the validator.
 	/// </summary>
 	public partial class ApplicationConfiguration
 	{
@@ -17,12 +17,18 @@ namespace Calrito.Opc.Ua.Sdk.Configuration
 			string pki = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Calrito", "pki");
 			TrustedPeerCertificates = new DirectoryCertificateStore(Path.Combine(pki, "trusted"));
 			RejectedCertificates = new DirectoryCertificateStore(Path.Combine(pki, "rejected"));
+			ApplicationCertificate = new DirectoryCertificateStore(Path.Combine(pki, "own"));
 			CertificateValidator = new CertificateValidator(TrustedPeerCertificates);
 		}
 
 		public DirectoryCertificateStore TrustedPeerCertificates { get; private set; }
 
 		public DirectoryCertificateStore RejectedCertificates { get; private set; }
+
+		/// <summary>
+		/// The application's own store, for its instance certificate.
+		/// </summary>
+		public DirectoryCertificateStore ApplicationCertificate { get; private set; }
 
 		public CertificateValidator CertificateValidator { get; private set; }
 

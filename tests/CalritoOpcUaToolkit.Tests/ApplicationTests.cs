@@ -151,6 +151,33 @@ namespace CalritoOpcUaToolkit.Tests
 		}
 
 		[Fact]
+		public void ValidationCreatesTheMissingInstanceCertificateOnce()
+		{
+			string own = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			var messages = new System.Collections.Generic.List<string>();
+			EventHandler<CreateApplicationInstanceCertificateEventArgs> handler = (s, e) => messages.Add(e.Message);
+			Application.Configuration.Security.OwnStorePath = own;
+			Application.Configuration.ApplicationInstanceCertificateCreated += handler;
+			try
+			{
+				Application.Configuration.Validate();
+				var certificate = new X509Certificate2(Directory.GetFiles(own).Single(), "");
+				Assert.True(certificate.HasPrivateKey);
+				Assert.Equal(certificate.Subject, certificate.Issuer);
+				Assert.Contains(own, Assert.Single(messages));
+
+				Application.Configuration.Validate();
+				Assert.Single(messages);
+				Assert.Single(Directory.GetFiles(own));
+			}
+			finally
+			{
+				Application.Configuration.ApplicationInstanceCertificateCreated -= handler;
+				if (Directory.Exists(own)) Directory.Delete(own, true);
+			}
+		}
+
+		[Fact]
 		public void ActivateLicenseIsRefused()
 		{
 			Assert.False(Application.ActivateLicense(LicenseFeature.Client, "ABCD-EFGH-IJKL"));

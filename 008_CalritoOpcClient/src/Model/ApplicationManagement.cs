@@ -34,14 +34,17 @@ namespace Calrito.Opc.Client.Model
         }
 
         /// <summary>
-        /// Sets up the toolkit configuration for this client: the trusted and rejected server
-        /// certificates are kept under the application's own folder.
+        /// Sets up the toolkit configuration for this client: its own certificate and the trusted
+        /// and rejected server certificates are kept under the application's own folder, and the
+        /// configuration is validated (which creates the own certificate on the first start).
         /// </summary>
         public static void InitializeSimpleApi()
         {
             var security = Application.Configuration.Security;
             security.TrustedStorePath = Path.Combine(ApplicationDataPath, "pki", "trusted");
             security.RejectedStorePath = Path.Combine(ApplicationDataPath, "pki", "rejected");
+            security.OwnStorePath = Path.Combine(ApplicationDataPath, "pki", "own");
+            Application.Configuration.Validate();
         }
     }
 }
