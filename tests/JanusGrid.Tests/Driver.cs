@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -41,6 +42,7 @@ namespace JanusGrid.Tests
 			Field<Control>("RTUipAddressControl").Text = host;
 			Field<TextBox>("txtRTUuserName").Text = User;
 			Field<TextBox>("txtRTUpassword").Text = password ?? Password;
+			Field<FileDialog>("openFileDialog1").InitialDirectory = Field<FileDialog>("saveFileDialog1").InitialDirectory = Path.GetTempPath();
 		}
 
 		public T Field<T>(string name) => (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form);
@@ -78,40 +80,49 @@ namespace JanusGrid.Tests
 			}
 		}
 
+		// Each answer runs after the tick, so that a box it raises is answered by a later tick; a form is not
+		// answered again while its answer runs.
+		readonly HashSet<Form> answering = new HashSet<Form>();
+
 		void Answer(object sender, EventArgs e)
 		{
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 			{
-				if (f == Form || !f.Visible) continue;
-				if (f.GetType().Name == "MessageBoxForm")
+				if (f == Form || !f.Visible || !answering.Add(f)) continue;
+				f.BeginInvoke(new Action(() => { try { Answer(f); } finally { answering.Remove(f); } }));
+			}
+		}
+
+		void Answer(Form f)
+		{
+			if (f.GetType().Name == "MessageBoxForm")
+			{
+				Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+				var buttons = ((Button[])f.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Where(b => b != null).ToArray();
+				(buttons.FirstOrDefault(b => b.Text.Replace("&", "") == (Yes ? "Yes" : "No")) ?? buttons[0]).PerformClick();
+			}
+			else if (f is EnterPass)
+			{
+				Fill(f, EnterPass);
+			}
+			else if (f is SetPass || f is ChangePass)
+			{
+				Fill(f, Typed.Count > 0 ? Typed.Dequeue() : null);
+			}
+			else if (f is About)
+			{
+				Messages.Add("About");
+				f.Close();
+			}
+			else
+			{
+				// A file dialog of Form1: type the name and press Open/Save.
+				foreach (var name in new[] { "openFileDialog1", "saveFileDialog1" })
 				{
-					Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-					var buttons = ((Button[])f.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Where(b => b != null).ToArray();
-					(buttons.FirstOrDefault(b => b.Text.Replace("&", "") == (Yes ? "Yes" : "No")) ?? buttons[0]).PerformClick();
-				}
-				else if (f is EnterPass)
-				{
-					Fill(f, EnterPass);
-				}
-				else if (f is SetPass || f is ChangePass)
-				{
-					Fill(f, Typed.Count > 0 ? Typed.Dequeue() : null);
-				}
-				else if (f is About)
-				{
-					Messages.Add("About");
-					f.Close();
-				}
-				else
-				{
-					// A file dialog of Form1: type the name and press Open/Save.
-					foreach (var name in new[] { "openFileDialog1", "saveFileDialog1" })
-					{
-						var dialog = Field<FileDialog>(name);
-						if (typeof(FileDialog).GetField("form", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog) != f) continue;
-						((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = FileName;
-						((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
-					}
+					var dialog = Field<FileDialog>(name);
+					if (typeof(FileDialog).GetField("form", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog) != f) continue;
+					((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = FileName;
+					((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
 				}
 			}
 		}

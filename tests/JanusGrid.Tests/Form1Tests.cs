@@ -20,16 +20,19 @@ namespace JanusGrid.Tests
 	{
 		static readonly string Admin = "True,Admin,adm1,Eng," + Driver.MachineKey;
 		const string Bob = "True,bob,pw1,Opt,0123456789abcdef0123456789abcdef";
-		readonly string m_Temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+		// Key files sit in the temp folder itself: Mono's file dialog reopens the last folder and hangs on a deleted one.
+		readonly string m_Prefix = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
 		public Form1Tests()
 		{
-			Directory.CreateDirectory(m_Temp);
 			Driver.Write(Driver.Lic, null);
 			Driver.Write(Driver.Log, null);
 		}
 
-		public void Dispose() => Directory.Delete(m_Temp, true);
+		public void Dispose()
+		{
+			foreach (var file in Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(m_Prefix) + "*")) File.Delete(file);
+		}
 
 		[Fact]
 		public void StartsWithTheThreeArgumentsOnlyAndSaysSoWithout()
@@ -63,7 +66,7 @@ namespace JanusGrid.Tests
 				ui.Run("copyKeybutton_Click");
 				Assert.Equal(key, Clipboard.GetText());
 
-				ui.FileName = Path.Combine(m_Temp, "Licence.lic");
+				ui.FileName = m_Prefix + "Licence.lic";
 				ui.Run("SaveKeytoolStripButton_Click");
 				Assert.Equal(key, File.ReadAllText(ui.FileName));
 
@@ -124,10 +127,10 @@ namespace JanusGrid.Tests
 				// A new record in the blank last row: name, password, then a key file through the "..." button.
 				Edit(view, view.Rows.Count - 1, 1, "bob");
 				Edit(view, 0, 2, "pw1");
-				File.WriteAllText(ui.FileName = Path.Combine(m_Temp, "short.lic"), "0123");
+				File.WriteAllText(ui.FileName = m_Prefix + "short.lic", "0123");
 				ui.Run("gridEX1_ColumnButtonClick", grid, keyButton);
 				Assert.Equal("Licence file is invalid.", ui.Messages.Last());
-				File.WriteAllText(ui.FileName = Path.Combine(m_Temp, "bob.lic"), "0123456789abcdef0123456789abcdef");
+				File.WriteAllText(ui.FileName = m_Prefix + "bob.lic", "0123456789abcdef0123456789abcdef");
 				ui.Run("gridEX1_ColumnButtonClick", grid, keyButton);
 				view.CurrentCell = view.Rows[view.Rows.Count - 1].Cells[1];
 
@@ -142,6 +145,84 @@ namespace JanusGrid.Tests
 				Assert.Empty(ui.Users.Rows);
 				ui.Run("RefreshStripButton_Click");
 				Assert.Equal("bob", ui.Users.Rows.Cast<System.Data.DataRow>().Single()["UserName"]);
+			}
+		}
+
+		[Fact]
+		public void ChangedAdminPasswordIsTransferred()
+		{
+			Driver.Write(Driver.Lic, Admin, Bob);
+			using (var ui = new Driver { EnterPass = "adm1" })
+			{
+				ui.Admin();
+				// A wrong current password is refused and the dialog is left with Cancel: nothing is sent.
+				ui.Typed.Enqueue(new[] { "nope", "adm2", "adm2" });
+				ui.Run("ChangetoolStripButton_Click");
+				Assert.Contains("Current password is wrong.", ui.Messages);
+				Assert.Equal(Admin, Driver.Read(Driver.Lic)[0]);
+
+				ui.Typed.Enqueue(new[] { "adm1", "adm2", "adm2" });
+				ui.Run("ChangetoolStripButton_Click");
+				Assert.Equal(new[] { Admin.Replace("adm1", "adm2"), Bob }, Driver.Read(Driver.Lic));
+			}
+		}
+
+		[Fact]
+		public void DisableDeletesTheSecurityFile()
+		{
+			Driver.Write(Driver.Lic, Admin, Bob);
+			using (var ui = new Driver { EnterPass = "adm1" })
+			{
+				ui.Admin();
+				ui.Run("DisabletoolStripButton_Click");
+				Assert.Null(Driver.Read(Driver.Lic));
+				Assert.Empty(ui.Users.Rows);
+
+				ui.Run("DisabletoolStripButton_Click");
+				Assert.Equal("RTU Security already disabled", ui.Messages.Last());
+			}
+		}
+
+		[Fact]
+		public void UserLogIsShownAndCleared()
+		{
+			Driver.Write(Driver.Lic, Admin);
+			Driver.Write(Driver.Log, "bob,op1,Login,2024-05-01 10:00:00,k1", "bob,op1,Logout,2024-05-01 11:30:00,k1");
+			using (var ui = new Driver { EnterPass = "adm1" })
+			{
+				ui.Admin();
+				ui.Run("userlogtoolStripButton_Click");
+				var log = (System.Data.DataTable)ui.Field<GridEX>("gridEX2").DataSource;
+				Assert.Equal(new object[] { "Login", "Logout" }, log.Rows.Cast<System.Data.DataRow>().Select(r => r["Action"]));
+				Assert.True(ui.Field<Janus.Windows.UI.Tab.UITabPage>("uiTabPage2").Selected);
+
+				ui.Run("clearLogtoolStripButton_Click");
+				Assert.Null(Driver.Read(Driver.Log));
+				Assert.Empty(((System.Data.DataTable)ui.Field<GridEX>("gridEX2").DataSource).Rows);
+
+				ui.Run("userlogtoolStripButton_Click");
+				Assert.Equal("There is no user log activity founded for this RTU.", ui.Messages.Last());
+			}
+		}
+
+		[Fact]
+		public void SshErrorsAboutAndExit()
+		{
+			using (var ui = new Driver(password: "wrong-password"))
+			{
+				ui.Admin();
+				Assert.Equal("Authentication failed. Please check the SFTP username and password are correct.", ui.Messages.Last());
+			}
+			// Nothing listens on this loopback address: the RTU cannot be reached.
+			using (var ui = new Driver(host: "127.0.0.2"))
+			{
+				ui.Admin();
+				Assert.Equal("Connection Timed out. Please check that the RTU is accessible.", ui.Messages.Last());
+
+				ui.Run("AbouttoolStripMenuItem_Click");
+				Assert.Equal("About", ui.Messages.Last());
+				ui.Run("ExittoolStripButton_Click");
+				Assert.True(ui.Form.IsDisposed);
 			}
 		}
 
