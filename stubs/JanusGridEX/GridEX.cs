@@ -1,4 +1,4 @@
-// Stand-in for the Janus GridEX grid: a WinForms DataGridView bound to a DataTable, with the columns, rows and events Form1 uses.
+// Stand-in for the Janus GridEX grid: a WinForms DataGridView that shows and edits a DataTable, with the columns, rows and events Form1 uses.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -448,7 +448,6 @@ namespace Janus.Windows.GridEX
             }
             column.Name = key;
             column.HeaderText = key;
-            column.DataPropertyName = DataMember;
             column.Width = width;
             column.SortMode = DataGridViewColumnSortMode.NotSortable;
             if (textAlignment == TextAlignment.Center)

@@ -172,11 +172,11 @@ namespace JanusGrid.Tests
 		static readonly miraTor.Security_Class Cipher = new miraTor.Security_Class();
 		static readonly string Key = (string)typeof(Form1).GetField("Key", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(new Form1());
 
-		// Names of the top-level windows on the test's X display.
-		public static List<string> WindowNames()
+		// Names of the top-level windows on an X display.
+		public static List<string> WindowNames(string displayName)
 		{
 			var names = new List<string>();
-			IntPtr display = XOpenDisplay(IntPtr.Zero);
+			IntPtr display = XOpenDisplay(displayName);
 			XQueryTree(display, XDefaultRootWindow(display), out _, out _, out IntPtr children, out int count);
 			for (int i = 0; i < count; i++)
 			{
@@ -191,7 +191,7 @@ namespace JanusGrid.Tests
 			return names;
 		}
 
-		[DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
+		[DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
 		[DllImport("libX11.so.6")] static extern IntPtr XDefaultRootWindow(IntPtr display);
 		[DllImport("libX11.so.6")] static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
 		[DllImport("libX11.so.6")] static extern int XGetWMName(IntPtr display, IntPtr window, out TextProperty name);

@@ -38,18 +38,33 @@ namespace JanusGrid.Tests
 		public void StartsWithTheThreeArgumentsOnlyAndSaysSoWithout()
 		{
 			string exe = new Uri(typeof(Form1).Assembly.CodeBase).LocalPath;   // not the test runner's shadow copy
-			using (var with = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" 127.0.0.1 {Driver.User} {Driver.Password}") { UseShellExecute = false }))
+			// The program gets an X display of its own, so that no other test's windows are seen.
+			using (var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true }))
 			{
-				Driver.Pump(() => Driver.WindowNames().Contains("RTU Security Manager"));
-				Thread.Sleep(2000);
-				Assert.DoesNotContain("Information", Driver.WindowNames());
-				Assert.False(with.HasExited);
-				with.Kill();
-			}
-			using (var without = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false }))
-			{
-				Driver.Pump(() => Driver.WindowNames().Contains("Information"));
-				without.Kill();
+				string display = ":" + x.StandardOutput.ReadLine();
+				Process Start(string args)
+				{
+					var start = new ProcessStartInfo("mono", $"\"{exe}\" {args}") { UseShellExecute = false };
+					start.EnvironmentVariables["DISPLAY"] = display;
+					return Process.Start(start);
+				}
+				using (var with = Start($"127.0.0.1 {Driver.User} {Driver.Password}"))
+				{
+					Driver.Pump(() => Driver.WindowNames(display).Contains("RTU Security Manager"));
+					Thread.Sleep(2000);
+					Assert.DoesNotContain("Information", Driver.WindowNames(display));
+					Assert.False(with.HasExited);
+					with.Kill();
+					with.WaitForExit();
+				}
+				using (var without = Start(""))
+				{
+					Driver.Pump(() => Driver.WindowNames(display).Contains("Information"));
+					without.Kill();
+					without.WaitForExit();
+				}
+				x.Kill();
+				x.WaitForExit();
 			}
 		}
 
