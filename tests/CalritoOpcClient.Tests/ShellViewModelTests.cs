@@ -216,17 +216,13 @@ namespace CalritoOpcClient.Tests
 		}
 
 		[Fact]
-		public void EditAddMarksTheProjectModifiedAndDeleteRemovesTheSelectedSession()
+		public void EditAddAppendsASessionOnThisMachineAndMarksTheProjectModified()
 		{
 			ProjectCommands.AddSessionCommand.Execute(null);
 			var session = Assert.Single(h.Project.Sessions);
 			Assert.StartsWith("opc.tcp://localhost:", session.EndpointUrl);
+			Assert.Equal(new[] { session }, h.Project.SelectedItems);
 			Assert.True(h.Project.ProjectIsModified);
-
-			Assert.True(ProjectCommands.DeleteCommand.CanExecute(null));
-			ProjectCommands.DeleteCommand.Execute(null);
-			Assert.Empty(h.Project.Sessions);
-			Assert.False(ProjectCommands.DeleteCommand.CanExecute(null));
 		}
 
 		[Fact]

@@ -1,7 +1,5 @@
 namespace Calrito.Opc.Client.Model.Project
 {
-    using System.Linq;
-
     using Microsoft.Practices.Prism.Commands;
     using Unity;
 
@@ -18,18 +16,12 @@ namespace Calrito.Opc.Client.Model.Project
         static ProjectCommands()
         {
             AddSessionCommand = new DelegateCommand<object>(ExecuteAddSessionCommand, argument => _projectStructure != null);
-            DeleteCommand = new DelegateCommand<object>(ExecuteDeleteCommand, CanExecuteDeleteCommand);
         }
 
         /// <summary>
         /// Adds a session to the project, pointed at the discovery endpoint of this machine, and selects it.
         /// </summary>
         public static DelegateCommand<object> AddSessionCommand { get; private set; }
-
-        /// <summary>
-        /// Removes the selected sessions from the project.
-        /// </summary>
-        public static DelegateCommand<object> DeleteCommand { get; private set; }
 
         public static void InitializeGlobalComands(IUnityContainer container)
         {
@@ -40,7 +32,6 @@ namespace Calrito.Opc.Client.Model.Project
         public static void RaiseCanExecuteChanged()
         {
             AddSessionCommand.RaiseCanExecuteChanged();
-            DeleteCommand.RaiseCanExecuteChanged();
         }
 
         static void ExecuteAddSessionCommand(object argument)
@@ -52,22 +43,6 @@ namespace Calrito.Opc.Client.Model.Project
                 };
             _projectStructure.Sessions.Add(session);
             _projectStructure.Select(argument, session);
-            RaiseCanExecuteChanged();
-        }
-
-        static void ExecuteDeleteCommand(object argument)
-        {
-            foreach (var session in _projectStructure.SelectedItems.OfType<SessionDisplayItem>().ToList())
-            {
-                _projectStructure.Sessions.Remove(session);
-            }
-            _projectStructure.Select(argument, new System.Collections.Generic.List<BaseDisplayItem>());
-            RaiseCanExecuteChanged();
-        }
-
-        static bool CanExecuteDeleteCommand(object argument)
-        {
-            return _projectStructure != null && _projectStructure.SelectedItems.OfType<SessionDisplayItem>().Any(_projectStructure.Sessions.Contains);
         }
     }
 }
