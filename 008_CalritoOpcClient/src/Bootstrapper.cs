@@ -32,19 +32,7 @@ namespace Calrito.Opc.Client
             Container.RegisterType<ICertificateApprovalViewModel, CertificateApprovalViewModel>();
             Container.RegisterType<IView<ICertificateApprovalViewModel>, CertificateApprovalView>();
 
-            // The project, the panes and the services exist once; the shell's toggles and the
-            // panes rely on Resolve returning the same instance.
-            Container.RegisterType<ProjectStructure>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<HelpProvider>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IDialogService, DialogService>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IBusySpinnerControlService, BusySpinnerControlService>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IProjectViewModel, ProjectViewModel>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IConfigurationBrowseViewModel, ConfigurationBrowseViewModel>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IDataAccessDocumentViewModel, DataAccessDocumentViewModel>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IMessageLogViewModel, MessageLogViewModel>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
-            Container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());
+            SingleInstances.Register(Container);
 
             // The dialogs are built anew each time they are shown.
             Container.RegisterType<ICertificatesManagementViewModel, CertificatesManagementViewModel>();
@@ -71,6 +59,28 @@ namespace Calrito.Opc.Client
         {
             base.InitializeModules();
             _shell.ShellViewModel.Initialize();
+        }
+
+        /// <summary>
+        /// The project, the panes and the services exist once; the shell's toggles and the
+        /// panes rely on Resolve returning the same instance.
+        /// </summary>
+        public static class SingleInstances
+        {
+            public static void Register(IUnityContainer container)
+            {
+                container.RegisterType<ProjectStructure>(new ContainerControlledLifetimeManager());
+                container.RegisterType<HelpProvider>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IDialogService, DialogService>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IBusySpinnerControlService, BusySpinnerControlService>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IProjectViewModel, ProjectViewModel>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IConfigurationBrowseViewModel, ConfigurationBrowseViewModel>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IDataAccessDocumentViewModel, DataAccessDocumentViewModel>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IMessageLogViewModel, MessageLogViewModel>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
+                container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());
+            }
         }
 
         /// <summary>

@@ -10,13 +10,10 @@ using System.Threading;
 using Calrito.Opc.Client;
 using Calrito.Opc.Client.Interfaces.Services;
 using Calrito.Opc.Client.Interfaces.Services.DialogService;
-using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model.Implementations;
 using Calrito.Opc.Client.Model.Project;
-using Calrito.Opc.Client.ViewModels;
 using Microsoft.Practices.Prism.Commands;
 using Unity;
-using Unity.Lifetime;
 
 namespace CalritoOpcClient.Tests
 {
@@ -42,16 +39,9 @@ namespace CalritoOpcClient.Tests
 
 		public ShellHarness()
 		{
-			Container.RegisterType<ProjectStructure>(new ContainerControlledLifetimeManager());
+			// The program's own registrations; only the dialog service is replaced.
+			Bootstrapper.SingleInstances.Register(Container);
 			Container.RegisterInstance<IDialogService>(Dialogs);
-			Container.RegisterType<IBusySpinnerControlService, BusySpinnerControlService>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IProjectViewModel, ProjectViewModel>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IConfigurationBrowseViewModel, ConfigurationBrowseViewModel>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IDataAccessDocumentViewModel, DataAccessDocumentViewModel>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IPropertiesViewModel, PropertiesViewModel>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IMessageLogViewModel, MessageLogViewModel>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IValuesLogViewModel, ValuesLogViewModel>(new ContainerControlledLifetimeManager());
-			Container.RegisterType<IEventsLogViewModel, EventsLogViewModel>(new ContainerControlledLifetimeManager());
 
 			Field("_container").SetValue(Shell, Container);
 			Field("NewProject").SetValue(Shell, "<Project name>");
