@@ -9,12 +9,10 @@ namespace Microsoft.Practices.Prism.UnityExtensions
     {
         protected IUnityContainer Container { get; private set; }
 
-        protected IModuleCatalog ModuleCatalog { get; private set; }
-
         public void Run()
         {
             Container = new UnityContainer();
-            ModuleCatalog = CreateModuleCatalog();
+            CreateModuleCatalog();
             CreateShell();
             InitializeModules();
         }
@@ -26,12 +24,11 @@ namespace Microsoft.Practices.Prism.UnityExtensions
             return new ConfigurationModuleCatalog();
         }
 
+        /// <summary>
+        /// The catalog holds no modules: the program's own InitializeModules does the work.
+        /// </summary>
         protected virtual void InitializeModules()
         {
-            foreach (var moduleType in ModuleCatalog.ModuleTypes)
-            {
-                ((IModule)Container.Resolve(moduleType)).Initialize();
-            }
         }
     }
 }
