@@ -52,24 +52,44 @@ namespace Calrito.Opc.Client.UIModel.ActiPro
             dockSite.SetValue(ToolItemsSourceProperty, value);
         }
 
+        /// <summary>
+        /// The shell sets each collection once and then only adds and removes view models, so
+        /// windows are added at the end and removed by their view model.
+        /// </summary>
         static void OnItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var dockSite = (DockSite)d;
             var windows = e.Property == DocumentItemsSourceProperty ? dockSite.Documents : dockSite.ToolWindows;
+            var items = (IList)e.NewValue;
 
-            var oldItems = e.OldValue as INotifyCollectionChanged;
-            if (oldItems != null)
+            windows.Clear();
+            foreach (var item in items)
             {
-                oldItems.CollectionChanged -= Synchronizer.Get(dockSite, windows).OnCollectionChanged;
+                windows.Add(CreateWindow(item));
             }
 
-            var synchronizer = Synchronizer.Get(dockSite, windows);
-            synchronizer.Reset((IList)e.NewValue);
-            var newItems = e.NewValue as INotifyCollectionChanged;
-            if (newItems != null)
-            {
-                newItems.CollectionChanged += synchronizer.OnCollectionChanged;
-            }
+            ((INotifyCollectionChanged)items).CollectionChanged += (sender, args) =>
+                {
+                    if (args.OldItems != null)
+                    {
+                        foreach (var item in args.OldItems)
+                        {
+                            var window = windows.FirstOrDefault(t => t.Content == item);
+                            if (window != null)
+                            {
+                                windows.Remove(window);
+                            }
+                        }
+                    }
+
+                    if (args.NewItems != null)
+                    {
+                        foreach (var item in args.NewItems)
+                        {
+                            windows.Add(CreateWindow(item));
+                        }
+                    }
+                };
 
             dockSite.WindowClosed -= DockSite_WindowClosed;
             dockSite.WindowClosed += DockSite_WindowClosed;
@@ -89,105 +109,15 @@ namespace Calrito.Opc.Client.UIModel.ActiPro
                 if (items != null && items.Contains(viewModel))
                 {
                     items.Remove(viewModel);
-                    var baseViewModel = viewModel as BaseViewModel;
-                    if (baseViewModel != null)
-                    {
-                        baseViewModel.RequestCloseViews();
-                    }
+                    ((BaseViewModel)viewModel).RequestCloseViews();
                 }
             }
         }
 
         static DockingWindow CreateWindow(object viewModel)
         {
-            var baseViewModel = viewModel as BaseViewModel;
-            return new DockingWindow
-                {
-                    Name = baseViewModel != null ? baseViewModel.Name : string.Empty,
-                    Title = baseViewModel != null ? baseViewModel.Title : viewModel.ToString(),
-                    Content = viewModel
-                };
-        }
-
-        /// <summary>
-        /// Mirrors one view model collection into one window collection of a dock site.
-        /// </summary>
-        class Synchronizer
-        {
-            private static readonly DependencyProperty DocumentsSynchronizerProperty = DependencyProperty.RegisterAttached(
-                "DocumentsSynchronizer", typeof(Synchronizer), typeof(DockSiteViewModelBehavior));
-
-            private static readonly DependencyProperty ToolsSynchronizerProperty = DependencyProperty.RegisterAttached(
-                "ToolsSynchronizer", typeof(Synchronizer), typeof(DockSiteViewModelBehavior));
-
-            private readonly System.Collections.ObjectModel.ObservableCollection<DockingWindow> _windows;
-
-            Synchronizer(System.Collections.ObjectModel.ObservableCollection<DockingWindow> windows)
-            {
-                _windows = windows;
-            }
-
-            internal static Synchronizer Get(DockSite dockSite, System.Collections.ObjectModel.ObservableCollection<DockingWindow> windows)
-            {
-                var property = windows == dockSite.Documents ? DocumentsSynchronizerProperty : ToolsSynchronizerProperty;
-                var synchronizer = (Synchronizer)dockSite.GetValue(property);
-                if (synchronizer == null)
-                {
-                    synchronizer = new Synchronizer(windows);
-                    dockSite.SetValue(property, synchronizer);
-                }
-                return synchronizer;
-            }
-
-            internal void Reset(IList items)
-            {
-                _windows.Clear();
-                if (items != null)
-                {
-                    foreach (var item in items)
-                    {
-                        _windows.Add(CreateWindow(item));
-                    }
-                }
-            }
-
-            internal void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-            {
-                if (e.Action == NotifyCollectionChangedAction.Reset)
-                {
-                    Reset((IList)sender);
-                    return;
-                }
-
-                if (e.OldItems != null)
-                {
-                    foreach (var item in e.OldItems)
-                    {
-                        var window = _windows.FirstOrDefault(t => t.Content == item);
-                        if (window != null)
-                        {
-                            _windows.Remove(window);
-                        }
-                    }
-                }
-
-                if (e.NewItems != null)
-                {
-                    var index = e.NewStartingIndex;
-                    foreach (var item in e.NewItems)
-                    {
-                        var window = CreateWindow(item);
-                        if (index >= 0 && index <= _windows.Count)
-                        {
-                            _windows.Insert(index++, window);
-                        }
-                        else
-                        {
-                            _windows.Add(window);
-                        }
-                    }
-                }
-            }
+            var baseViewModel = (BaseViewModel)viewModel;
+            return new DockingWindow { Name = baseViewModel.Name, Title = baseViewModel.Title, Content = viewModel };
         }
     }
 }
