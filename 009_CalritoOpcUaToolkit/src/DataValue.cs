@@ -1,16 +1,10 @@
-using System;
-
 namespace Calrito.Opc.Ua.Toolkit
 {
 	/// <summary>
-	/// A value with its status code and timestamps
+	/// A value with its status code
 	/// </summary>
 	public class DataValue
 	{
-		public DataValue() : this((object)null)
-		{
-		}
-
 		public DataValue(object value)
 		{
 			Wrapped = new Calrito.Opc.Ua.Sdk.DataValue(value);
@@ -34,18 +28,6 @@ namespace Calrito.Opc.Ua.Toolkit
 		{
 			get { return new StatusCode(Wrapped.StatusCode ?? new Calrito.Opc.Ua.Sdk.StatusCode()); }
 			set { Wrapped.StatusCode = value == null ? new Calrito.Opc.Ua.Sdk.StatusCode() : value.Wrapped; }
-		}
-
-		public DateTime SourceTimestamp
-		{
-			get { return Wrapped.SourceTimestamp; }
-			set { Wrapped.SourceTimestamp = value; }
-		}
-
-		public DateTime ServerTimestamp
-		{
-			get { return Wrapped.ServerTimestamp; }
-			set { Wrapped.ServerTimestamp = value; }
 		}
 
 		internal Calrito.Opc.Ua.Sdk.DataValue Wrapped { get; private set; }

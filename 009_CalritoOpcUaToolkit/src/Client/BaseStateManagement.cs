@@ -158,5 +158,25 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, GetType().Name + ".RaiseOnStateChanged", exception.Message, exception);
             }
         }
+
+        /// <summary>
+        /// Calls the handlers of an event; an exception of a handler is logged, not thrown.
+        /// </summary>
+        internal void Raise<T>(EventHandler<T> handler, object sender, T e, string method)
+        {
+            if (handler == null)
+            {
+                return;
+            }
+
+            try
+            {
+                handler(sender, e);
+            }
+            catch (Exception exception)
+            {
+                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, GetType().Name + "." + method, exception.Message, exception);
+            }
+        }
     }
 }

@@ -404,50 +404,14 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             Parent = null;
         }
 
-        internal void OnDataChangesReceived(DataChangesNotificationEventArgs e)
+        protected internal void RaiseDataChangesReceived(DataChangesNotificationEventArgs e)
         {
-            RaiseDataChangesReceived(e);
+            Raise(DataChangesReceived, this, e, "RaiseDataChangesReceived");
         }
 
-        internal void OnEventsReceived(EventsNotificationEventArgs e)
+        protected internal void RaiseEventsReceived(EventsNotificationEventArgs e)
         {
-            RaiseEventsReceived(e);
-        }
-
-        protected void RaiseDataChangesReceived(DataChangesNotificationEventArgs e)
-        {
-            EventHandler<DataChangesNotificationEventArgs> handler = DataChangesReceived;
-            if (handler == null)
-            {
-                return;
-            }
-
-            try
-            {
-                handler(this, e);
-            }
-            catch (Exception exception)
-            {
-                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "MonitoredItem.RaiseDataChangesReceived", exception.Message, exception);
-            }
-        }
-
-        protected void RaiseEventsReceived(EventsNotificationEventArgs e)
-        {
-            EventHandler<EventsNotificationEventArgs> handler = EventsReceived;
-            if (handler == null)
-            {
-                return;
-            }
-
-            try
-            {
-                handler(this, e);
-            }
-            catch (Exception exception)
-            {
-                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "MonitoredItem.RaiseEventsReceived", exception.Message, exception);
-            }
+            Raise(EventsReceived, this, e, "RaiseEventsReceived");
         }
 
         #endregion

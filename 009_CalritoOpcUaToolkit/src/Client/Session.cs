@@ -792,38 +792,12 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
         protected void RaiseCallCompleted(object sender, MethodExecutionArgs e)
         {
-            EventHandler<MethodExecutionArgs> handler = CallCompleted;
-            if (handler == null)
-            {
-                return;
-            }
-
-            try
-            {
-                handler(sender, e);
-            }
-            catch (Exception exception)
-            {
-                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "Session.RaiseCallCompleted", exception.Message, exception);
-            }
+            Raise(CallCompleted, sender, e, "RaiseCallCompleted");
         }
 
         protected void RaisePublishError(PublishErrorEventArgs e)
         {
-            EventHandler<PublishErrorEventArgs> handler = PublishError;
-            if (handler == null)
-            {
-                return;
-            }
-
-            try
-            {
-                handler(this, e);
-            }
-            catch (Exception exception)
-            {
-                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "Session.RaisePublishError", exception.Message, exception);
-            }
+            Raise(PublishError, this, e, "RaisePublishError");
         }
 
         protected virtual void Dispose(bool disposing)

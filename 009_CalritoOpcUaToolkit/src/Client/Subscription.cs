@@ -322,40 +322,14 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             }
         }
 
-        protected void RaiseDataChangesReceived(DataChangesNotificationEventArgs e)
+        protected internal void RaiseDataChangesReceived(DataChangesNotificationEventArgs e)
         {
-            EventHandler<DataChangesNotificationEventArgs> handler = DataChangesReceived;
-            if (handler == null)
-            {
-                return;
-            }
-
-            try
-            {
-                handler(this, e);
-            }
-            catch (Exception exception)
-            {
-                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "Subscription.RaiseDataChangesReceived", exception.Message, exception);
-            }
+            Raise(DataChangesReceived, this, e, "RaiseDataChangesReceived");
         }
 
-        protected void RaiseEventsReceived(EventsNotificationEventArgs e)
+        protected internal void RaiseEventsReceived(EventsNotificationEventArgs e)
         {
-            EventHandler<EventsNotificationEventArgs> handler = EventsReceived;
-            if (handler == null)
-            {
-                return;
-            }
-
-            try
-            {
-                handler(this, e);
-            }
-            catch (Exception exception)
-            {
-                Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "Subscription.RaiseEventsReceived", exception.Message, exception);
-            }
+            Raise(EventsReceived, this, e, "RaiseEventsReceived");
         }
 
         #endregion
@@ -421,7 +395,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     List<DataChangeNotification> own = dataChanges.FindAll(n => n.MonitoredItem == item);
                     if (own.Count > 0)
                     {
-                        item.OnDataChangesReceived(new DataChangesNotificationEventArgs(own));
+                        item.RaiseDataChangesReceived(new DataChangesNotificationEventArgs(own));
                     }
                 }
             }
@@ -434,7 +408,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     List<EventNotification> own = events.FindAll(n => n.MonitoredItem == item);
                     if (own.Count > 0)
                     {
-                        item.OnEventsReceived(new EventsNotificationEventArgs(own));
+                        item.RaiseEventsReceived(new EventsNotificationEventArgs(own));
                     }
                 }
             }
