@@ -43,7 +43,7 @@ namespace CalritoOpcClient.Tests
 		}
 
 		[Fact]
-		public void LoadProjectKeepsTheSessionsCollectionAndNewEmptyProjectResetsTitle()
+		public void LoadProjectKeepsTheSessionsCollection()
 		{
 			var project = new ProjectStructure();
 			var sessions = project.Sessions;
@@ -51,11 +51,6 @@ namespace CalritoOpcClient.Tests
 			Assert.Same(sessions, project.Sessions);
 			Assert.Single(project.Sessions);
 			Assert.Equal("a", project.ProjectTitle);
-			Assert.False(project.ProjectIsModified);
-
-			project.NewEmptyProject();
-			Assert.Empty(project.Sessions);
-			Assert.Equal("<Project name>", project.ProjectTitle);
 			Assert.False(project.ProjectIsModified);
 		}
 

@@ -162,6 +162,7 @@ namespace CalritoOpcClient.Tests
 
 			Assert.Empty(h.Project.Sessions);
 			Assert.Equal("<Project name>", h.Project.ProjectTitle);
+			Assert.False(h.Project.ProjectIsModified);
 			Assert.Equal(0, h.Dialogs.SaveAsked);
 			Assert.Single(ProjectLoader.Load(Path.Combine(m_Dir, "old.iod")));
 		}
