@@ -25,10 +25,6 @@ namespace JanusGrid_Test01
             {
                 MessageBox.Show(this, "New password could not be empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
             }
-            else if (txtPassword.Text != txtConfirm.Text)
-            {
-                MessageBox.Show(this, "New password and confirm password do not match.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
-            }
             else
             {
                 Admin_new_Pass = txtPassword.Text;

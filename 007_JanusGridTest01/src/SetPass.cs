@@ -18,10 +18,6 @@ namespace JanusGrid_Test01
             {
                 MessageBox.Show(this, "Password could not be empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
             }
-            else if (txtPassword.Text != txtConfirm.Text)
-            {
-                MessageBox.Show(this, "Password and confirm password do not match.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
-            }
             else
             {
                 Admin_Pass = txtPassword.Text;

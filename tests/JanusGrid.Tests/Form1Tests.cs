@@ -99,7 +99,7 @@ namespace JanusGrid.Tests
 				Assert.Contains("Are you sure that you want to define RTU security settings?", ui.Messages);
 				Assert.True(ui.Field<GroupBox>("grpUserList").Visible);
 
-				ui.Typed.Enqueue(new[] { "adm1", "adm1" });
+				ui.Typed.Enqueue(new[] { "adm1" });
 				ui.Run("EnabletoolStripButton_Click");
 				Assert.Equal(new[] { Admin }, Driver.Read(Driver.Lic));
 			}
@@ -171,12 +171,12 @@ namespace JanusGrid.Tests
 			{
 				ui.Admin();
 				// A wrong current password is refused and the dialog is left with Cancel: nothing is sent.
-				ui.Typed.Enqueue(new[] { "nope", "adm2", "adm2" });
+				ui.Typed.Enqueue(new[] { "nope", "adm2" });
 				ui.Run("ChangetoolStripButton_Click");
 				Assert.Contains("Current password is wrong.", ui.Messages);
 				Assert.Equal(Admin, Driver.Read(Driver.Lic)[0]);
 
-				ui.Typed.Enqueue(new[] { "adm1", "adm2", "adm2" });
+				ui.Typed.Enqueue(new[] { "adm1", "adm2" });
 				ui.Run("ChangetoolStripButton_Click");
 				Assert.Equal(new[] { Admin.Replace("adm1", "adm2"), Bob }, Driver.Read(Driver.Lic));
 			}
