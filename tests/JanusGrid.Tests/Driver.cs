@@ -23,7 +23,6 @@ namespace JanusGrid.Tests
 
 		public readonly Form1 Form = new Form1();
 		public readonly List<string> Messages = new List<string>();
-		public bool Yes = true;
 		public string EnterPass, FileName;
 		public Queue<string[]> Typed = new Queue<string[]>();   // boxes of SetPass / ChangePass, one entry per showing
 		readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
@@ -99,7 +98,7 @@ namespace JanusGrid.Tests
 			{
 				Messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
 				var buttons = ((Button[])f.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Where(b => b != null).ToArray();
-				(buttons.FirstOrDefault(b => b.Text.Replace("&", "") == (Yes ? "Yes" : "No")) ?? buttons[0]).PerformClick();
+				(buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons[0]).PerformClick();
 			}
 			else if (f is EnterPass)
 			{
