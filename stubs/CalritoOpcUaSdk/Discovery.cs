@@ -37,10 +37,6 @@ namespace Calrito.Opc.Ua.Sdk
 		public string EndpointUrl { get; set; }
 
 		public ApplicationDescription Server { get; set; }
-
-		public MessageSecurityMode SecurityMode { get; set; }
-
-		public string SecurityPolicyUri { get; set; }
 	}
 
 	public partial class EndpointDescriptionCollection : List<EndpointDescription>

@@ -28,11 +28,6 @@ namespace Calrito.Opc.Ua.Sdk
 			m_uris = uris != null ? new List<string>(uris) : new List<string>();
 		}
 
-		public int GetIndex(string uri)
-		{
-			return m_uris.IndexOf(uri);
-		}
-
 		public string GetString(uint index)
 		{
 			return index < m_uris.Count ? m_uris[(int)index] : null;
@@ -335,8 +330,6 @@ namespace Calrito.Opc.Ua.Sdk
 		public uint ServerIndex { get { return m_serverIndex; } }
 
 		public bool IsAbsolute { get { return m_namespaceUri != null || m_serverIndex > 0; } }
-
-		public bool IsNull { get { return m_namespaceUri == null && m_serverIndex == 0 && m_nodeId.IsNullNodeId; } }
 
 		/// <summary>
 		/// Formats as "[svr=n;][nsu=uri;|ns=n;]i=|s=|g=|b=value".

@@ -56,12 +56,8 @@ namespace Calrito.Opc.Ua.Sdk
 		public const uint Good = 0x00000000;
 		public const uint Uncertain = 0x40000000;
 		public const uint Bad = 0x80000000;
-		public const uint GoodNoData = 0x00A50000;
-		public const uint UncertainNoCommunicationLastUsableValue = 0x408F0000;
 		public const uint BadInternalError = 0x80020000;
 		public const uint BadCommunicationError = 0x80050000;
-		public const uint BadTimeout = 0x800A0000;
-		public const uint BadServerNotConnected = 0x800D0000;
 		public const uint BadCertificateTimeInvalid = 0x80140000;
 		public const uint BadCertificateUntrusted = 0x801A0000;
 		public const uint BadNodeIdInvalid = 0x80330000;
@@ -76,7 +72,6 @@ namespace Calrito.Opc.Ua.Sdk
 		public const uint BadTypeMismatch = 0x80740000;
 		public const uint BadMethodInvalid = 0x80750000;
 		public const uint BadArgumentsMissing = 0x80760000;
-		public const uint BadNotConnected = 0x808A0000;
 		public const uint BadInvalidState = 0x80AF0000;
 
 		private static Dictionary<uint, string> s_names;
@@ -189,11 +184,6 @@ namespace Calrito.Opc.Ua
 		}
 
 		public uint Code { get { return m_code; } }
-
-		public static implicit operator uint(StatusCode code)
-		{
-			return code.m_code;
-		}
 
 		public static implicit operator StatusCode(uint code)
 		{

@@ -23,11 +23,6 @@ namespace Calrito.Opc.Ua.Sdk
 			return new Uuid(guid);
 		}
 
-		public static implicit operator Guid(Uuid uuid)
-		{
-			return uuid.Guid;
-		}
-
 		public override string ToString()
 		{
 			return Guid.ToString();
@@ -119,59 +114,23 @@ namespace Calrito.Opc.Ua.Sdk
 	}
 
 	/// <summary>
-	/// Maps data type ids to the system types of structures and enumerations.
+	/// Maps data type ids to the system types of structures and enumerations. The stand-in
+	/// servers define no data types of their own, so the factory is always the empty one.
 	/// </summary>
 	public partial class EncodeableFactory
 	{
-		private readonly Dictionary<ExpandedNodeId, Type> m_types = new Dictionary<ExpandedNodeId, Type>();
-
-		public void AddEncodeableType(ExpandedNodeId typeId, Type systemType)
-		{
-			lock (m_types)
-			{
-				m_types[typeId] = systemType;
-			}
-		}
-
-		private Type Find(ExpandedNodeId typeId)
-		{
-			Type type;
-			lock (m_types)
-			{
-				return typeId != null && m_types.TryGetValue(typeId, out type) ? type : null;
-			}
-		}
-
-		/// <summary>
-		/// The system type of a structure (null for enumerations and unknown ids).
-		/// </summary>
 		public Type GetSystemType(ExpandedNodeId typeId)
 		{
-			Type type = Find(typeId);
-			return type != null && !type.IsEnum ? type : null;
+			return null;
 		}
 
-		/// <summary>
-		/// The system type of an enumeration (null for structures and unknown ids).
-		/// </summary>
 		public Type GetEnumeratedType(ExpandedNodeId typeId)
 		{
-			Type type = Find(typeId);
-			return type != null && type.IsEnum ? type : null;
+			return null;
 		}
 
 		internal Type GetEnumeratedType(XmlQualifiedName typeName)
 		{
-			lock (m_types)
-			{
-				foreach (Type type in m_types.Values)
-				{
-					if (type.IsEnum && type.Name == typeName.Name)
-					{
-						return type;
-					}
-				}
-			}
 			return null;
 		}
 	}

@@ -72,7 +72,8 @@ namespace Calrito.Opc.Ua.Sdk
 	}
 
 	/// <summary>
-	/// A node of the stand-in server with the attributes its node class has.
+	/// A node of the stand-in server with the attributes its node class has; Read serves the
+	/// base attributes and those of variables.
 	/// </summary>
 	internal class ServerNode
 	{
@@ -80,7 +81,6 @@ namespace Calrito.Opc.Ua.Sdk
 		public NodeClass NodeClass;
 		public QualifiedName BrowseName;
 		public LocalizedText DisplayName;
-		public LocalizedText Description;
 		public DataValue Value;
 		public NodeId DataType;
 		public int ValueRank = -1;
@@ -104,7 +104,6 @@ namespace Calrito.Opc.Ua.Sdk
 				case Calrito.Opc.Ua.Enums.AttributeId.NodeClass: value = (int)NodeClass; break;
 				case Calrito.Opc.Ua.Enums.AttributeId.BrowseName: value = BrowseName; break;
 				case Calrito.Opc.Ua.Enums.AttributeId.DisplayName: value = DisplayName; break;
-				case Calrito.Opc.Ua.Enums.AttributeId.Description: value = Description ?? new LocalizedText(String.Empty); break;
 				case Calrito.Opc.Ua.Enums.AttributeId.Value:
 					if (NodeClass != NodeClass.Variable)
 					{
@@ -113,49 +112,11 @@ namespace Calrito.Opc.Ua.Sdk
 					return ApplyIndexRange(Value, indexRange);
 				case Calrito.Opc.Ua.Enums.AttributeId.DataType:
 				case Calrito.Opc.Ua.Enums.AttributeId.ValueRank:
-				case Calrito.Opc.Ua.Enums.AttributeId.AccessLevel:
-				case Calrito.Opc.Ua.Enums.AttributeId.UserAccessLevel:
 					if (NodeClass != NodeClass.Variable)
 					{
 						return Bad(StatusCodes.BadAttributeIdInvalid);
 					}
-					if (attributeId == (uint)Calrito.Opc.Ua.Enums.AttributeId.DataType)
-					{
-						value = DataType;
-					}
-					else if (attributeId == (uint)Calrito.Opc.Ua.Enums.AttributeId.ValueRank)
-					{
-						value = ValueRank;
-					}
-					else
-					{
-						value = (byte)(Writable ? 3 : 1);
-					}
-					break;
-				case Calrito.Opc.Ua.Enums.AttributeId.EventNotifier:
-					if (NodeClass != NodeClass.Object)
-					{
-						return Bad(StatusCodes.BadAttributeIdInvalid);
-					}
-					value = EventNotifier;
-					break;
-				case Calrito.Opc.Ua.Enums.AttributeId.Executable:
-				case Calrito.Opc.Ua.Enums.AttributeId.UserExecutable:
-					if (NodeClass != NodeClass.Method)
-					{
-						return Bad(StatusCodes.BadAttributeIdInvalid);
-					}
-					value = true;
-					break;
-				case Calrito.Opc.Ua.Enums.AttributeId.IsAbstract:
-				case Calrito.Opc.Ua.Enums.AttributeId.Symmetric:
-				case Calrito.Opc.Ua.Enums.AttributeId.InverseName:
-					if (NodeClass != NodeClass.ReferenceType)
-					{
-						return Bad(StatusCodes.BadAttributeIdInvalid);
-					}
-					value = attributeId == (uint)Calrito.Opc.Ua.Enums.AttributeId.IsAbstract ? (object)IsAbstract
-						: attributeId == (uint)Calrito.Opc.Ua.Enums.AttributeId.Symmetric ? (object)Symmetric : InverseName;
+					value = attributeId == (uint)Calrito.Opc.Ua.Enums.AttributeId.DataType ? (object)DataType : ValueRank;
 					break;
 				default:
 					return Bad(StatusCodes.BadAttributeIdInvalid);

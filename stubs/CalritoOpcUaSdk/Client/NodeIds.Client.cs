@@ -48,11 +48,9 @@ namespace Calrito.Opc.Ua.Sdk
 	/// </summary>
 	public static partial class DataTypeIds
 	{
-		public static readonly NodeId Boolean = new NodeId(1u);
 		public static readonly NodeId Byte = new NodeId(3u);
 		public static readonly NodeId Int32 = new NodeId(6u);
 		public static readonly NodeId Double = new NodeId(11u);
-		public static readonly NodeId String = new NodeId(12u);
 		public static readonly NodeId Argument = new NodeId(296u);
 	}
 }

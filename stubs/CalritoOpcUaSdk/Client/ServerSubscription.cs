@@ -1,6 +1,5 @@
-// Stand-in for an OPC UA server's subscriptions and monitored items (no package registry serves that SDK): sampling queues, filters, publishing.
+// Stand-in for an OPC UA server's subscriptions and monitored items (no package registry serves that SDK): sampling queues, event filters, publishing.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 
@@ -61,7 +60,6 @@ namespace Calrito.Opc.Ua.Sdk
 		public uint LifetimeCount;
 		public uint KeepAliveCount;
 		public uint MaxNotificationsPerPublish;
-		public byte Priority;
 		public bool PublishingEnabled;
 		public readonly List<ServerMonitoredItem> Items = new List<ServerMonitoredItem>();
 
@@ -74,7 +72,6 @@ namespace Calrito.Opc.Ua.Sdk
 			KeepAliveCount = Math.Max(keepAliveCount, 1);
 			LifetimeCount = Math.Max(lifetimeCount, 3 * KeepAliveCount);
 			MaxNotificationsPerPublish = maxNotificationsPerPublish;
-			Priority = priority;
 
 			int period = (int)PublishingInterval;
 			if (m_timer == null)
@@ -156,8 +153,8 @@ namespace Calrito.Opc.Ua.Sdk
 	}
 
 	/// <summary>
-	/// A monitored item on a stand-in server: samples its node when it changes, keeps what
-	/// passes the filter in a queue of QueueSize entries.
+	/// A monitored item on a stand-in server: samples its node when it changes, keeps the
+	/// changes in a queue of QueueSize entries.
 	/// </summary>
 	internal class ServerMonitoredItem
 	{
@@ -334,62 +331,11 @@ namespace Calrito.Opc.Ua.Sdk
 		}
 
 		/// <summary>
-		/// Applies the data change filter: the trigger (status; status and value; status, value
-		/// and timestamp) and an absolute deadband on numbers.
+		/// A change of status or value (the stand-in applies no data change filter).
 		/// </summary>
-		private bool IsChange(DataValue previous, DataValue current)
+		private static bool IsChange(DataValue previous, DataValue current)
 		{
-			DataChangeFilter filter = Filter as DataChangeFilter;
-			DataChangeTrigger trigger = filter == null ? DataChangeTrigger.StatusValue : filter.Trigger;
-
-			if ((uint)previous.StatusCode != (uint)current.StatusCode)
-			{
-				return true;
-			}
-			if (trigger == DataChangeTrigger.Status)
-			{
-				return false;
-			}
-
-			bool valueChanged;
-			if (filter != null && filter.DeadbandType == 1 && IsNumber(previous.Value) && IsNumber(current.Value))
-			{
-				valueChanged = Math.Abs(Convert.ToDouble(current.Value) - Convert.ToDouble(previous.Value)) > filter.DeadbandValue;
-			}
-			else
-			{
-				valueChanged = !AreEqual(previous.Value, current.Value);
-			}
-
-			return valueChanged || (trigger == DataChangeTrigger.StatusValueTimestamp && previous.SourceTimestamp != current.SourceTimestamp);
-		}
-
-		private static bool IsNumber(object value)
-		{
-			return value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint ||
-				value is long || value is ulong || value is float || value is double || value is decimal;
-		}
-
-		private static bool AreEqual(object a, object b)
-		{
-			IList listA = a as IList;
-			IList listB = b as IList;
-			if (listA == null || listB == null)
-			{
-				return Object.Equals(a, b);
-			}
-			if (listA.Count != listB.Count)
-			{
-				return false;
-			}
-			for (int i = 0; i < listA.Count; i++)
-			{
-				if (!AreEqual(listA[i], listB[i]))
-				{
-					return false;
-				}
-			}
-			return true;
+			return (uint)previous.StatusCode != (uint)current.StatusCode || !Object.Equals(previous.Value, current.Value);
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace Calrito.Opc.Ua.Sdk.Client
 		}
 
 		/// <summary>
-		/// Opens a session on the server at url.
+		/// Opens a session on the server at url; the stand-in checks no identity.
 		/// </summary>
 		public static Session Create(string url, string sessionName, double sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
 		{
@@ -50,7 +50,7 @@ namespace Calrito.Opc.Ua.Sdk.Client
 			{
 				throw new ServiceResultException(StatusCodes.BadCommunicationError, "Could not connect to " + url);
 			}
-			return new Session(server, server.CreateSession(sessionName, sessionTimeout, identity ?? new UserIdentity(), preferredLocales));
+			return new Session(server, server.CreateSession(sessionTimeout));
 		}
 
 		public event EventHandler<PublishErrorEventArgs> PublishError;
@@ -58,11 +58,6 @@ namespace Calrito.Opc.Ua.Sdk.Client
 		public NodeId SessionId
 		{
 			get { return m_session.Id; }
-		}
-
-		public string SessionName
-		{
-			get { return m_session.Name; }
 		}
 
 		/// <summary>
@@ -210,7 +205,7 @@ namespace Calrito.Opc.Ua.Sdk.Client
 		}
 
 		/// <summary>
-		/// Activates the session again with another identity and locales.
+		/// Activates the session again with another identity and locales (the stand-in checks no identity).
 		/// </summary>
 		public void Update(UserIdentity identity, IList<string> preferredLocales)
 		{
@@ -218,8 +213,6 @@ namespace Calrito.Opc.Ua.Sdk.Client
 			{
 				throw new ServiceResultException(StatusCodes.BadSessionIdInvalid);
 			}
-			m_session.Identity = identity ?? new UserIdentity();
-			m_session.Locales = preferredLocales;
 		}
 
 		/// <summary>

@@ -162,15 +162,13 @@ namespace Calrito.Opc.Ua.Sdk
 
 		#region Services called by Sdk.Client
 
-		internal ServerSession CreateSession(string sessionName, double requestedTimeout, UserIdentity identity, IList<string> locales)
+		internal ServerSession CreateSession(double requestedTimeout)
 		{
 			lock (m_lock)
 			{
 				CheckRunning();
-				ServerSession session = new ServerSession(this, new NodeId(++m_lastId, 1), sessionName);
+				ServerSession session = new ServerSession(new NodeId(++m_lastId, 1));
 				session.Timeout = requestedTimeout <= 0 ? 60000 : Math.Min(Math.Max(requestedTimeout, 1000), 3600000);
-				session.Identity = identity;
-				session.Locales = locales;
 				m_sessions.Add(session);
 				return session;
 			}
@@ -712,19 +710,13 @@ namespace Calrito.Opc.Ua.Sdk
 	/// </summary>
 	internal class ServerSession
 	{
-		public ServerSession(StandInServer server, NodeId id, string name)
+		public ServerSession(NodeId id)
 		{
-			Server = server;
 			Id = id;
-			Name = name;
 		}
 
-		public readonly StandInServer Server;
 		public readonly NodeId Id;
-		public readonly string Name;
 		public double Timeout;
-		public UserIdentity Identity;
-		public IList<string> Locales;
 		public readonly List<ServerSubscription> Subscriptions = new List<ServerSubscription>();
 	}
 }

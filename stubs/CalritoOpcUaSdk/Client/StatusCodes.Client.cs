@@ -4,7 +4,6 @@ namespace Calrito.Opc.Ua.Sdk
 	public static partial class StatusCodes
 	{
 		public const uint BadServerHalted = 0x800E0000;
-		public const uint BadNotReadable = 0x803A0000;
 		public const uint BadInvalidArgument = 0x80AB0000;
 		public const uint BadTooManyArguments = 0x80E50000;
 	}

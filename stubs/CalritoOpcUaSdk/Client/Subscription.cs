@@ -141,11 +141,6 @@ namespace Calrito.Opc.Ua.Sdk.Client
 			m_item = item;
 		}
 
-		public uint ClientHandle
-		{
-			get { return m_item.ClientHandle; }
-		}
-
 		public uint ServerHandle
 		{
 			get { return m_item.Id; }
