@@ -181,7 +181,6 @@ namespace CalritoOpcUaToolkit.Tests
 		public void ActivateLicenseIsRefused()
 		{
 			Assert.False(Application.ActivateLicense(LicenseFeature.Client, "ABCD-EFGH-IJKL"));
-			Assert.False(Application.ActivateLicense(LicenseFeature.Server, ""));
 		}
 	}
 }

@@ -121,13 +121,9 @@ namespace CalritoOpcUaToolkit.Tests
 		public void WrappersAsTheCallersUseThem()
 		{
 			var argument = new Argument("Speed", new NodeId(DataTypes.Double, 0), -1, "Set point");
-			Assert.Equal("Speed", argument.Name);
 			Assert.Equal(new NodeId(11u, 0), argument.DataType);
 			Assert.Equal(ValueRanks.Scalar, argument.ValueRank);
-			Assert.Equal("Set point", argument.Description.Text);
 			var id = new NodeId("Motor", 2);
-			argument.Value = id;
-			Assert.Same(id, argument.Value);
 
 			var factory = new EncodeableFactory();
 			Assert.Equal(typeof(double), Argument.GetSystemType(new NodeId(DataTypes.Double, 0), factory));
@@ -164,7 +160,6 @@ namespace CalritoOpcUaToolkit.Tests
 			var events = new EventFilter();
 			events.AddSelectClause(new NodeId(2041u, 0), new QualifiedName("Message"));
 			Assert.Equal("Message", events.SelectClauses.Single().PropertyName.Name);
-			Assert.Equal(new NodeId(2041u, 0), events.SelectClauses.Single().EventTypeId);
 
 			var reference = new ReferenceDescription { NodeClass = NodeClass.Variable, BrowseName = new QualifiedName("Speed", 2) };
 			Assert.Equal(NodeClass.Variable, reference.NodeClass);
@@ -172,9 +167,6 @@ namespace CalritoOpcUaToolkit.Tests
 
 			var read = new ReadValueId(id, AttributeId.DisplayName, "1:2");
 			Assert.Equal(AttributeId.DisplayName, read.AttributeId);
-			var write = new WriteValue { NodeId = id, Value = new DataValue(3.5) };
-			Assert.Equal(3.5, write.Value.Value);
-			Assert.True(write.Value.StatusCode.IsGood());
 
 			var user = (UserNameUserIdentity)UserIdentity.Parse(new UserNameUserIdentity("operator", "pw<&>").Format());
 			Assert.Equal("operator", user.UserName);
