@@ -319,19 +319,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         {
             m_userIdentity = identity;
             m_locales = locales;
-
-            Calrito.Opc.Ua.Sdk.Client.Session core = CoreSession;
-            if (core != null)
-            {
-                try
-                {
-                    core.Update(identity == null ? null : identity.InternalUserIdentity, locales);
-                }
-                catch (Exception exception)
-                {
-                    throw Fail("Session.Update", exception);
-                }
-            }
+            SetModified();
         }
 
         /// <summary>
