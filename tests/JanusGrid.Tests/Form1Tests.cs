@@ -38,8 +38,11 @@ namespace JanusGrid.Tests
 		public void StartsWithTheThreeArgumentsOnlyAndSaysSoWithout()
 		{
 			string exe = new Uri(typeof(Form1).Assembly.CodeBase).LocalPath;   // not the test runner's shadow copy
-			// The program gets an X display of its own, so that no other test's windows are seen.
-			using (var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true }))
+			// The program gets an X display of its own, so that no other test's windows are seen. Without -noreset
+			// the server resets whenever its last client leaves (each window query here) and refuses the program then.
+			var x = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -noreset") { UseShellExecute = false, RedirectStandardOutput = true });
+			Process program = null;
+			try
 			{
 				string display = ":" + x.StandardOutput.ReadLine();
 				Process Start(string args)
@@ -48,23 +51,25 @@ namespace JanusGrid.Tests
 					start.EnvironmentVariables["DISPLAY"] = display;
 					return Process.Start(start);
 				}
-				using (var with = Start($"127.0.0.1 {Driver.User} {Driver.Password}"))
+				program = Start($"127.0.0.1 {Driver.User} {Driver.Password}");
+				Driver.Pump(() => Driver.WindowNames(display).Contains("RTU Security Manager"));
+				Thread.Sleep(2000);
+				Assert.DoesNotContain("Information", Driver.WindowNames(display));
+				Assert.False(program.HasExited);
+				program.Kill();
+				program.WaitForExit();
+				program = Start("");
+				Driver.Pump(() => Driver.WindowNames(display).Contains("Information"));
+			}
+			finally
+			{
+				foreach (var process in new[] { program, x })
 				{
-					Driver.Pump(() => Driver.WindowNames(display).Contains("RTU Security Manager"));
-					Thread.Sleep(2000);
-					Assert.DoesNotContain("Information", Driver.WindowNames(display));
-					Assert.False(with.HasExited);
-					with.Kill();
-					with.WaitForExit();
+					if (process == null) continue;
+					if (!process.HasExited) process.Kill();
+					process.WaitForExit();
+					process.Dispose();
 				}
-				using (var without = Start(""))
-				{
-					Driver.Pump(() => Driver.WindowNames(display).Contains("Information"));
-					without.Kill();
-					without.WaitForExit();
-				}
-				x.Kill();
-				x.WaitForExit();
 			}
 		}
 
