@@ -12,7 +12,7 @@ namespace Calrito.Opc.Client.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ResTexts {
+    public class ResTexts {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
@@ -26,7 +26,7 @@ namespace Calrito.Opc.Client.Resources {
         ///   Returnează instanța de ResourceManager cu memorie cache folosită de această clasă.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Calrito.Opc.Client.Resources.ResTexts", typeof(ResTexts).Assembly);
@@ -41,7 +41,7 @@ namespace Calrito.Opc.Client.Resources {
         ///   căutările de resurse folosind această clasă strict tipizată de resurse.
         /// </summary>
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -53,7 +53,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Certificate Validation.
         /// </summary>
-        internal static string CertificateValidationTitle {
+        public static string CertificateValidationTitle {
             get {
                 return ResourceManager.GetString("CertificateValidationTitle", resourceCulture);
             }
@@ -62,7 +62,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Save project.
         /// </summary>
-        internal static string CloseProjectConfirmationHeader {
+        public static string CloseProjectConfirmationHeader {
             get {
                 return ResourceManager.GetString("CloseProjectConfirmationHeader", resourceCulture);
             }
@@ -73,7 +73,7 @@ namespace Calrito.Opc.Client.Resources {
         ///
         ///Do you want to save?.
         /// </summary>
-        internal static string CloseProjectConfirmationQuestion {
+        public static string CloseProjectConfirmationQuestion {
             get {
                 return ResourceManager.GetString("CloseProjectConfirmationQuestion", resourceCulture);
             }
@@ -82,7 +82,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Collapse.
         /// </summary>
-        internal static string ExpanderBtnCollapseTlt {
+        public static string ExpanderBtnCollapseTlt {
             get {
                 return ResourceManager.GetString("ExpanderBtnCollapseTlt", resourceCulture);
             }
@@ -91,7 +91,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Expand.
         /// </summary>
-        internal static string ExpanderBtnExpandTlt {
+        public static string ExpanderBtnExpandTlt {
             get {
                 return ResourceManager.GetString("ExpanderBtnExpandTlt", resourceCulture);
             }
@@ -100,7 +100,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide configuration &amp; browse view.
         /// </summary>
-        internal static string HideConfigBrowseTlt {
+        public static string HideConfigBrowseTlt {
             get {
                 return ResourceManager.GetString("HideConfigBrowseTlt", resourceCulture);
             }
@@ -109,7 +109,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide data access.
         /// </summary>
-        internal static string HideDataAccessTlt {
+        public static string HideDataAccessTlt {
             get {
                 return ResourceManager.GetString("HideDataAccessTlt", resourceCulture);
             }
@@ -118,7 +118,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide events.
         /// </summary>
-        internal static string HideEventsTlt {
+        public static string HideEventsTlt {
             get {
                 return ResourceManager.GetString("HideEventsTlt", resourceCulture);
             }
@@ -127,7 +127,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide message log.
         /// </summary>
-        internal static string HideMessageLogTlt {
+        public static string HideMessageLogTlt {
             get {
                 return ResourceManager.GetString("HideMessageLogTlt", resourceCulture);
             }
@@ -136,7 +136,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide project.
         /// </summary>
-        internal static string HideProjectTlt {
+        public static string HideProjectTlt {
             get {
                 return ResourceManager.GetString("HideProjectTlt", resourceCulture);
             }
@@ -145,7 +145,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide properties.
         /// </summary>
-        internal static string HidePropertiesTlt {
+        public static string HidePropertiesTlt {
             get {
                 return ResourceManager.GetString("HidePropertiesTlt", resourceCulture);
             }
@@ -154,7 +154,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Hide value change log.
         /// </summary>
-        internal static string HideValueChangesTlt {
+        public static string HideValueChangesTlt {
             get {
                 return ResourceManager.GetString("HideValueChangesTlt", resourceCulture);
             }
@@ -163,7 +163,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Saves the current project to an existing XML file. All existing content will be lost..
         /// </summary>
-        internal static string MainSaveAsIodDialgTlt {
+        public static string MainSaveAsIodDialgTlt {
             get {
                 return ResourceManager.GetString("MainSaveAsIodDialgTlt", resourceCulture);
             }
@@ -172,7 +172,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Activate.
         /// </summary>
-        internal static string MnuEditActivateTxt {
+        public static string MnuEditActivateTxt {
             get {
                 return ResourceManager.GetString("MnuEditActivateTxt", resourceCulture);
             }
@@ -181,7 +181,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Add.
         /// </summary>
-        internal static string MnuEditAddTxt {
+        public static string MnuEditAddTxt {
             get {
                 return ResourceManager.GetString("MnuEditAddTxt", resourceCulture);
             }
@@ -190,7 +190,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Connect.
         /// </summary>
-        internal static string MnuEditConnectTxt {
+        public static string MnuEditConnectTxt {
             get {
                 return ResourceManager.GetString("MnuEditConnectTxt", resourceCulture);
             }
@@ -199,7 +199,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Delete.
         /// </summary>
-        internal static string MnuEditDeleteTxt {
+        public static string MnuEditDeleteTxt {
             get {
                 return ResourceManager.GetString("MnuEditDeleteTxt", resourceCulture);
             }
@@ -208,7 +208,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Disconnect.
         /// </summary>
-        internal static string MnuEditDisconnectTxt {
+        public static string MnuEditDisconnectTxt {
             get {
                 return ResourceManager.GetString("MnuEditDisconnectTxt", resourceCulture);
             }
@@ -217,7 +217,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Modify.
         /// </summary>
-        internal static string MnuEditModifyTxt {
+        public static string MnuEditModifyTxt {
             get {
                 return ResourceManager.GetString("MnuEditModifyTxt", resourceCulture);
             }
@@ -226,7 +226,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu _Edit.
         /// </summary>
-        internal static string MnuEditTxt {
+        public static string MnuEditTxt {
             get {
                 return ResourceManager.GetString("MnuEditTxt", resourceCulture);
             }
@@ -235,7 +235,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu _Quit.
         /// </summary>
-        internal static string MnuFileExitTxt {
+        public static string MnuFileExitTxt {
             get {
                 return ResourceManager.GetString("MnuFileExitTxt", resourceCulture);
             }
@@ -244,7 +244,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu _New project.
         /// </summary>
-        internal static string MnuFileNewTxt {
+        public static string MnuFileNewTxt {
             get {
                 return ResourceManager.GetString("MnuFileNewTxt", resourceCulture);
             }
@@ -253,7 +253,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu _Open project.
         /// </summary>
-        internal static string MnuFileOpenTxt {
+        public static string MnuFileOpenTxt {
             get {
                 return ResourceManager.GetString("MnuFileOpenTxt", resourceCulture);
             }
@@ -262,7 +262,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Recent projects.
         /// </summary>
-        internal static string MnuFileRecentTxt {
+        public static string MnuFileRecentTxt {
             get {
                 return ResourceManager.GetString("MnuFileRecentTxt", resourceCulture);
             }
@@ -271,7 +271,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu Save project _as....
         /// </summary>
-        internal static string MnuFileSaveAsTxt {
+        public static string MnuFileSaveAsTxt {
             get {
                 return ResourceManager.GetString("MnuFileSaveAsTxt", resourceCulture);
             }
@@ -280,7 +280,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu _Save project.
         /// </summary>
-        internal static string MnuFileSaveTxt {
+        public static string MnuFileSaveTxt {
             get {
                 return ResourceManager.GetString("MnuFileSaveTxt", resourceCulture);
             }
@@ -289,13 +289,13 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănător cu _File.
         /// </summary>
-        internal static string MnuFileTxt {
+        public static string MnuFileTxt {
             get {
                 return ResourceManager.GetString("MnuFileTxt", resourceCulture);
             }
         }
         
-        internal static string MnuHelpAboutTxt {
+        public static string MnuHelpAboutTxt {
             get {
                 return ResourceManager.GetString("MnuHelpAboutTxt", resourceCulture);
             }
@@ -304,7 +304,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Online _Help.
         /// </summary>
-        internal static string MnuHelpOnlineHelpTxt {
+        public static string MnuHelpOnlineHelpTxt {
             get {
                 return ResourceManager.GetString("MnuHelpOnlineHelpTxt", resourceCulture);
             }
@@ -313,7 +313,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Help.
         /// </summary>
-        internal static string MnuHelpTxt {
+        public static string MnuHelpTxt {
             get {
                 return ResourceManager.GetString("MnuHelpTxt", resourceCulture);
             }
@@ -322,7 +322,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Advanced.
         /// </summary>
-        internal static string MnuSettingsAdvancedTxt {
+        public static string MnuSettingsAdvancedTxt {
             get {
                 return ResourceManager.GetString("MnuSettingsAdvancedTxt", resourceCulture);
             }
@@ -331,7 +331,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Manage certificates.
         /// </summary>
-        internal static string MnuSettingsManageCertificatesTxt {
+        public static string MnuSettingsManageCertificatesTxt {
             get {
                 return ResourceManager.GetString("MnuSettingsManageCertificatesTxt", resourceCulture);
             }
@@ -340,7 +340,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Program settings.
         /// </summary>
-        internal static string MnuSettingsSettingsTxt {
+        public static string MnuSettingsSettingsTxt {
             get {
                 return ResourceManager.GetString("MnuSettingsSettingsTxt", resourceCulture);
             }
@@ -349,7 +349,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Settings.
         /// </summary>
-        internal static string MnuSettingsTxt {
+        public static string MnuSettingsTxt {
             get {
                 return ResourceManager.GetString("MnuSettingsTxt", resourceCulture);
             }
@@ -358,7 +358,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _User Type.
         /// </summary>
-        internal static string MnuSettingsUserTypeTxt {
+        public static string MnuSettingsUserTypeTxt {
             get {
                 return ResourceManager.GetString("MnuSettingsUserTypeTxt", resourceCulture);
             }
@@ -367,7 +367,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Configuration.
         /// </summary>
-        internal static string MnuViewConfigurationTxt {
+        public static string MnuViewConfigurationTxt {
             get {
                 return ResourceManager.GetString("MnuViewConfigurationTxt", resourceCulture);
             }
@@ -376,7 +376,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Data access.
         /// </summary>
-        internal static string MnuViewDataAccessTxt {
+        public static string MnuViewDataAccessTxt {
             get {
                 return ResourceManager.GetString("MnuViewDataAccessTxt", resourceCulture);
             }
@@ -385,7 +385,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Events log.
         /// </summary>
-        internal static string MnuViewEventsLogTxt {
+        public static string MnuViewEventsLogTxt {
             get {
                 return ResourceManager.GetString("MnuViewEventsLogTxt", resourceCulture);
             }
@@ -394,7 +394,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Events.
         /// </summary>
-        internal static string MnuViewEventTxt {
+        public static string MnuViewEventTxt {
             get {
                 return ResourceManager.GetString("MnuViewEventTxt", resourceCulture);
             }
@@ -403,7 +403,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Historical access.
         /// </summary>
-        internal static string MnuViewHistoryAccessTxt {
+        public static string MnuViewHistoryAccessTxt {
             get {
                 return ResourceManager.GetString("MnuViewHistoryAccessTxt", resourceCulture);
             }
@@ -412,7 +412,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Message log.
         /// </summary>
-        internal static string MnuViewLogTxt {
+        public static string MnuViewLogTxt {
             get {
                 return ResourceManager.GetString("MnuViewLogTxt", resourceCulture);
             }
@@ -421,7 +421,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Project.
         /// </summary>
-        internal static string MnuViewProjectTxt {
+        public static string MnuViewProjectTxt {
             get {
                 return ResourceManager.GetString("MnuViewProjectTxt", resourceCulture);
             }
@@ -430,7 +430,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Properties.
         /// </summary>
-        internal static string MnuViewPropertiesTxt {
+        public static string MnuViewPropertiesTxt {
             get {
                 return ResourceManager.GetString("MnuViewPropertiesTxt", resourceCulture);
             }
@@ -439,7 +439,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _View.
         /// </summary>
-        internal static string MnuViewTxt {
+        public static string MnuViewTxt {
             get {
                 return ResourceManager.GetString("MnuViewTxt", resourceCulture);
             }
@@ -448,7 +448,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu _Value changes.
         /// </summary>
-        internal static string MnuViewValuesLogTxt {
+        public static string MnuViewValuesLogTxt {
             get {
                 return ResourceManager.GetString("MnuViewValuesLogTxt", resourceCulture);
             }
@@ -457,7 +457,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu New project.
         /// </summary>
-        internal static string NewProjectTlt {
+        public static string NewProjectTlt {
             get {
                 return ResourceManager.GetString("NewProjectTlt", resourceCulture);
             }
@@ -466,7 +466,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu IOD files|*.iod.
         /// </summary>
-        internal static string OpenProjectDialgFilter {
+        public static string OpenProjectDialgFilter {
             get {
                 return ResourceManager.GetString("OpenProjectDialgFilter", resourceCulture);
             }
@@ -475,7 +475,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Select the IOD file to be opened..
         /// </summary>
-        internal static string OpenProjectDialgTlt {
+        public static string OpenProjectDialgTlt {
             get {
                 return ResourceManager.GetString("OpenProjectDialgTlt", resourceCulture);
             }
@@ -484,7 +484,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Open an existing project stored in an XML file..
         /// </summary>
-        internal static string OpenProjectTlt {
+        public static string OpenProjectTlt {
             get {
                 return ResourceManager.GetString("OpenProjectTlt", resourceCulture);
             }
@@ -493,7 +493,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Restore layout of the views to the default layout.
         /// </summary>
-        internal static string RestoreToDefaultTlt {
+        public static string RestoreToDefaultTlt {
             get {
                 return ResourceManager.GetString("RestoreToDefaultTlt", resourceCulture);
             }
@@ -502,7 +502,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Saves the current project to an existing XML file. All existing content will be lost..
         /// </summary>
-        internal static string SaveProjectTlt {
+        public static string SaveProjectTlt {
             get {
                 return ResourceManager.GetString("SaveProjectTlt", resourceCulture);
             }
@@ -511,7 +511,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Calrito OPC Client.
         /// </summary>
-        internal static string ShellTitle {
+        public static string ShellTitle {
             get {
                 return ResourceManager.GetString("ShellTitle", resourceCulture);
             }
@@ -520,7 +520,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show configuration &amp; browse view.
         /// </summary>
-        internal static string ShowConfigBrowseTlt {
+        public static string ShowConfigBrowseTlt {
             get {
                 return ResourceManager.GetString("ShowConfigBrowseTlt", resourceCulture);
             }
@@ -529,7 +529,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show data access views.
         /// </summary>
-        internal static string ShowDataAccessTlt {
+        public static string ShowDataAccessTlt {
             get {
                 return ResourceManager.GetString("ShowDataAccessTlt", resourceCulture);
             }
@@ -538,7 +538,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show events views.
         /// </summary>
-        internal static string ShowEventsTlt {
+        public static string ShowEventsTlt {
             get {
                 return ResourceManager.GetString("ShowEventsTlt", resourceCulture);
             }
@@ -547,7 +547,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show historical access views.
         /// </summary>
-        internal static string ShowHistoricalAccessTlt {
+        public static string ShowHistoricalAccessTlt {
             get {
                 return ResourceManager.GetString("ShowHistoricalAccessTlt", resourceCulture);
             }
@@ -556,7 +556,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show message log.
         /// </summary>
-        internal static string ShowMessageLogTlt {
+        public static string ShowMessageLogTlt {
             get {
                 return ResourceManager.GetString("ShowMessageLogTlt", resourceCulture);
             }
@@ -565,7 +565,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show project.
         /// </summary>
-        internal static string ShowProjectTlt {
+        public static string ShowProjectTlt {
             get {
                 return ResourceManager.GetString("ShowProjectTlt", resourceCulture);
             }
@@ -574,7 +574,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show properties.
         /// </summary>
-        internal static string ShowPropertiesTlt {
+        public static string ShowPropertiesTlt {
             get {
                 return ResourceManager.GetString("ShowPropertiesTlt", resourceCulture);
             }
@@ -583,7 +583,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show program settings.
         /// </summary>
-        internal static string ShowSettingsTlt {
+        public static string ShowSettingsTlt {
             get {
                 return ResourceManager.GetString("ShowSettingsTlt", resourceCulture);
             }
@@ -592,7 +592,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Show value change log..
         /// </summary>
-        internal static string ShowValueChangesTlt {
+        public static string ShowValueChangesTlt {
             get {
                 return ResourceManager.GetString("ShowValueChangesTlt", resourceCulture);
             }
@@ -601,7 +601,7 @@ namespace Calrito.Opc.Client.Resources {
         /// <summary>
         ///   Caută un șir de caractere localizat asemănără cu Calrito OPC Client is busy. Please wait!.
         /// </summary>
-        internal static string CalritoOPCClientIsBusyPleaseWait {
+        public static string CalritoOPCClientIsBusyPleaseWait {
             get {
                 return ResourceManager.GetString("CalritoOPCClientIsBusyPleaseWait", resourceCulture);
             }
