@@ -227,6 +227,22 @@ namespace CalritoOpcClient.Tests
 		}
 
 		[Fact]
+		public void SelectingATreeItemShowsItInTheProperties()
+		{
+			h.Open(NewProjectFile("tree"));
+			var session = h.Project.Sessions[0];
+			var item = session.Subscriptions[0].ChildrenItems[0];
+			session.IsSelected = false;
+			item.IsSelected = true;
+			Assert.Equal(new[] { item }, h.Project.SelectedItems);
+
+			var added = new SubscriptionDisplayItem { Name = "Later" };
+			session.Subscriptions.Add(added);
+			added.IsSelected = true;
+			Assert.Equal(new[] { added }, h.Project.SelectedItems);
+		}
+
+		[Fact]
 		public void SettingsOkWritesTheToolkitConfigurationAndRefusesABadTimeout()
 		{
 			var config = Calrito.Opc.Ua.Toolkit.Application.Configuration;

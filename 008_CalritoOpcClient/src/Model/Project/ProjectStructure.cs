@@ -1,7 +1,9 @@
 namespace Calrito.Opc.Client.Model.Project
 {
+    using System.Collections;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Collections.Specialized;
     using System.ComponentModel;
     using System.IO;
     using System.Linq;
@@ -34,6 +36,8 @@ namespace Calrito.Opc.Client.Model.Project
                     {
                         ProjectIsModified = true;
                     }
+
+                    WatchSelection(e.NewItems);
                 };
         }
 
@@ -152,6 +156,40 @@ namespace Calrito.Opc.Client.Model.Project
             finally
             {
                 _isLoading = false;
+            }
+        }
+
+        /// <summary>
+        /// The project view binds each item's IsSelected: an item the user selects, or any added
+        /// below it later, is handed to Select, so the properties view shows it.
+        /// </summary>
+        void WatchSelection(IEnumerable items)
+        {
+            if (items == null)
+            {
+                return;
+            }
+
+            foreach (BaseDisplayItem item in items)
+            {
+                item.PropertyChanged += Item_PropertyChanged;
+                var session = item as SessionDisplayItem;
+                var subscription = item as SubscriptionDisplayItem;
+                var children = session != null ? session.Subscriptions : subscription != null ? (IEnumerable)subscription.ChildrenItems : null;
+                if (children != null)
+                {
+                    ((INotifyCollectionChanged)children).CollectionChanged += (sender, e) => WatchSelection(e.NewItems);
+                    WatchSelection(children);
+                }
+            }
+        }
+
+        void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var item = (BaseDisplayItem)sender;
+            if (e.PropertyName == "IsSelected" && item.IsSelected)
+            {
+                Select(sender, new List<BaseDisplayItem> { item });
             }
         }
 
