@@ -8,6 +8,7 @@ using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Implementations;
 using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.ViewModels;
 using Unity;
 using Xunit;
 
@@ -240,6 +241,18 @@ namespace CalritoOpcClient.Tests
 			session.Subscriptions.Add(added);
 			added.IsSelected = true;
 			Assert.Equal(new[] { added }, h.Project.SelectedItems);
+		}
+
+		[Fact]
+		public void AboutShowsTheVersionAndCopyrightOfAssemblyVersionInfo()
+		{
+			var client = typeof(AboutBoxViewModel).Assembly;
+			var info = client.GetType("AssemblyVersionInfo", true);
+			var about = new AboutBoxViewModel();
+			about.Initialize(client.Location);
+			Assert.Equal(info.GetField("CurrentVersion").GetValue(null), about.Version);
+			Assert.Equal(info.GetField("Copyright").GetValue(null), about.Copyright);
+			Assert.Equal(about.Version, typeof(Calrito.Opc.Ua.Toolkit.Application).Assembly.GetName().Version.ToString());
 		}
 
 		[Fact]
