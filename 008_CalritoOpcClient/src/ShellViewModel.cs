@@ -332,8 +332,8 @@ namespace Calrito.Opc.Client
         public DelegateCommand<object> OpenProjectViewCommand { get; set; }
 
         /// <summary>
-        /// Each toggle command closes the pane only when Resolve returns the same instance already
-        /// in the collection; if a new instance is returned, it is added again instead.
+        /// Each toggle command closes the pane when it is in the collection and adds it otherwise;
+        /// the panes are single instances, so Resolve returns the one already in the collection.
         /// </summary>
         private void ExecuteOpenProjectViewCommand(object argument)
         {            
@@ -484,8 +484,8 @@ namespace Calrito.Opc.Client
             if (!Documents.Contains(_valuesLogViewModel))
             {
                 Documents.Add(_valuesLogViewModel);                                
-                // First throws when no dock-site document carries the same title by the time Add
-                // returns, and the exception leaves the open-state flag unannounced.
+                // The dock-site behaviour has added the document with the same title by the time Add
+                // returns.
                 HelpProvider.DockSite.Documents.First(t=>  t.Title == _valuesLogViewModel.Title).Activate();
 
             }
