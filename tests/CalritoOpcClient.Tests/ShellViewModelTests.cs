@@ -8,6 +8,7 @@ using Calrito.Opc.Client.Interfaces.ViewModel;
 using Calrito.Opc.Client.Model;
 using Calrito.Opc.Client.Model.Implementations;
 using Calrito.Opc.Client.Model.Project;
+using Calrito.Opc.Client.ViewModels;
 using Unity;
 using Xunit;
 
@@ -224,6 +225,34 @@ namespace CalritoOpcClient.Tests
 			Assert.StartsWith("opc.tcp://localhost:", session.EndpointUrl);
 			Assert.Equal(new[] { session }, h.Project.SelectedItems);
 			Assert.True(h.Project.ProjectIsModified);
+		}
+
+		[Fact]
+		public void SelectingATreeItemShowsItInTheProperties()
+		{
+			h.Open(NewProjectFile("tree"));
+			var session = h.Project.Sessions[0];
+			var item = session.Subscriptions[0].ChildrenItems[0];
+			session.IsSelected = false;
+			item.IsSelected = true;
+			Assert.Equal(new[] { item }, h.Project.SelectedItems);
+
+			var added = new SubscriptionDisplayItem { Name = "Later" };
+			session.Subscriptions.Add(added);
+			added.IsSelected = true;
+			Assert.Equal(new[] { added }, h.Project.SelectedItems);
+		}
+
+		[Fact]
+		public void AboutShowsTheVersionAndCopyrightOfAssemblyVersionInfo()
+		{
+			var client = typeof(AboutBoxViewModel).Assembly;
+			var info = client.GetType("AssemblyVersionInfo", true);
+			var about = new AboutBoxViewModel();
+			about.Initialize(client.Location);
+			Assert.Equal(info.GetField("CurrentVersion").GetValue(null), about.Version);
+			Assert.Equal(info.GetField("Copyright").GetValue(null), about.Copyright);
+			Assert.Equal(about.Version, typeof(Calrito.Opc.Ua.Toolkit.Application).Assembly.GetName().Version.ToString());
 		}
 
 		[Fact]
