@@ -43,8 +43,8 @@ namespace Calrito.Opc.Ua.Toolkit
         /// <param name="type">Type of the field.</param>
         public StructuredField(string name, System.Type type)
         {
-            // IsArray is left false on this path even when the given type is an array type.
             m_wrapped = new Calrito.Opc.Ua.Sdk.StructuredField(name, type);
+            IsArray = type != null && type.IsArray;
         }
 
         /// <summary>
@@ -56,8 +56,6 @@ namespace Calrito.Opc.Ua.Toolkit
         public StructuredField(string name, System.Xml.XmlQualifiedName typeName, bool isArray)
         {
             m_wrapped = new Calrito.Opc.Ua.Sdk.StructuredField(name, typeName, isArray);
-            // Only this constructor sets IsArray; the type and wrapper constructors leave it
-            // false, whatever the wrapped field holds.
             IsArray = isArray;
         }
 
@@ -67,9 +65,9 @@ namespace Calrito.Opc.Ua.Toolkit
         /// <param name="field">Structured field.</param>
         internal StructuredField(Calrito.Opc.Ua.Sdk.StructuredField field)
         {
-            // The SDK field is kept without copying, so Name, TypeName and Type follow it, but
-            // IsArray stays false.
+            // The SDK field is kept without copying, so Name, TypeName and Type follow it.
             m_wrapped = field;
+            IsArray = field.IsArray;
         }
         #endregion
 

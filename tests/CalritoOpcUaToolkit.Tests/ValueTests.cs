@@ -147,7 +147,8 @@ namespace CalritoOpcUaToolkit.Tests
 
 			var field = new StructuredField("Speeds", typeof(double[]));
 			Assert.Equal(typeof(double), field.Type);
-			Assert.False(field.IsArray);
+			Assert.True(field.IsArray);
+			Assert.False(new StructuredField("Speed", typeof(double)).IsArray);
 			var named = new StructuredField("Count", new XmlQualifiedName("Int32"), true);
 			Assert.Equal(typeof(int), named.Type);
 			Assert.True(named.IsArray);
