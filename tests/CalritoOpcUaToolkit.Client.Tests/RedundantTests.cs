@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -121,6 +122,70 @@ namespace CalritoOpcUaToolkit.Client.Tests
 					values.NothingMore();
 					session.Disconnect(true);
 				}
+			}
+		}
+
+		[Fact]
+		public void DuringTheSwitchoverOnlyThePrimaryPassesItsNotificationsOn()
+		{
+			var first = Servers.Start(1);
+			using (var second = Servers.Start(2))
+			{
+				BlockingCollection<RedundantServiceLevelChangedArgs> levels;
+				BlockingCollection<RedundantSwitchoverCompleteArgs> completed;
+				using (RedundantSession session = Connect(out levels, out completed, first, second))
+				{
+					var subscription = new RedundantSubscription(session, "line") { PublishingInterval = 50 };
+					var speed = new RedundantMonitoredItem(subscription, Servers.Speed, AttributeId.Value, null, "speed");
+					var values = new BlockingCollection<object>();
+					speed.DataChangesReceived += (s, e) => { foreach (DataChangeNotification n in e.DataChangeNotifications) values.Add(n.Value.Value); };
+					var published = new BlockingCollection<object>();
+					subscription.DataChangesReceived += (s, e) => { foreach (DataChangeNotification n in e.DataChangeNotifications) published.Add(n.Value.Value); };
+					subscription.Connect(true, true);
+					Assert.Equal(1.0, published.Next());
+					Assert.Equal(1.0, values.Next());
+
+					// Stepping down the stopped first server's subscription fails and is logged while the
+					// subscription of the second already publishes but is not yet the primary.
+					object overlap = null;
+					int passedOn = -1;
+					EventHandler<Calrito.Opc.Ua.Sdk.TraceEventArgs> handler = (s, e) =>
+					{
+						if (e.ObjectId == "RedundantSubscription.ChangePrimarySubscription" && values.TryTake(out overlap, 10000))
+						{
+							passedOn = published.Count;
+						}
+					};
+					Calrito.Opc.Ua.Sdk.Trace.Instance.TraceEventHandler += handler;
+					try
+					{
+						first.Stop();
+						Assert.Equal(1, completed.Next().PrimaryServerIndex);
+					}
+					finally
+					{
+						Calrito.Opc.Ua.Sdk.Trace.Instance.TraceEventHandler -= handler;
+					}
+					Assert.Equal(2.0, overlap);
+					Assert.Equal(0, passedOn);
+					second.SetValue(Servers.SdkSpeed, 3.0);
+					Assert.Equal(3.0, published.Next());
+					session.Disconnect(true);
+				}
+			}
+		}
+
+		[Fact]
+		public void ConstructorsKeepTheUrlsAndNameTheNullArgument()
+		{
+			var urls = new List<string> { "opc.tcp://localhost:48500/a", "opc.tcp://localhost:48500/b" };
+			using (var session = new RedundantSession(urls, MessageSecurityMode.None, null, MessageEncoding.Binary, new AnonymousUserIdentity(), null))
+			{
+				urls[0] = "opc.tcp://localhost:48500/c";
+				Assert.Equal(new[] { "opc.tcp://localhost:48500/a", "opc.tcp://localhost:48500/b" }, session.Urls);
+				var subscription = new RedundantSubscription(session, "line");
+				Assert.Equal("nodeId", Assert.Throws<ArgumentNullException>(() => new RedundantMonitoredItem(subscription, null, AttributeId.Value, null, "speed")).ParamName);
+				Assert.Equal("nodeId", Assert.Throws<ArgumentNullException>(() => new RedundantMonitoredItem(subscription, null, "events", new EventFilter())).ParamName);
 			}
 		}
 

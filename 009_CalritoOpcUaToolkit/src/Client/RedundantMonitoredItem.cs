@@ -49,11 +49,9 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             string                      displayName) :
             base(redundantSubscription)
         {
-            // A null nodeId is also reported as a null redundantSubscription, since both go to the
-            // same exception.
             if (redundantSubscription == null || nodeId == null)
             {
-                throw new ArgumentNullException("redundantSubscription");
+                throw new ArgumentNullException(redundantSubscription == null ? "redundantSubscription" : "nodeId");
             }
 
             // set properties based on primary server subscription
@@ -123,7 +121,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         {
             if (redundantSubscription == null || nodeId == null)
             {
-                throw new ArgumentNullException("redundantSubscription");
+                throw new ArgumentNullException(redundantSubscription == null ? "redundantSubscription" : "nodeId");
             }
 
             // set properties based on primary server subscription

@@ -57,13 +57,13 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 throw new ArgumentException("\"urls\" cannot be null or empty.");
             }
 
-            // This wraps the caller's list without copying it, so later changes to that list show
-            // through Urls while m_urls keeps the construction-time snapshot.
-            m_readonlyUrls = new ReadOnlyCollection<string>(urls);
+            // Urls wraps the snapshot m_urls, filled below, so later changes to the caller's list
+            // do not show through it.
+            m_readonlyUrls = new ReadOnlyCollection<string>(m_urls);
             m_readonlyRedundantSubscriptions = new ReadOnlyCollection<RedundantSubscription>(m_redundantSubscriptions);
 
             Session sess;
-            foreach (string url in m_readonlyUrls)
+            foreach (string url in urls)
             {
                 m_urls.Add(url);
                 sess = new Session(url, securityMode, securityPolicy, encoding, userIdentity, locales, false);

@@ -979,7 +979,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         /// </summary>
         private void OnDataChangesReceived(object sender, DataChangesNotificationEventArgs e)
         {
-            if (e == null || e.DataChangeNotifications == null)
+            if (e == null || e.DataChangeNotifications == null || sender != this.m_primarySubscription)
             {
                 return;
             }
@@ -1010,7 +1010,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         /// </summary>
         private void OnEventsReceived(object sender, EventsNotificationEventArgs e)
         {
-            if (e == null || e.EventNotifications == null)
+            if (e == null || e.EventNotifications == null || sender != this.m_primarySubscription)
             {
                 return;
             }
