@@ -107,8 +107,8 @@ namespace sollaVel
 		public Int32 velvatixClientCoUninit()
 		{
 			Int32 RetVal = 0;
-			// The native result is ignored, so this always returns 0.
-			WTClientCoUninit();
+			if (WTClientCoUninit() < 0)
+				{RetVal = 1;}
 			return RetVal;
 		}
 
@@ -169,8 +169,9 @@ namespace sollaVel
 			Int32 RetVal = 0;
 			try
 			{
-				// The native return value is ignored. Only an exception produces 1.
-				DisconnectOPC(hConnect);
+				// A negative native result or an exception produces 1.
+				if (DisconnectOPC(hConnect) < 0)
+					{RetVal = 1;}
 				
 				// The handle is freed only after DisconnectOPC, so native code stops calling back
 				// before the delegate may be collected.
@@ -210,8 +211,8 @@ namespace sollaVel
 		public Int32 velvatixRemoveOPCGroup(UInt32 hConnect, UInt32 hGroup)
 		{
 			Int32 RetVal = 0;
-			// The native result is discarded, so this always returns 0, even when removal fails.
-			RemoveOPCGroup(hConnect, hGroup);
+			if ((Int32)RemoveOPCGroup(hConnect, hGroup) < 0)
+				{RetVal = 1;}
 			return RetVal;
 		}
 
@@ -222,8 +223,8 @@ namespace sollaVel
 		public Int32 velvatixRemoveOPCItem(UInt32 hConnect, UInt32 hGroup, UInt32 hItem)
 		{
 			Int32 RetVal = 0;
-			// The native result is discarded, so this always returns 0, even when removal fails.
-			RemoveOPCItem(hConnect, hGroup, hItem);
+			if ((Int32)RemoveOPCItem(hConnect, hGroup, hItem) < 0)
+				{RetVal = 1;}
 			return RetVal;
 		}
 

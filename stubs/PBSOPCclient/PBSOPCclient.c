@@ -175,7 +175,7 @@ EXPORT BOOL WTclientCoInit(void)
 
 EXPORT int32_t WTclientCoUninit(void)
 {
-	if (initcount == 0) return 1;
+	if (initcount == 0) return (int32_t)E_FAIL;
 	if (--initcount == 0) forget_all();
 	return 0;
 }
@@ -210,7 +210,7 @@ EXPORT uint32_t ConnectOPC(const char *MachineName, const char *ServerName, int3
 EXPORT int32_t DisconnectOPC(uint32_t hConnect)
 {
 	Conn *c = conn(hConnect);
-	if (!c) return 1;
+	if (!c) return (int32_t)OPC_E_INVALIDHANDLE;
 	conn_free(c);
 	*c = conns[--nconns];
 	return 0;

@@ -30,6 +30,7 @@ namespace sollaVel.Tests
 			Assert.Equal(2, m_Client.velvatixNumberOfOPCServers(1, ""));
 			m_Client.Close();
 			Assert.Equal(0, m_Client.velvatixNumberOfOPCServers(1, ""));
+			Assert.Equal(1, m_Client.velvatixClientCoUninit());
 
 			Environment.SetEnvironmentVariable("PBSOPCCLIENT_SERVERS", ServersFile + ".missing");
 			using (velvatixOPCClCls other = new velvatixOPCClCls())
@@ -56,6 +57,7 @@ namespace sollaVel.Tests
 			Assert.Equal(3, m_Client.velvatixNumberOfOPCItems(h));
 			Assert.Equal(0, m_Client.velvatixDisConnectOPC(h));
 			Assert.Equal(0, m_Client.velvatixNumberOfOPCItems(h));
+			Assert.Equal(1, m_Client.velvatixDisConnectOPC(h));
 
 			Assert.Equal(0u, Connect("No.Such.Server"));
 			// With the callback asked for, a failed connect registers nothing and still gives 0.
@@ -86,7 +88,9 @@ namespace sollaVel.Tests
 			Assert.Equal(1, m_Client.velvatixGetOPCItemType(h, hGroup, "Plant.Tank1.Nothing", ref type, ref rights));
 
 			Assert.Equal(0, m_Client.velvatixRemoveOPCItem(h, hGroup, hItem));
+			Assert.Equal(1, m_Client.velvatixRemoveOPCItem(h, hGroup, hItem));
 			Assert.Equal(0, m_Client.velvatixRemoveOPCGroup(h, hGroup));
+			Assert.Equal(1, m_Client.velvatixRemoveOPCGroup(h, hGroup));
 			Assert.False(m_Client.velvatixRefreshOPCGroup(h, hGroup, OPCDATASOURCE.OPC_DS_CACHE));
 		}
 
