@@ -212,7 +212,7 @@ namespace soldaRen
 			if (Key == null || Key.Length == 0)
 				throw new ArgumentNullException("Key");
 			if (IV == null || IV.Length == 0)
-				throw new ArgumentNullException("Key");
+				throw new ArgumentNullException("IV");
 
 			byte[] encrypted;
 
@@ -245,7 +245,7 @@ namespace soldaRen
 			if (Key == null || Key.Length == 0)
 				throw new ArgumentNullException("Key");
 			if (IV == null || IV.Length == 0)
-				throw new ArgumentNullException("Key");
+				throw new ArgumentNullException("IV");
 
 			string plaintext = null;
 

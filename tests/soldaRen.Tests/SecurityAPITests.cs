@@ -51,6 +51,14 @@ namespace soldaRen.Tests
 		}
 
 		[Fact]
+		public void AesHelpersNameAMissingIV()
+		{
+			var key = new byte[32];
+			Assert.Equal("IV", Assert.Throws<ArgumentNullException>(() => SecurityAPI.EncryptStringToBytes_Aes("text", key, null)).ParamName);
+			Assert.Equal("IV", Assert.Throws<ArgumentNullException>(() => SecurityAPI.DecryptStringFromBytes_Aes(new byte[16], key, new byte[0])).ParamName);
+		}
+
+		[Fact]
 		public void TellsPlainXmlFromEncryptedBytes()
 		{
 			Assert.False(SecurityAPI.IsXMLStrEncrypted(new MemoryStream(Encoding.UTF8.GetBytes("<a><b>1</b></a>"))));
