@@ -30,6 +30,7 @@ namespace DNP3Slave
             // 
             // ADNType
             // 
+            this.ADNType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ADNType.FormattingEnabled = true;
             this.ADNType.Location = new System.Drawing.Point(85, 23);
             this.ADNType.Margin = new System.Windows.Forms.Padding(4);

@@ -30,6 +30,8 @@ namespace DNP3Slave.Tests
 		{
 			var type = Find<ComboBox>(dialog, "ADNType");
 			Assert.Equal("All Data Types", type.SelectedItem.ToString());
+			// A pick list: no typed text can leave OK without a selected item.
+			Assert.Equal(ComboBoxStyle.DropDownList, type.DropDownStyle);
 			type.SelectedItem = type.Items.Cast<ComboItem>().Single(i => i.ValueMember == code);
 		}
 
