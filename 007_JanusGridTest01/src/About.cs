@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace JanusGrid_Test01
 {
-    public partial class About : Form
+    public partial class About : Dialog
     {
         public About()
         {

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace JanusGrid_Test01
 {
-    public partial class ChangePass : Form
+    public partial class ChangePass : Dialog
     {
         public bool pass_changed = false;
         public String Admin_new_Pass = string.Empty;

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace JanusGrid_Test01
 {
-    public partial class EnterPass : Form
+    public partial class EnterPass : Dialog
     {
         public String Admin_Pass = string.Empty;
 

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace JanusGrid_Test01
 {
-    public partial class SetPass : Form
+    public partial class SetPass : Dialog
     {
         public String Admin_Pass = string.Empty;
 

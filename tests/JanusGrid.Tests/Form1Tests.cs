@@ -188,6 +188,44 @@ namespace JanusGrid.Tests
 		}
 
 		[Fact]
+		public void ClosedDialogsLeaveNothingThatKillsTheProgramWhenCollected()
+		{
+			// The test runner ignores exceptions on the finalizer thread, so the dialogs are shown in a process of
+			// their own (this assembly's Main), which dies of such an exception as the program does.
+			string exe = new Uri(typeof(Form1Tests).Assembly.CodeBase).LocalPath;
+			using (var dialogs = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+			{
+				string messages = dialogs.StandardOutput.ReadToEnd();
+				dialogs.WaitForExit();
+				Assert.Equal(0, dialogs.ExitCode);
+				Assert.Contains("Password could not be empty.", messages);
+				Assert.Contains("Current password is wrong.", messages);
+			}
+		}
+
+		// Shows the dialogs through Form1's handlers, each with a refused password, then collects them.
+		static void Main()
+		{
+			Driver.Write(Driver.Lic, null);
+			using (var ui = new Driver { EnterPass = "adm1" })
+			{
+				ui.Admin();
+				ui.Typed.Enqueue(new[] { " " });
+				ui.Typed.Enqueue(new[] { "adm1" });
+				ui.Run("EnabletoolStripButton_Click");
+				// Several times: the finalizer takes the dialogs and their fonts in no fixed order.
+				for (int i = 0; i < 8; i++)
+				{
+					ui.Typed.Enqueue(new[] { "nope", "adm2" });
+					ui.Run("ChangetoolStripButton_Click");
+					ui.Run("AbouttoolStripMenuItem_Click");
+				}
+				for (int i = 0; i < 3; i++) { GC.Collect(); GC.WaitForPendingFinalizers(); }
+				Console.WriteLine(string.Join(Environment.NewLine, ui.Messages));
+			}
+		}
+
+		[Fact]
 		public void DisableDeletesTheSecurityFile()
 		{
 			Driver.Write(Driver.Lic, Admin, Bob);
