@@ -125,6 +125,31 @@ namespace CalritoOpcUaToolkit.Client.Tests
 		}
 
 		[Fact]
+		public void ALostSecondaryIsReconnectedAndChosenAgain()
+		{
+			var second = Servers.Start(2);
+			using (var first = Servers.Start(1))
+			{
+				BlockingCollection<RedundantServiceLevelChangedArgs> levels;
+				BlockingCollection<RedundantSwitchoverCompleteArgs> completed;
+				using (RedundantSession session = Connect(out levels, out completed, first, second))
+				{
+					session.KeepAliveInterval = 100;
+					second.Stop();
+					Assert.Throws<Calrito.Opc.Ua.Toolkit.Client.BaseException>(() => session.Read(new ReadValueId(Servers.Speed, AttributeId.Value), 1));
+
+					using (Servers.Restart(second))
+					{
+						first.ServiceLevel = 100;
+						Assert.Equal(1, completed.Next().PrimaryServerIndex);
+						Assert.Equal(0.0, session.Read(new ReadValueId(Servers.Speed, AttributeId.Value), 1).Value);
+						session.Disconnect(true);
+					}
+				}
+			}
+		}
+
+		[Fact]
 		public void PublishErrorsOfTheFirstPrimaryAreRaised()
 		{
 			var first = Servers.Start(1);

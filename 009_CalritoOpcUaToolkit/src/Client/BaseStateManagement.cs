@@ -85,6 +85,14 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 }
 
                 CurrentState = targetState;
+
+                // The connect is complete: a session's reconnect handler goes on (a redundant
+                // session turns off those of its sessions while it connects them).
+                Session session = this as Session;
+                if (session != null)
+                {
+                    session.EnableReconnectHandler();
+                }
             }
 
             if (recursive)
