@@ -69,6 +69,38 @@ namespace CalritoOpcUaToolkit.Client.Tests
 		}
 
 		[Fact]
+		public void DataChangeFiltersApplyTheirTriggerAndAbsoluteDeadband()
+		{
+			using (var server = Servers.Start(0))
+			using (var session = new Session(server.Url, MessageSecurityMode.None, null, MessageEncoding.Binary, null, null, false))
+			{
+				session.Connect(false, true);
+				var subscription = new Subscription(session, "line") { PublishingInterval = 50 };
+				new MonitoredItem(subscription, Servers.Speed, AttributeId.Value, null, "deadband") { Filter = new DataChangeFilter(DataChangeTrigger.StatusValue, DeadbandType.Absolute, 10) };
+				new MonitoredItem(subscription, Servers.Speed, AttributeId.Value, null, "status") { Filter = new DataChangeFilter(DataChangeTrigger.Status, DeadbandType.None, 0) };
+				new MonitoredItem(subscription, Servers.Speed, AttributeId.Value, null, "timestamp") { Filter = new DataChangeFilter(DataChangeTrigger.StatusValueTimestamp, DeadbandType.None, 0) };
+				var reported = new BlockingCollection<string>();
+				subscription.DataChangesReceived += (s, e) => { foreach (DataChangeNotification n in e.DataChangeNotifications) reported.Add(n.MonitoredItem.DisplayName + "=" + n.Value.Value); };
+				subscription.Connect(true, true);
+
+				Assert.Equal(new[] { "deadband=0", "status=0", "timestamp=0" }, new[] { reported.Next(), reported.Next(), reported.Next() });
+				server.SetValue(Servers.SdkSpeed, 5.0);
+				Assert.Equal("timestamp=5", reported.Next());
+				server.SetValue(Servers.SdkSpeed, 5.0);
+				Assert.Equal("timestamp=5", reported.Next());
+				server.SetValue(Servers.SdkSpeed, 11.0);
+				Assert.Equal("deadband=11", reported.Next());
+				Assert.Equal("timestamp=11", reported.Next());
+				reported.NothingMore();
+
+				// A percent deadband needs an EURange, which the server's items do not have.
+				var percent = new MonitoredItem(subscription, Servers.Speed, AttributeId.Value, null, "percent") { Filter = new DataChangeFilter(DataChangeTrigger.StatusValue, DeadbandType.Percent, 5) };
+				Assert.Throws<Calrito.Opc.Ua.Toolkit.Client.BaseException>(() => percent.Connect(false, true));
+				Assert.Equal(Calrito.Opc.Ua.Sdk.StatusCodes.BadDeadbandFilterInvalid, percent.Error.Code);
+			}
+		}
+
+		[Fact]
 		public void MonitoredItemReadsAndWritesItsNode()
 		{
 			using (var server = Servers.Start(1.5))

@@ -1,4 +1,4 @@
-// Stand-in for an OPC UA server's subscriptions and monitored items (no package registry serves that SDK): sampling queues, event filters, publishing.
+// Stand-in for an OPC UA server's subscriptions and monitored items (no package registry serves that SDK): sampling queues, data change and event filters, publishing.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -153,8 +153,8 @@ namespace Calrito.Opc.Ua.Sdk
 	}
 
 	/// <summary>
-	/// A monitored item on a stand-in server: samples its node when it changes, keeps the
-	/// changes in a queue of QueueSize entries.
+	/// A monitored item on a stand-in server: samples its node when it changes, keeps what
+	/// passes the filter in a queue of QueueSize entries.
 	/// </summary>
 	internal class ServerMonitoredItem
 	{
@@ -199,13 +199,17 @@ namespace Calrito.Opc.Ua.Sdk
 		/// <summary>
 		/// Takes the requested settings as the server revises them: a negative sampling interval
 		/// is the publishing interval, the queue holds 1 to 1000 entries (0 asks for the default:
-		/// 1 value, 1000 events).
+		/// 1 value, 1000 events). A percent deadband is refused: the items have no EURange.
 		/// </summary>
 		public void Revise(double samplingInterval, uint queueSize, bool discardOldest, MonitoringFilter filter)
 		{
 			if (filter != null && (filter is EventFilter) != IsEventItem)
 			{
 				throw new ServiceResultException(StatusCodes.BadInvalidArgument, "The filter does not fit the item.");
+			}
+			if (filter is DataChangeFilter && ((DataChangeFilter)filter).DeadbandType > 1)
+			{
+				throw new ServiceResultException(StatusCodes.BadDeadbandFilterInvalid);
 			}
 
 			SamplingInterval = samplingInterval < 0 ? m_subscription.PublishingInterval : samplingInterval;
@@ -331,11 +335,32 @@ namespace Calrito.Opc.Ua.Sdk
 		}
 
 		/// <summary>
-		/// A change of status or value (the stand-in applies no data change filter).
+		/// A change as the data change filter's trigger sees it (no filter: StatusValue): a new
+		/// status; with StatusValue a new value, a number only past the absolute deadband; with
+		/// StatusValueTimestamp also a new source timestamp.
 		/// </summary>
-		private static bool IsChange(DataValue previous, DataValue current)
+		private bool IsChange(DataValue previous, DataValue current)
 		{
-			return (uint)previous.StatusCode != (uint)current.StatusCode || !Object.Equals(previous.Value, current.Value);
+			DataChangeFilter filter = Filter as DataChangeFilter;
+			DataChangeTrigger trigger = filter == null ? DataChangeTrigger.StatusValue : filter.Trigger;
+			if ((uint)previous.StatusCode != (uint)current.StatusCode)
+			{
+				return true;
+			}
+			if (trigger == DataChangeTrigger.Status)
+			{
+				return false;
+			}
+
+			bool valueChanged = filter != null && filter.DeadbandType == 1 && IsNumber(previous.Value) && IsNumber(current.Value)
+				? Math.Abs(Convert.ToDouble(current.Value) - Convert.ToDouble(previous.Value)) > filter.DeadbandValue
+				: !Object.Equals(previous.Value, current.Value);
+			return valueChanged || (trigger == DataChangeTrigger.StatusValueTimestamp && previous.SourceTimestamp != current.SourceTimestamp);
+		}
+
+		private static bool IsNumber(object value)
+		{
+			return value != null && value.GetType().IsPrimitive && !(value is bool) && !(value is char);
 		}
 	}
 }
