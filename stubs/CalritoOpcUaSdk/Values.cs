@@ -425,6 +425,11 @@ namespace Calrito.Opc.Ua.Sdk
 	{
 	}
 
+	public partial class ObjectTypeNode : Node
+	{
+		public bool IsAbstract { get; set; }
+	}
+
 	public partial class ReferenceTypeNode : Node
 	{
 		public bool IsAbstract { get; set; }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Calrito.Opc.Ua.Toolkit;
 using Calrito.Opc.Ua.Toolkit.Client;
+using Calrito.Opc.Ua.Toolkit.Client.Nodes;
 using Xunit;
 using ClientException = Calrito.Opc.Ua.Toolkit.Client.BaseException;
 using Sdk = Calrito.Opc.Ua.Sdk;
@@ -133,6 +134,20 @@ namespace CalritoOpcUaToolkit.Client.Tests
 				Assert.Equal("cookie", args.Cookie);
 				Assert.True(args.Result.IsGood());
 				Assert.Equal(new object[] { 9 }, args.OutputParameters);
+			}
+		}
+
+		[Fact]
+		public void ReadNodeOfAnObjectTypeGivesAnObjectTypeNode()
+		{
+			using (var server = Servers.Start(0))
+			using (var session = NewSession(server.Url))
+			{
+				session.Connect(false, false);
+				var baseObjectType = Assert.IsType<ObjectTypeNode>(session.ReadNode(new NodeId(58u, 0)));
+				Assert.Equal("BaseObjectType", baseObjectType.BrowseName.Name);
+				Assert.False(baseObjectType.IsAbstract);
+				Assert.True(Assert.IsType<ObjectTypeNode>(session.ReadNode(new NodeId(2041u, 0))).IsAbstract);
 			}
 		}
 

@@ -128,7 +128,8 @@ namespace Calrito.Opc.Ua.Sdk
 		}
 
 		/// <summary>
-		/// The node as the SDK's Node (a ReferenceTypeNode for reference types).
+		/// The node as the SDK's Node (a ReferenceTypeNode for reference types, an ObjectTypeNode
+		/// for object types).
 		/// </summary>
 		public Node ToNode()
 		{
@@ -140,6 +141,10 @@ namespace Calrito.Opc.Ua.Sdk
 				referenceTypeNode.Symmetric = Symmetric;
 				referenceTypeNode.InverseName = InverseName;
 				node = referenceTypeNode;
+			}
+			else if (NodeClass == NodeClass.ObjectType)
+			{
+				node = new ObjectTypeNode { IsAbstract = IsAbstract };
 			}
 			else
 			{

@@ -601,6 +601,7 @@ namespace Calrito.Opc.Ua.Sdk
 			for (int i = 0; i < types.Length; i++)
 			{
 				ServerNode type = NewNode(types[i], i == 2 || i == 3 ? NodeClass.VariableType : NodeClass.ObjectType, typeNames[i]);
+				type.IsAbstract = i == 4;
 				m_nodes.Add(type.NodeId, type);
 			}
 		}

@@ -30,8 +30,8 @@ namespace Calrito.Opc.Ua.Toolkit.Client.Nodes
         }
 
         /// <summary>
-        /// The toolkit node for an SDK node: a ReferenceTypeNode for reference types, else a
-        /// BaseNode.
+        /// The toolkit node for an SDK node: a ReferenceTypeNode for reference types, an
+        /// ObjectTypeNode for object types, else a BaseNode.
         /// </summary>
         internal static BaseNode Create(Calrito.Opc.Ua.Sdk.Node node)
         {
@@ -39,6 +39,12 @@ namespace Calrito.Opc.Ua.Toolkit.Client.Nodes
             if (referenceTypeNode != null)
             {
                 return new ReferenceTypeNode(referenceTypeNode);
+            }
+
+            Calrito.Opc.Ua.Sdk.ObjectTypeNode objectTypeNode = node as Calrito.Opc.Ua.Sdk.ObjectTypeNode;
+            if (objectTypeNode != null)
+            {
+                return new ObjectTypeNode(objectTypeNode);
             }
 
             return new BaseNode(node);

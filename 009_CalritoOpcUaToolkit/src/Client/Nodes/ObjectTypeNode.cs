@@ -17,6 +17,15 @@ namespace Calrito.Opc.Ua.Toolkit.Client.Nodes
             AttributeStatusCodes.Add(AttributeId.IsAbstract, new StatusCode(0x00A50000u));
         }
 
+        internal ObjectTypeNode(Calrito.Opc.Ua.Sdk.ObjectTypeNode objectTypeNode)
+            : base(objectTypeNode)
+        {
+            if (objectTypeNode != null)
+            {
+                IsAbstract = objectTypeNode.IsAbstract;
+            }
+        }
+
         #endregion
 
         #region Node Attributes
