@@ -30,13 +30,34 @@ namespace Calrito.Opc.Ua.Sdk
 	}
 
 	/// <summary>
-	/// An endpoint a server offers.
+	/// An endpoint a server offers: security mode and policy, message encoding and the user
+	/// identity tokens it accepts. A new one is unsecured, binary and anonymous.
 	/// </summary>
 	public partial class EndpointDescription
 	{
+		public EndpointDescription()
+		{
+			SecurityMode = MessageSecurityMode.None;
+			UserIdentityTokens = new List<UserTokenType> { UserTokenType.Anonymous };
+		}
+
 		public string EndpointUrl { get; set; }
 
 		public ApplicationDescription Server { get; set; }
+
+		public MessageSecurityMode SecurityMode { get; set; }
+
+		/// <summary>
+		/// The security policy URI; null for none.
+		/// </summary>
+		public string SecurityPolicyUri { get; set; }
+
+		/// <summary>
+		/// True for XML messages, false for binary.
+		/// </summary>
+		public bool XmlEncoding { get; set; }
+
+		public List<UserTokenType> UserIdentityTokens { get; set; }
 	}
 
 	public partial class EndpointDescriptionCollection : List<EndpointDescription>
@@ -51,18 +72,18 @@ namespace Calrito.Opc.Ua.Sdk
 		private static readonly Dictionary<string, StandInServer> s_servers = new Dictionary<string, StandInServer>();
 
 		/// <summary>
-		/// Starts a server at the URL with its description and endpoints. A discovery server also
-		/// lists the servers in <see cref="RegisteredServers"/>.
+		/// Starts a server at the URL with its description and endpoints (null: one unsecured,
+		/// binary, anonymous endpoint at the URL) and the user accounts (name, password) it
+		/// accepts. A discovery server also lists the servers in <see cref="RegisteredServers"/>.
 		/// </summary>
-		public StandInServer(string url, ApplicationDescription description, IEnumerable<EndpointDescription> endpoints)
+		public StandInServer(string url, ApplicationDescription description, IEnumerable<EndpointDescription> endpoints,
+			IDictionary<string, string> users = null)
 		{
 			Url = url;
 			Description = description ?? new ApplicationDescription();
 			Endpoints = new EndpointDescriptionCollection();
-			if (endpoints != null)
-			{
-				Endpoints.AddRange(endpoints);
-			}
+			Endpoints.AddRange(endpoints ?? new[] { new EndpointDescription { EndpointUrl = url } });
+			m_users = users ?? new Dictionary<string, string>();
 			RegisteredServers = new ApplicationDescriptionCollection();
 
 			string key = Key(new Uri(url));

@@ -138,6 +138,33 @@ namespace CalritoOpcUaToolkit.Client.Tests
 		}
 
 		[Fact]
+		public void ConnectNeedsAnOfferedEndpointAndAnAcceptedIdentity()
+		{
+			const string url = "opc.tcp://localhost:48500/accounts";
+			var endpoint = new Sdk.EndpointDescription { UserIdentityTokens = new List<Sdk.UserTokenType> { Sdk.UserTokenType.UserName } };
+			using (new Sdk.StandInServer(url, null, new[] { endpoint }, new Dictionary<string, string> { { "operator", "secret" } }))
+			{
+				Func<MessageSecurityMode, string, MessageEncoding, UserIdentity, uint> refusal = (mode, policy, encoding, identity) =>
+				{
+					using (var session = new Session(url, mode, policy, encoding, identity, null, false))
+					{
+						return ((Sdk.ServiceResultException)Assert.Throws<ClientException>(() => session.Connect(false, false)).InnerException).StatusCode;
+					}
+				};
+				Assert.Equal(Sdk.StatusCodes.BadSecurityPolicyRejected, refusal(MessageSecurityMode.SignAndEncrypt, "urn:made-up", MessageEncoding.Binary, new UserNameUserIdentity("operator", "wrong")));
+				Assert.Equal(Sdk.StatusCodes.BadSecurityPolicyRejected, refusal(MessageSecurityMode.None, null, MessageEncoding.Xml, new UserNameUserIdentity("operator", "secret")));
+				Assert.Equal(Sdk.StatusCodes.BadIdentityTokenRejected, refusal(MessageSecurityMode.None, null, MessageEncoding.Binary, new AnonymousUserIdentity()));
+				Assert.Equal(Sdk.StatusCodes.BadIdentityTokenRejected, refusal(MessageSecurityMode.None, null, MessageEncoding.Binary, new UserNameUserIdentity("operator", "wrong")));
+
+				using (var session = new Session(url, MessageSecurityMode.None, null, MessageEncoding.Binary, new UserNameUserIdentity("operator", "secret"), null, false))
+				{
+					session.Connect(false, false);
+					Assert.Equal(State.Connected, session.CurrentState);
+				}
+			}
+		}
+
+		[Fact]
 		public void ReadNodeOfAnObjectTypeGivesAnObjectTypeNode()
 		{
 			using (var server = Servers.Start(0))

@@ -626,7 +626,8 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         #region Internal methods
 
         /// <summary>
-        /// Opens the session on the server unless one is open; Connected and Active are the same
+        /// Opens the session on the server unless one is open, on the endpoint of the security
+        /// mode, policy and encoding, with the user identity; Connected and Active are the same
         /// for a session.
         /// </summary>
         internal override void InternalConnect(State targetState, bool reconnecting)
@@ -643,11 +644,17 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
             CloseCoreSession();
 
+            Calrito.Opc.Ua.Sdk.EndpointDescription endpoint = new Calrito.Opc.Ua.Sdk.EndpointDescription();
+            endpoint.EndpointUrl = m_url;
+            endpoint.SecurityMode = (Calrito.Opc.Ua.Sdk.MessageSecurityMode)m_securityMode;
+            endpoint.SecurityPolicyUri = m_securityPolicy;
+            endpoint.XmlEncoding = m_encoding == MessageEncoding.Xml;
+
             Calrito.Opc.Ua.Sdk.Client.Session core;
             try
             {
                 core = Calrito.Opc.Ua.Sdk.Client.Session.Create(
-                    m_url,
+                    endpoint,
                     m_sessionName,
                     m_timeout,
                     m_userIdentity == null ? null : m_userIdentity.InternalUserIdentity,

@@ -41,16 +41,20 @@ namespace Calrito.Opc.Ua.Sdk.Client
 		}
 
 		/// <summary>
-		/// Opens a session on the server at url; the stand-in checks no identity.
+		/// Opens a session on the server at the endpoint's URL, on its endpoint with the same
+		/// security mode, policy and encoding, for the identity.
 		/// </summary>
-		public static Session Create(string url, string sessionName, double sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
+		public static Session Create(EndpointDescription endpoint,
+			string sessionName, double sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
 		{
-			StandInServer server = StandInServer.Find(url);
+			StandInServer server = StandInServer.Find(endpoint.EndpointUrl);
 			if (server == null)
 			{
-				throw new ServiceResultException(StatusCodes.BadCommunicationError, "Could not connect to " + url);
+				throw new ServiceResultException(StatusCodes.BadCommunicationError, "Could not connect to " + endpoint.EndpointUrl);
 			}
-			return new Session(server, server.CreateSession(sessionTimeout));
+
+			EndpointDescription offered = server.FindEndpoint(endpoint);
+			return new Session(server, server.CreateSession(offered, sessionTimeout, identity));
 		}
 
 		public event EventHandler<PublishErrorEventArgs> PublishError;

@@ -12,6 +12,7 @@ namespace Calrito.Opc.Ua.Sdk
 		private Dictionary<NodeId, ServerNode> m_nodes;
 		private readonly TypeTable m_typeTree = new TypeTable();
 		private readonly List<ServerSession> m_sessions = new List<ServerSession>();
+		private readonly IDictionary<string, string> m_users;
 		private uint m_lastId;
 
 		internal object SyncRoot
@@ -162,8 +163,36 @@ namespace Calrito.Opc.Ua.Sdk
 
 		#region Services called by Sdk.Client
 
-		internal ServerSession CreateSession(double requestedTimeout)
+		/// <summary>
+		/// The endpoint the server offers with the requested security mode, policy and encoding.
+		/// </summary>
+		internal EndpointDescription FindEndpoint(EndpointDescription requested)
 		{
+			CheckRunning();
+			EndpointDescription endpoint = Endpoints.Find(e => e.SecurityMode == requested.SecurityMode &&
+				(e.SecurityPolicyUri ?? String.Empty) == (requested.SecurityPolicyUri ?? String.Empty) && e.XmlEncoding == requested.XmlEncoding);
+			if (endpoint == null)
+			{
+				throw new ServiceResultException(StatusCodes.BadSecurityPolicyRejected);
+			}
+			return endpoint;
+		}
+
+		/// <summary>
+		/// Opens a session on the endpoint for an identity it accepts there: anonymous, or a user
+		/// name with the password of one of the server's accounts (it has no user certificates).
+		/// </summary>
+		internal ServerSession CreateSession(EndpointDescription endpoint, double requestedTimeout, UserIdentity identity)
+		{
+			UserTokenType tokenType = identity == null ? UserTokenType.Anonymous : identity.TokenType;
+			string password = null;
+			bool accepted = endpoint.UserIdentityTokens.Contains(tokenType) && (tokenType == UserTokenType.Anonymous ||
+				tokenType == UserTokenType.UserName && identity.UserName != null && m_users.TryGetValue(identity.UserName, out password) && password == identity.Password);
+			if (!accepted)
+			{
+				throw new ServiceResultException(StatusCodes.BadIdentityTokenRejected);
+			}
+
 			lock (m_lock)
 			{
 				CheckRunning();
