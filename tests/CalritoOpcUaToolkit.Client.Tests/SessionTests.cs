@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Calrito.Opc.Ua.Toolkit;
 using Calrito.Opc.Ua.Toolkit.Client;
@@ -161,6 +162,60 @@ namespace CalritoOpcUaToolkit.Client.Tests
 					session.Connect(false, false);
 					Assert.Equal(State.Connected, session.CurrentState);
 				}
+			}
+		}
+
+		[Fact]
+		public void SecuredConnectValidatesTheServerCertificate()
+		{
+			const string basic256 = "http://opcfoundation.org/UA/SecurityPolicy#Basic256";
+			string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Application.Configuration.Security.TrustedStorePath = Path.Combine(root, "trusted");
+			Application.Configuration.Security.RejectedStorePath = Path.Combine(root, "rejected");
+			var option = CertificateValidationOption.Reject;
+			var seen = new List<string>();
+			EventHandler<CertificateValidationEventArgs> handler = (s, e) => { seen.Add(e.Certificate.Thumbprint); e.ValidationOption = option; };
+			Func<string, bool, uint> connect = (url, checkDomain) =>
+			{
+				using (var session = new Session(url, MessageSecurityMode.Sign, basic256, MessageEncoding.Binary, null, null, false) { CheckDomain = checkDomain })
+				{
+					try { session.Connect(false, false); return Sdk.StatusCodes.Good; }
+					catch (ClientException e) { return ((Sdk.ServiceResultException)e.InnerException).StatusCode; }
+				}
+			};
+			var endpoint = new Sdk.EndpointDescription { SecurityMode = Sdk.MessageSecurityMode.Sign, SecurityPolicyUri = basic256 };
+			Application.CertificateValidation += handler;
+			try
+			{
+				using (var server = new Sdk.StandInServer("opc.tcp://localhost:48500/secured", null, new[] { endpoint }))
+				using (var other = new Sdk.StandInServer("opc.tcp://127.0.0.1:48500/secured", null, new[] { endpoint }))
+				{
+					string file = server.Certificate.Thumbprint + ".der";
+					Assert.Equal(Sdk.StatusCodes.BadCertificateUntrusted, connect(server.Url, true));
+					Assert.True(File.Exists(Path.Combine(root, "rejected", file)));
+					option = CertificateValidationOption.AcceptOnce;
+					Assert.Equal(Sdk.StatusCodes.Good, connect(server.Url, true));
+					Assert.False(File.Exists(Path.Combine(root, "trusted", file)));
+					option = CertificateValidationOption.AcceptAlways;
+					Assert.Equal(Sdk.StatusCodes.Good, connect(server.Url, true));
+					Assert.True(File.Exists(Path.Combine(root, "trusted", file)));
+					Assert.Equal(new[] { server.Certificate.Thumbprint, server.Certificate.Thumbprint, server.Certificate.Thumbprint }, seen);
+
+					// Trusted now: no event, even with Reject chosen.
+					option = CertificateValidationOption.Reject;
+					Assert.Equal(Sdk.StatusCodes.Good, connect(server.Url, true));
+					Assert.Equal(3, seen.Count);
+
+					// The certificate names this machine, not 127.0.0.1: refused while CheckDomain is on.
+					option = CertificateValidationOption.AcceptOnce;
+					Assert.Equal(Sdk.StatusCodes.BadCertificateHostNameInvalid, connect(other.Url, true));
+					Assert.Equal(Sdk.StatusCodes.Good, connect(other.Url, false));
+				}
+			}
+			finally
+			{
+				Application.CertificateValidation -= handler;
+				if (Directory.Exists(root)) Directory.Delete(root, true);
 			}
 		}
 

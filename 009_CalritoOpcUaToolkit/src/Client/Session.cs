@@ -177,6 +177,10 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             }
         }
 
+        /// <summary>
+        /// When set, a connect on a secured endpoint refuses a server certificate that does not
+        /// name the host of Url.
+        /// </summary>
         public virtual bool CheckDomain
         {
             get { return m_checkDomain; }
@@ -654,7 +658,9 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             try
             {
                 core = Calrito.Opc.Ua.Sdk.Client.Session.Create(
+                    Application.ApplicationInstance.ApplicationConfiguration,
                     endpoint,
+                    m_checkDomain,
                     m_sessionName,
                     m_timeout,
                     m_userIdentity == null ? null : m_userIdentity.InternalUserIdentity,

@@ -1,6 +1,7 @@
 // Stand-in for the OPC UA SDK's client session (no package registry serves that SDK): calls the in-process StandInServer at the session's URL.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography.X509Certificates;
 
 namespace Calrito.Opc.Ua.Sdk.Client
 {
@@ -42,9 +43,11 @@ namespace Calrito.Opc.Ua.Sdk.Client
 
 		/// <summary>
 		/// Opens a session on the server at the endpoint's URL, on its endpoint with the same
-		/// security mode, policy and encoding, for the identity.
+		/// security mode, policy and encoding, for the identity. On a secured endpoint the
+		/// configuration's validator checks the server's certificate first and, with checkDomain,
+		/// the certificate must name the URL's host.
 		/// </summary>
-		public static Session Create(EndpointDescription endpoint,
+		public static Session Create(Configuration.ApplicationConfiguration configuration, EndpointDescription endpoint, bool checkDomain,
 			string sessionName, double sessionTimeout, UserIdentity identity, IList<string> preferredLocales)
 		{
 			StandInServer server = StandInServer.Find(endpoint.EndpointUrl);
@@ -54,7 +57,34 @@ namespace Calrito.Opc.Ua.Sdk.Client
 			}
 
 			EndpointDescription offered = server.FindEndpoint(endpoint);
+			if (offered.SecurityMode != MessageSecurityMode.None)
+			{
+				configuration.CertificateValidator.Validate(server.Certificate);
+				if (checkDomain && !NamesHost(server.Certificate, new Uri(endpoint.EndpointUrl).Host))
+				{
+					throw new ServiceResultException(StatusCodes.BadCertificateHostNameInvalid);
+				}
+			}
 			return new Session(server, server.CreateSession(offered, sessionTimeout, identity));
+		}
+
+		/// <summary>
+		/// True when a DC of the certificate's subject is the host (localhost is this machine).
+		/// </summary>
+		private static bool NamesHost(X509Certificate2 certificate, string host)
+		{
+			if (String.Equals(host, "localhost", StringComparison.OrdinalIgnoreCase))
+			{
+				host = Environment.MachineName;
+			}
+			foreach (string part in certificate.Subject.Split(','))
+			{
+				if (String.Equals(part.Trim(), "DC=" + host, StringComparison.OrdinalIgnoreCase))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		public event EventHandler<PublishErrorEventArgs> PublishError;

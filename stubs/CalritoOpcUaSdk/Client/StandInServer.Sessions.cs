@@ -1,6 +1,9 @@
 // Stand-in for an OPC UA server's session services (no package registry serves that SDK): sessions, address space, subscriptions, ServiceLevel, events.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography.X509Certificates;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Security;
 
 namespace Calrito.Opc.Ua.Sdk
 {
@@ -13,6 +16,7 @@ namespace Calrito.Opc.Ua.Sdk
 		private readonly TypeTable m_typeTree = new TypeTable();
 		private readonly List<ServerSession> m_sessions = new List<ServerSession>();
 		private readonly IDictionary<string, string> m_users;
+		private X509Certificate2 m_certificate;
 		private uint m_lastId;
 
 		internal object SyncRoot
@@ -34,6 +38,26 @@ namespace Calrito.Opc.Ua.Sdk
 		internal List<string> NamespaceUris
 		{
 			get { return new List<string> { UaNamespace, Description.ApplicationUri ?? Url }; }
+		}
+
+		/// <summary>
+		/// The server's self-signed certificate, made when first asked for.
+		/// </summary>
+		public X509Certificate2 Certificate
+		{
+			get
+			{
+				lock (m_lock)
+				{
+					if (m_certificate == null)
+					{
+						AsymmetricCipherKeyPair keys;
+						m_certificate = new X509Certificate2(Configuration.ApplicationInstance.CreateCertificate(
+							Description.ApplicationType, new SecureRandom(), out keys).GetEncoded());
+					}
+					return m_certificate;
+				}
+			}
 		}
 
 		/// <summary>
