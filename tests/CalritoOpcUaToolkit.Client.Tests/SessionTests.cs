@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Calrito.Opc.Ua.Toolkit;
 using Calrito.Opc.Ua.Toolkit.Client;
+using Calrito.Opc.Ua.Toolkit.Client.Nodes;
 using Xunit;
 using ClientException = Calrito.Opc.Ua.Toolkit.Client.BaseException;
 using Sdk = Calrito.Opc.Ua.Sdk;
@@ -133,6 +135,101 @@ namespace CalritoOpcUaToolkit.Client.Tests
 				Assert.Equal("cookie", args.Cookie);
 				Assert.True(args.Result.IsGood());
 				Assert.Equal(new object[] { 9 }, args.OutputParameters);
+			}
+		}
+
+		[Fact]
+		public void ConnectNeedsAnOfferedEndpointAndAnAcceptedIdentity()
+		{
+			const string url = "opc.tcp://localhost:48500/accounts";
+			var endpoint = new Sdk.EndpointDescription { UserIdentityTokens = new List<Sdk.UserTokenType> { Sdk.UserTokenType.UserName } };
+			using (new Sdk.StandInServer(url, null, new[] { endpoint }, new Dictionary<string, string> { { "operator", "secret" } }))
+			{
+				Func<MessageSecurityMode, string, MessageEncoding, UserIdentity, uint> refusal = (mode, policy, encoding, identity) =>
+				{
+					using (var session = new Session(url, mode, policy, encoding, identity, null, false))
+					{
+						return ((Sdk.ServiceResultException)Assert.Throws<ClientException>(() => session.Connect(false, false)).InnerException).StatusCode;
+					}
+				};
+				Assert.Equal(Sdk.StatusCodes.BadSecurityPolicyRejected, refusal(MessageSecurityMode.SignAndEncrypt, "urn:made-up", MessageEncoding.Binary, new UserNameUserIdentity("operator", "wrong")));
+				Assert.Equal(Sdk.StatusCodes.BadSecurityPolicyRejected, refusal(MessageSecurityMode.None, null, MessageEncoding.Xml, new UserNameUserIdentity("operator", "secret")));
+				Assert.Equal(Sdk.StatusCodes.BadIdentityTokenRejected, refusal(MessageSecurityMode.None, null, MessageEncoding.Binary, new AnonymousUserIdentity()));
+				Assert.Equal(Sdk.StatusCodes.BadIdentityTokenRejected, refusal(MessageSecurityMode.None, null, MessageEncoding.Binary, new UserNameUserIdentity("operator", "wrong")));
+
+				using (var session = new Session(url, MessageSecurityMode.None, null, MessageEncoding.Binary, new UserNameUserIdentity("operator", "secret"), null, false))
+				{
+					session.Connect(false, false);
+					Assert.Equal(State.Connected, session.CurrentState);
+				}
+			}
+		}
+
+		[Fact]
+		public void SecuredConnectValidatesTheServerCertificate()
+		{
+			const string basic256 = "http://opcfoundation.org/UA/SecurityPolicy#Basic256";
+			string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			Application.Configuration.Security.TrustedStorePath = Path.Combine(root, "trusted");
+			Application.Configuration.Security.RejectedStorePath = Path.Combine(root, "rejected");
+			var option = CertificateValidationOption.Reject;
+			var seen = new List<string>();
+			EventHandler<CertificateValidationEventArgs> handler = (s, e) => { seen.Add(e.Certificate.Thumbprint); e.ValidationOption = option; };
+			Func<string, bool, uint> connect = (url, checkDomain) =>
+			{
+				using (var session = new Session(url, MessageSecurityMode.Sign, basic256, MessageEncoding.Binary, null, null, false) { CheckDomain = checkDomain })
+				{
+					try { session.Connect(false, false); return Sdk.StatusCodes.Good; }
+					catch (ClientException e) { return ((Sdk.ServiceResultException)e.InnerException).StatusCode; }
+				}
+			};
+			var endpoint = new Sdk.EndpointDescription { SecurityMode = Sdk.MessageSecurityMode.Sign, SecurityPolicyUri = basic256 };
+			Application.CertificateValidation += handler;
+			try
+			{
+				using (var server = new Sdk.StandInServer("opc.tcp://localhost:48500/secured", null, new[] { endpoint }))
+				using (var other = new Sdk.StandInServer("opc.tcp://127.0.0.1:48500/secured", null, new[] { endpoint }))
+				{
+					string file = server.Certificate.Thumbprint + ".der";
+					Assert.Equal(Sdk.StatusCodes.BadCertificateUntrusted, connect(server.Url, true));
+					Assert.True(File.Exists(Path.Combine(root, "rejected", file)));
+					option = CertificateValidationOption.AcceptOnce;
+					Assert.Equal(Sdk.StatusCodes.Good, connect(server.Url, true));
+					Assert.False(File.Exists(Path.Combine(root, "trusted", file)));
+					option = CertificateValidationOption.AcceptAlways;
+					Assert.Equal(Sdk.StatusCodes.Good, connect(server.Url, true));
+					Assert.True(File.Exists(Path.Combine(root, "trusted", file)));
+					Assert.Equal(new[] { server.Certificate.Thumbprint, server.Certificate.Thumbprint, server.Certificate.Thumbprint }, seen);
+
+					// Trusted now: no event, even with Reject chosen.
+					option = CertificateValidationOption.Reject;
+					Assert.Equal(Sdk.StatusCodes.Good, connect(server.Url, true));
+					Assert.Equal(3, seen.Count);
+
+					// The certificate names this machine, not 127.0.0.1: refused while CheckDomain is on.
+					option = CertificateValidationOption.AcceptOnce;
+					Assert.Equal(Sdk.StatusCodes.BadCertificateHostNameInvalid, connect(other.Url, true));
+					Assert.Equal(Sdk.StatusCodes.Good, connect(other.Url, false));
+				}
+			}
+			finally
+			{
+				Application.CertificateValidation -= handler;
+				if (Directory.Exists(root)) Directory.Delete(root, true);
+			}
+		}
+
+		[Fact]
+		public void ReadNodeOfAnObjectTypeGivesAnObjectTypeNode()
+		{
+			using (var server = Servers.Start(0))
+			using (var session = NewSession(server.Url))
+			{
+				session.Connect(false, false);
+				var baseObjectType = Assert.IsType<ObjectTypeNode>(session.ReadNode(new NodeId(58u, 0)));
+				Assert.Equal("BaseObjectType", baseObjectType.BrowseName.Name);
+				Assert.False(baseObjectType.IsAbstract);
+				Assert.True(Assert.IsType<ObjectTypeNode>(session.ReadNode(new NodeId(2041u, 0))).IsAbstract);
 			}
 		}
 

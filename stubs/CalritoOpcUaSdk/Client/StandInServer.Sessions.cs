@@ -1,6 +1,9 @@
 // Stand-in for an OPC UA server's session services (no package registry serves that SDK): sessions, address space, subscriptions, ServiceLevel, events.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography.X509Certificates;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Security;
 
 namespace Calrito.Opc.Ua.Sdk
 {
@@ -12,6 +15,8 @@ namespace Calrito.Opc.Ua.Sdk
 		private Dictionary<NodeId, ServerNode> m_nodes;
 		private readonly TypeTable m_typeTree = new TypeTable();
 		private readonly List<ServerSession> m_sessions = new List<ServerSession>();
+		private readonly IDictionary<string, string> m_users;
+		private X509Certificate2 m_certificate;
 		private uint m_lastId;
 
 		internal object SyncRoot
@@ -33,6 +38,26 @@ namespace Calrito.Opc.Ua.Sdk
 		internal List<string> NamespaceUris
 		{
 			get { return new List<string> { UaNamespace, Description.ApplicationUri ?? Url }; }
+		}
+
+		/// <summary>
+		/// The server's self-signed certificate, made when first asked for.
+		/// </summary>
+		public X509Certificate2 Certificate
+		{
+			get
+			{
+				lock (m_lock)
+				{
+					if (m_certificate == null)
+					{
+						AsymmetricCipherKeyPair keys;
+						m_certificate = new X509Certificate2(Configuration.ApplicationInstance.CreateCertificate(
+							Description.ApplicationType, new SecureRandom(), out keys).GetEncoded());
+					}
+					return m_certificate;
+				}
+			}
 		}
 
 		/// <summary>
@@ -162,8 +187,36 @@ namespace Calrito.Opc.Ua.Sdk
 
 		#region Services called by Sdk.Client
 
-		internal ServerSession CreateSession(double requestedTimeout)
+		/// <summary>
+		/// The endpoint the server offers with the requested security mode, policy and encoding.
+		/// </summary>
+		internal EndpointDescription FindEndpoint(EndpointDescription requested)
 		{
+			CheckRunning();
+			EndpointDescription endpoint = Endpoints.Find(e => e.SecurityMode == requested.SecurityMode &&
+				(e.SecurityPolicyUri ?? String.Empty) == (requested.SecurityPolicyUri ?? String.Empty) && e.XmlEncoding == requested.XmlEncoding);
+			if (endpoint == null)
+			{
+				throw new ServiceResultException(StatusCodes.BadSecurityPolicyRejected);
+			}
+			return endpoint;
+		}
+
+		/// <summary>
+		/// Opens a session on the endpoint for an identity it accepts there: anonymous, or a user
+		/// name with the password of one of the server's accounts (it has no user certificates).
+		/// </summary>
+		internal ServerSession CreateSession(EndpointDescription endpoint, double requestedTimeout, UserIdentity identity)
+		{
+			UserTokenType tokenType = identity == null ? UserTokenType.Anonymous : identity.TokenType;
+			string password = null;
+			bool accepted = endpoint.UserIdentityTokens.Contains(tokenType) && (tokenType == UserTokenType.Anonymous ||
+				tokenType == UserTokenType.UserName && identity.UserName != null && m_users.TryGetValue(identity.UserName, out password) && password == identity.Password);
+			if (!accepted)
+			{
+				throw new ServiceResultException(StatusCodes.BadIdentityTokenRejected);
+			}
+
 			lock (m_lock)
 			{
 				CheckRunning();
@@ -601,6 +654,7 @@ namespace Calrito.Opc.Ua.Sdk
 			for (int i = 0; i < types.Length; i++)
 			{
 				ServerNode type = NewNode(types[i], i == 2 || i == 3 ? NodeClass.VariableType : NodeClass.ObjectType, typeNames[i]);
+				type.IsAbstract = i == 4;
 				m_nodes.Add(type.NodeId, type);
 			}
 		}
