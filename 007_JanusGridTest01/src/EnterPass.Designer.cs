@@ -80,8 +80,8 @@ namespace JanusGrid_Test01
 
         }
 
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.TextBox txtPassword;
+        protected System.Windows.Forms.Label label1;
+        protected System.Windows.Forms.TextBox txtPassword;
         private System.Windows.Forms.Button btnOK;
         private System.Windows.Forms.Button btnCancel;
     }

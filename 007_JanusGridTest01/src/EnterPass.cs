@@ -12,7 +12,7 @@ namespace JanusGrid_Test01
             InitializeComponent();
         }
 
-        private void btnOK_Click(object sender, EventArgs e)
+        protected virtual void btnOK_Click(object sender, EventArgs e)
         {
             Admin_Pass = txtPassword.Text;
             this.DialogResult = DialogResult.OK;

@@ -3,16 +3,16 @@ using System.Windows.Forms;
 
 namespace JanusGrid_Test01
 {
-    public partial class SetPass : Dialog
+    // The admin password dialog for a new password, which may not be empty.
+    public class SetPass : EnterPass
     {
-        public String Admin_Pass = string.Empty;
-
         public SetPass()
         {
-            InitializeComponent();
+            Text = "Define Admin Password";
+            label1.Text = "New Password :";
         }
 
-        private void btnOK_Click(object sender, EventArgs e)
+        protected override void btnOK_Click(object sender, EventArgs e)
         {
             if (String.IsNullOrWhiteSpace(txtPassword.Text))
             {
@@ -20,8 +20,7 @@ namespace JanusGrid_Test01
             }
             else
             {
-                Admin_Pass = txtPassword.Text;
-                this.DialogResult = DialogResult.OK;
+                base.btnOK_Click(sender, e);
             }
         }
     }

@@ -100,13 +100,13 @@ namespace JanusGrid.Tests
 				var buttons = ((Button[])f.GetType().GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Where(b => b != null).ToArray();
 				(buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons[0]).PerformClick();
 			}
-			else if (f is EnterPass)
-			{
-				Fill(f, EnterPass);
-			}
 			else if (f is SetPass || f is ChangePass)
 			{
 				Fill(f, Typed.Count > 0 ? Typed.Dequeue() : null);
+			}
+			else if (f is EnterPass)
+			{
+				Fill(f, EnterPass);
 			}
 			else if (f is About)
 			{
