@@ -9,7 +9,7 @@ namespace sollaVel
 	/// </summary>
 	public	class velvatixOPCClCls :IDisposable
         {
-        private GCHandle gch;
+        private System.Collections.Generic.Dictionary<UInt32, GCHandle> gch = new System.Collections.Generic.Dictionary<UInt32, GCHandle>();
         public delegate void NOTIFYPROCAPIDelegate(UInt32 hGroup, UInt32 hItem, ref Object pVar, System.Runtime.InteropServices.ComTypes.FILETIME timestamp, UInt16 quality);
 
         [DllImport("PBSOPCclient.dll", EntryPoint = "WTclientCoInit", SetLastError = true)]
@@ -146,15 +146,17 @@ namespace sollaVel
 						
 						NOTIFYPROCAPIDelegate internalcallback = new NOTIFYPROCAPIDelegate(LocalWriteCallBack);
 						// The native library keeps a pointer to this delegate, so the handle pins
-						// it against collection for as long as notifications may arrive. Only one
-						// handle is held per instance, and it is released in
+						// it against collection for as long as notifications may arrive. One
+						// handle is held per connection, and it is released in
 						// velvatixDisConnectOPC.
-						gch = GCHandle.Alloc(internalcallback);
+						gch[pConnectHandle] = GCHandle.Alloc(internalcallback);
 						Boolean RetVal = EnableOPCNotification(pConnectHandle, internalcallback);
 							if (RetVal == false)
 							{
 								// A zero return means failure to the caller, whether the connect
-								// itself failed or notifications could not be enabled.
+								// itself failed or notifications could not be enabled; the
+								// connection the caller cannot see is closed again.
+								velvatixDisConnectOPC(pConnectHandle);
 								pConnectHandle = 0;
 							}
 					}
@@ -175,7 +177,8 @@ namespace sollaVel
 				
 				// The handle is freed only after DisconnectOPC, so native code stops calling back
 				// before the delegate may be collected.
-				if (gch.IsAllocated) { gch.Free(); }
+				GCHandle h;
+				if (gch.TryGetValue(hConnect, out h)) { h.Free(); gch.Remove(hConnect); }
 				
 			}
 			catch (Exception)

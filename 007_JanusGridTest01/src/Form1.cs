@@ -167,7 +167,7 @@ namespace JanusGrid_Test01
             UsersLogTable.Columns.Add("Action", typeof(String));
             UsersLogTable.Columns.Add("DateTime", typeof(String));
             UsersLogTable.Columns.Add("RegisterKey", typeof(String));
-            UsersLogTable.PrimaryKey = new DataColumn[] { UsersLogTable.Columns["DateTime"] };
+            UsersLogTable.PrimaryKey = new DataColumn[] { UsersLogTable.Columns["UserName"], UsersLogTable.Columns["UserAccount"], UsersLogTable.Columns["Action"], UsersLogTable.Columns["DateTime"], UsersLogTable.Columns["RegisterKey"] };
             gridEX2.DataSource = UsersLogTable;
             gridEX2.RetrieveStructure(true);
             GridEXColumn UsrNameCol = gridEX2.RootTable.Columns["UserName"];

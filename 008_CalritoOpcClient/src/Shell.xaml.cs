@@ -99,17 +99,25 @@ namespace Calrito.Opc.Client
                 }
 
                 DockSiteViewModelBehavior.IsLoadLayout = true;
-                if (!string.IsNullOrEmpty(filePath) && System.IO.File.Exists(filePath))
+                try
                 {
-                    layoutSerializer.LoadFromFile(filePath, dockSite);
+                    if (!string.IsNullOrEmpty(filePath) && System.IO.File.Exists(filePath))
+                    {
+                        layoutSerializer.LoadFromFile(filePath, dockSite);
 
+                    }
+                    else
+                    {
+                        using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Calrito.Opc.Client.DefaulLayout.xml"))
+                        {
+                            layoutSerializer.LoadFromStream(stream, this.dockSite);
+                        }
+                    }
                 }
-                else
+                finally
                 {
-                    var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Calrito.Opc.Client.DefaulLayout.xml");
-                    layoutSerializer.LoadFromStream(stream, this.dockSite);
+                    DockSiteViewModelBehavior.IsLoadLayout = false;
                 }
-                DockSiteViewModelBehavior.IsLoadLayout = false;
 
                 //sinchronize documents from view model with documents from layout
                 if (this.dockSite.Documents.Count < _shellViewModel.Documents.Count)

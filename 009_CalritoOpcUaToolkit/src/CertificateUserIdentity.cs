@@ -28,13 +28,11 @@ namespace Calrito.Opc.Ua.Toolkit
             
 			Calrito.Opc.Ua.Sdk.X509IdentityToken token = new Calrito.Opc.Ua.Sdk.X509IdentityToken();
 			// The file is loaded with its password. Wrong input makes this constructor throw. The
-			// key goes to the machine store, stays persisted after disposal, and can be exported.
+			// key goes to the user's key set, is not exportable and is not kept after disposal.
 			token.Certificate = new X509Certificate2(
 				certificateFilePath, 
 				password,
-				X509KeyStorageFlags.MachineKeySet | 
-				X509KeyStorageFlags.Exportable |
-				X509KeyStorageFlags.PersistKeySet);
+				X509KeyStorageFlags.DefaultKeySet);
 
 			// The property holds the same certificate object as the token.
 			this.Certificate = token.Certificate;

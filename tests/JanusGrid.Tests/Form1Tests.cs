@@ -245,13 +245,13 @@ namespace JanusGrid.Tests
 		public void UserLogIsShownAndCleared()
 		{
 			Driver.Write(Driver.Lic, Admin);
-			Driver.Write(Driver.Log, "bob,op1,Login,2024-05-01 10:00:00,k1", "bob,op1,Logout,2024-05-01 11:30:00,k1");
+			Driver.Write(Driver.Log, "bob,op1,Login,2024-05-01 10:00:00,k1", "bob,op1,Logout,2024-05-01 11:30:00,k1", "ann,op2,Login,2024-05-01 10:00:00,k2");
 			using (var ui = new Driver { EnterPass = "adm1" })
 			{
 				ui.Admin();
 				ui.Run("userlogtoolStripButton_Click");
 				var log = (System.Data.DataTable)ui.Field<GridEX>("gridEX2").DataSource;
-				Assert.Equal(new object[] { "Login", "Logout" }, log.Rows.Cast<System.Data.DataRow>().Select(r => r["Action"]));
+				Assert.Equal(new object[] { "Login", "Logout", "Login" }, log.Rows.Cast<System.Data.DataRow>().Select(r => r["Action"]));
 				Assert.True(ui.Field<Janus.Windows.UI.Tab.UITabPage>("uiTabPage2").Selected);
 
 				ui.Run("clearLogtoolStripButton_Click");

@@ -1012,6 +1012,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     }
                 }
 
+                DisableSwitchoverMonitor();
                 Application.UnregisterSession(this);
             }
             m_disposed = true;
@@ -1040,10 +1041,10 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
                 if (newSession != m_primarySession)
                 {
-                    // Captured before the swap. A state-change event is raised only when the
-                    // primary goes from disconnected to a connected server, because the exposed
+                    // Captured before the swap. A state-change event is raised when the primary
+                    // goes from disconnected to a connected server or back, because the exposed
                     // CurrentState follows the primary.
-                    bool useStateChanged = m_primarySession.CurrentState == State.Disconnected && newSession.CurrentState != State.Disconnected;
+                    bool useStateChanged = (m_primarySession.CurrentState == State.Disconnected) != (newSession.CurrentState == State.Disconnected);
 
                     State target = m_primarySession.TargetState;
 
@@ -1088,8 +1089,8 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     // the new index.
                     m_primarySession = newSession;
 
-                    //Change subscriptions 
-                    foreach (RedundantSubscription sub in m_redundantSubscriptions)
+                    //Change subscriptions, from a copy taken under the list's lock
+                    foreach (RedundantSubscription sub in GetChildren())
                     {
                         sub.ChangePrimarySubscription(primaryIndex);
                     }
@@ -1173,9 +1174,10 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         }
 
         /// <summary>
-        /// The worker drains the queue in order. After 10 seconds with no request it decrements the
-        /// counter under the lock and exits, so the next request starts a new thread. The event is
-        /// reset only when the queue is empty, so a remaining item keeps the wait signalled.
+        /// The worker drains the queue in order. After 10 seconds with no request it looks at the
+        /// queue under the lock and, if it is still empty, decrements the counter and exits, so the
+        /// next request starts a new thread. The event is reset only when the queue is empty, so a
+        /// remaining item keeps the wait signalled.
         /// </summary>
         private void DoProcessRequestQueue(object dummy)
         {
@@ -1214,6 +1216,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
                         lock (((ICollection)m_requestQueue).SyncRoot)
                         {
+                            if (m_requestQueue.Count > 0) continue;
                             --m_totalThreadCount;
                             break;
                         }

@@ -878,7 +878,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 {
                     // Computed before the switch, because afterwards CurrentState reads the new
                     // primary and the transition could no longer be seen.
-                    bool needRaiseStateChange = this.m_primarySubscription.CurrentState == State.Disconnected && newPrimarySubscription.CurrentState != State.Disconnected;
+                    bool needRaiseStateChange = (this.m_primarySubscription.CurrentState == State.Disconnected) != (newPrimarySubscription.CurrentState == State.Disconnected);
 
                     State newSubTargetState = this.m_primarySubscription.TargetState;
                     if (newSubTargetState != State.Disconnected)
@@ -901,7 +901,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                         }
                     }
 
-                    foreach (RedundantMonitoredItem redMitem in this.m_redundantMonitoredItems)
+                    foreach (RedundantMonitoredItem redMitem in GetChildren())
                     {
                         redMitem.ChangePrimaryMonitoredItem(primarySubscriptionIndex);
                     }
