@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace sollaVel
@@ -9,7 +10,7 @@ namespace sollaVel
 	/// </summary>
 	public	class velvatixOPCClCls :IDisposable
         {
-        private System.Collections.Generic.Dictionary<UInt32, GCHandle> gch = new System.Collections.Generic.Dictionary<UInt32, GCHandle>();
+        private Dictionary<UInt32, GCHandle> gch = new Dictionary<UInt32, GCHandle>();
         public delegate void NOTIFYPROCAPIDelegate(UInt32 hGroup, UInt32 hItem, ref Object pVar, System.Runtime.InteropServices.ComTypes.FILETIME timestamp, UInt16 quality);
 
         [DllImport("PBSOPCclient.dll", EntryPoint = "WTclientCoInit", SetLastError = true)]
