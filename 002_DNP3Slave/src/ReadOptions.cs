@@ -16,17 +16,17 @@ namespace DNP3Slave
         /// </summary>
         public void SetOption(String pName, String pValue)
         {
-            Boolean mBoo = false;
+            Boolean mFound = false;
             foreach (OptionsCls item in pList)
             {
                 if (item.Name == pName)
                 {
                     item.Value = pValue;
-                    mBoo = true;
+                    mFound = true;
                     break;
                 }
             }
-            if (!mBoo)
+            if (!mFound)
             {
                 OptionsCls item = new OptionsCls();
                 item.Name = pName;
