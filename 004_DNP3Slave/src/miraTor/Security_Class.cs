@@ -36,10 +36,8 @@ namespace miraTor
                 // PKCS7 always adds padding, so 5 bytes of text become 16 bytes of ciphertext and
                 // 16 bytes become 32.
                 var encryptedText = Convert.ToBase64String(encryptor.TransformFinalBlock(bytes, 0, bytes.Length));
-                var mac = "";
-
                 // Create a MAC to make sure encrypted value hasn't been changed
-                mac = BitConverter.ToString(HmacSHA256(Convert.ToBase64String(rijndael.IV) + encryptedText, key)).Replace("-", "").ToLower();
+                var mac = BitConverter.ToString(HmacSHA256(Convert.ToBase64String(rijndael.IV) + encryptedText, key)).Replace("-", "").ToLower();
 
                 // The 16-byte IV gives 24 Base64 characters and the 32-byte HMAC gives 64
                 // lowercase hex characters.
@@ -59,7 +57,7 @@ namespace miraTor
             }
         }
 
-        public string Decrypt(string plainText, string key)
+        public string Decrypt(string cipherText, string key)
         {
             try
             {
@@ -71,7 +69,7 @@ namespace miraTor
 
                 rijndael.Key = encoding.GetBytes(key);
 
-                byte[] base64Decoded = Convert.FromBase64String(plainText);
+                byte[] base64Decoded = Convert.FromBase64String(cipherText);
                 string base64DecodedStr = encoding.GetString(base64Decoded);
 
                 // load the values into a dictionary object
@@ -94,9 +92,9 @@ namespace miraTor
                 var decryptor = rijndael.CreateDecryptor(rijndael.Key, rijndael.IV);
                 var enc = Convert.FromBase64String(payload["value"]);
 
-                var descryptedText = decryptor.TransformFinalBlock(enc, 0, enc.Length);
+                var decryptedText = decryptor.TransformFinalBlock(enc, 0, enc.Length);
 
-                return encoding.GetString(descryptedText);
+                return encoding.GetString(decryptedText);
 
             }
             catch (Exception)
@@ -161,14 +159,14 @@ namespace miraTor
         {
             string input = File.ReadAllText(path);
 
-            string encrypted_Input = Decrypt(input, key);
+            string decrypted_Input = Decrypt(input, key);
 
-            if (encrypted_Input != null)
+            if (decrypted_Input != null)
             {
-                File.WriteAllText(path, encrypted_Input);
+                File.WriteAllText(path, decrypted_Input);
             }
 
-            return encrypted_Input;
+            return decrypted_Input;
         }
     }
 }
