@@ -13,16 +13,16 @@ namespace soldaRen
 		{
 			string _EncKey = "";
 
-			string ldir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
-			if (File.Exists(ldir) == false) _EncKey = "";
+			string lfile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
+			if (File.Exists(lfile) == false) _EncKey = "";
 			else
 			{
 				try
 				{
-					FileStream fsLicense = File.Open(ldir, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-					byte[] vBytes = new byte[fsLicense.Length];
-					fsLicense.Read(vBytes, 0, (int)fsLicense.Length);
-					fsLicense.Close();
+					FileStream fsSettings = File.Open(lfile, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+					byte[] vBytes = new byte[fsSettings.Length];
+					fsSettings.Read(vBytes, 0, (int)fsSettings.Length);
+					fsSettings.Close();
 
 					var encAlg = Aes.Create();
 					var bytes = new UnicodeEncoding().GetBytes("CHANGEME");
@@ -31,9 +31,9 @@ namespace soldaRen
 					var vXml = DecryptStringFromBytes_Aes(vBytes, encAlg.Key, encAlg.IV);
 
 
-					var XmlLicense = new XmlDocument();
-					XmlLicense.LoadXml(vXml);
-					_EncKey = XmlLicense.GetElementsByTagName("EncryptionKey")[0].InnerText;
+					var XmlSettings = new XmlDocument();
+					XmlSettings.LoadXml(vXml);
+					_EncKey = XmlSettings.GetElementsByTagName("EncryptionKey")[0].InnerText;
 				}
 				catch
 				{
@@ -50,16 +50,16 @@ namespace soldaRen
 		{
 			bool _IsSecurityEnable = false;
 
-			string ldir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
-			if (File.Exists(ldir) == false) _IsSecurityEnable = false;
+			string lfile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
+			if (File.Exists(lfile) == false) _IsSecurityEnable = false;
 			else
 			{
 				try
 				{
-					FileStream fsLicense = File.Open(ldir, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-					byte[] vBytes = new byte[fsLicense.Length];
-					fsLicense.Read(vBytes, 0, (int)fsLicense.Length);
-					fsLicense.Close();
+					FileStream fsSettings = File.Open(lfile, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+					byte[] vBytes = new byte[fsSettings.Length];
+					fsSettings.Read(vBytes, 0, (int)fsSettings.Length);
+					fsSettings.Close();
 
 					var encAlg = Aes.Create();
 					var bytes = new UnicodeEncoding().GetBytes("CHANGEME");
@@ -68,9 +68,9 @@ namespace soldaRen
 					var vXml = DecryptStringFromBytes_Aes(vBytes, encAlg.Key, encAlg.IV);
 
 
-					var XmlLicense = new XmlDocument();
-					XmlLicense.LoadXml(vXml);
-					_IsSecurityEnable = bool.Parse(XmlLicense.GetElementsByTagName("Enable")[0].InnerText);
+					var XmlSettings = new XmlDocument();
+					XmlSettings.LoadXml(vXml);
+					_IsSecurityEnable = bool.Parse(XmlSettings.GetElementsByTagName("Enable")[0].InnerText);
 				}
 				catch
 				{
@@ -111,16 +111,16 @@ namespace soldaRen
 		{
 			string _velvatixPass = "";
 
-			string ldir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
-			if (System.IO.File.Exists(ldir) == false) _velvatixPass = "";
+			string lfile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
+			if (System.IO.File.Exists(lfile) == false) _velvatixPass = "";
 			else
 			{
 				try
 				{
-					System.IO.FileStream fsLicense = System.IO.File.Open(ldir, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None);
-					byte[] vBytes = new byte[fsLicense.Length];
-					fsLicense.Read(vBytes, 0, (int)fsLicense.Length);
-					fsLicense.Close();
+					System.IO.FileStream fsSettings = System.IO.File.Open(lfile, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.None);
+					byte[] vBytes = new byte[fsSettings.Length];
+					fsSettings.Read(vBytes, 0, (int)fsSettings.Length);
+					fsSettings.Close();
 
 					var encAlg = Aes.Create();
 					var bytes = new UnicodeEncoding().GetBytes("CHANGEME");
@@ -129,12 +129,12 @@ namespace soldaRen
 					var vXml = DecryptStringFromBytes_Aes(vBytes, encAlg.Key, encAlg.IV);
 
 
-					var XmlLicense = new System.Xml.XmlDocument();
-					XmlLicense.LoadXml(vXml);
-					if (bool.Parse(XmlLicense.GetElementsByTagName("Enable")[0].InnerText) == false) _velvatixPass = "";
+					var XmlSettings = new System.Xml.XmlDocument();
+					XmlSettings.LoadXml(vXml);
+					if (bool.Parse(XmlSettings.GetElementsByTagName("Enable")[0].InnerText) == false) _velvatixPass = "";
 					else
 					{
-						_velvatixPass = XmlLicense.GetElementsByTagName("LinuxPass")[0].InnerText;
+						_velvatixPass = XmlSettings.GetElementsByTagName("LinuxPass")[0].InnerText;
 					}
 				}
 				catch
@@ -151,17 +151,17 @@ namespace soldaRen
 		{
 			string _velvatixUser = "";
 
-			string ldir = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
-			if (File.Exists(ldir) == false) _velvatixUser = "";
+			string lfile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
+			if (File.Exists(lfile) == false) _velvatixUser = "";
 			else
 			{
 				try
 				{
-					FileStream fsLicense = File.Open(ldir, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
-					byte[] vBytes = new byte[fsLicense.Length];
+					FileStream fsSettings = File.Open(lfile, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+					byte[] vBytes = new byte[fsSettings.Length];
 
-					fsLicense.Read(vBytes, 0, (int)fsLicense.Length);
-					fsLicense.Close();
+					fsSettings.Read(vBytes, 0, (int)fsSettings.Length);
+					fsSettings.Close();
 
 					var encAlg = Aes.Create();
 					var bytes = new UnicodeEncoding().GetBytes("CHANGEME");
@@ -169,13 +169,13 @@ namespace soldaRen
 					encAlg.IV = bytes;
 					var vXml = DecryptStringFromBytes_Aes(vBytes, encAlg.Key, encAlg.IV);
 
-					var XmlLicense = new XmlDocument();
-					XmlLicense.LoadXml(vXml);
+					var XmlSettings = new XmlDocument();
+					XmlSettings.LoadXml(vXml);
 
-					if (bool.Parse(XmlLicense.GetElementsByTagName("Enable")[0].InnerText) == false) _velvatixUser = "";
+					if (bool.Parse(XmlSettings.GetElementsByTagName("Enable")[0].InnerText) == false) _velvatixUser = "";
 					else
 					{
-						_velvatixUser = XmlLicense.GetElementsByTagName("LinuxUser")[0].InnerText;					
+						_velvatixUser = XmlSettings.GetElementsByTagName("LinuxUser")[0].InnerText;					
 					}
 				}
 				catch
@@ -275,13 +275,13 @@ namespace soldaRen
 		{
 			Boolean _HasResult = true;
 
-			string ldir = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
-			if (File.Exists(ldir) == false) _HasResult = false;
+			string lfile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + @"\B1B709B5-3EF6-4c4c-A634-B563666DACFD.dat";
+			if (File.Exists(lfile) == false) _HasResult = false;
 			else
 			{
 				try
 				{
-					FileStream Fs = File.Open(ldir, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+					FileStream Fs = File.Open(lfile, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
 					byte[] vBytes = new byte[Fs.Length];
 
 					Fs.Read(vBytes, 0, (int)Fs.Length);
@@ -293,14 +293,14 @@ namespace soldaRen
 					encAlg.IV = bytes;
 
 					var vXml = DecryptStringFromBytes_Aes(vBytes, encAlg.Key, encAlg.IV);
-					var XmlLicense = new XmlDocument();
-					XmlLicense.LoadXml(vXml);
+					var XmlSettings = new XmlDocument();
+					XmlSettings.LoadXml(vXml);
 
-					XmlLicense.GetElementsByTagName("Enable")[0].InnerText = System.Boolean.FalseString;
+					XmlSettings.GetElementsByTagName("Enable")[0].InnerText = System.Boolean.FalseString;
 
-					vXml = XmlLicense.OuterXml;
+					vXml = XmlSettings.OuterXml;
 					var vByteData = EncryptStringToBytes_Aes(vXml, encAlg.Key, encAlg.IV);
-					File.WriteAllBytes(ldir, vByteData);
+					File.WriteAllBytes(lfile, vByteData);
 				}
 				catch
 				{
