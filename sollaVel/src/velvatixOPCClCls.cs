@@ -10,7 +10,7 @@ namespace sollaVel
 	/// </summary>
 	public	class velvatixOPCClCls :IDisposable
         {
-        private Dictionary<UInt32, GCHandle> gch = new Dictionary<UInt32, GCHandle>();
+        private Dictionary<UInt32, GCHandle> callbackHandles = new Dictionary<UInt32, GCHandle>();
         public delegate void NOTIFYPROCAPIDelegate(UInt32 hGroup, UInt32 hItem, ref Object pVar, System.Runtime.InteropServices.ComTypes.FILETIME timestamp, UInt16 quality);
 
         [DllImport("PBSOPCclient.dll", EntryPoint = "WTclientCoInit", SetLastError = true)]
@@ -150,7 +150,7 @@ namespace sollaVel
 						// it against collection for as long as notifications may arrive. One
 						// handle is held per connection, and it is released in
 						// velvatixDisConnectOPC.
-						gch[pConnectHandle] = GCHandle.Alloc(internalcallback);
+						callbackHandles[pConnectHandle] = GCHandle.Alloc(internalcallback);
 						Boolean RetVal = EnableOPCNotification(pConnectHandle, internalcallback);
 							if (RetVal == false)
 							{
@@ -179,7 +179,7 @@ namespace sollaVel
 				// The handle is freed only after DisconnectOPC, so native code stops calling back
 				// before the delegate may be collected.
 				GCHandle h;
-				if (gch.TryGetValue(hConnect, out h)) { h.Free(); gch.Remove(hConnect); }
+				if (callbackHandles.TryGetValue(hConnect, out h)) { h.Free(); callbackHandles.Remove(hConnect); }
 				
 			}
 			catch (Exception)
