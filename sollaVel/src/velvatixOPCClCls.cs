@@ -18,7 +18,7 @@ namespace sollaVel
 		[DllImport("PBSOPCclient.dll", EntryPoint = "WTclientCoUninit", SetLastError = true)]
 		public static extern Int32 WTClientCoUninit();
 		[DllImport("PBSOPCclient.dll", SetLastError = true)]
-		public static extern Int32 NumberOfOPCServers(Int32 UseOPCNEUM, [MarshalAs(UnmanagedType.LPStr)] String MachineName);
+		public static extern Int32 NumberOfOPCServers(Int32 UseOPCENUM, [MarshalAs(UnmanagedType.LPStr)] String MachineName);
 		[DllImport("PBSOPCclient.dll", SetLastError = true)]
 		public static extern Boolean GetOPCServerName(Int32 Index, System.Text.StringBuilder pBuf, Int32 BufSize);
 		[DllImport("PBSOPCclient.dll", SetLastError = true)]
@@ -113,9 +113,9 @@ namespace sollaVel
 			return RetVal;
 		}
 
-		public Int32 velvatixNumberOfOPCServers(Int32 UseOPCNEUM, String MachineName)
+		public Int32 velvatixNumberOfOPCServers(Int32 UseOPCENUM, String MachineName)
 		{
-			return NumberOfOPCServers(UseOPCNEUM, MachineName);
+			return NumberOfOPCServers(UseOPCENUM, MachineName);
 		}
 
 		public Int32 velvatixGetOPCServerName(Int32 Index, out String pBuf)
