@@ -352,8 +352,7 @@ namespace sollaVel
 		}
 		public UInt32 velvatixBrowseItems(UInt32 hConnect, OPCBROWSETYPE Filter)
 		{
-			Int16 t = (Int16)Filter;
-			return BrowseItems(hConnect, t);
+			return BrowseItems(hConnect, (Int16)Filter);
 		}
         public Boolean velvatixQualifyItemName(UInt32 hConnect, ref String ItemName, ref Byte pQualifiedName, UInt32 BufSize)
         {
@@ -372,8 +371,7 @@ namespace sollaVel
         /// </summary>
         public Boolean velvatixRefreshOPCGroup(UInt32 hConnect, UInt32 hGroup, OPCDATASOURCE Source)
         {
-			Int32 tmpS = (Int32)Source;
-			return RefreshOPCGroup(hConnect, hGroup, tmpS);
+			return RefreshOPCGroup(hConnect, hGroup, (Int32)Source);
 		}
 		public void Dispose()
 		{
