@@ -108,7 +108,7 @@ namespace Calrito.Opc.Client
                     }
                     else
                     {
-                        using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Calrito.Opc.Client.DefaulLayout.xml"))
+                        using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("Calrito.Opc.Client.DefaultLayout.xml"))
                         {
                             layoutSerializer.LoadFromStream(stream, this.dockSite);
                         }
