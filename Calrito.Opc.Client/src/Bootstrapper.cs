@@ -89,9 +89,9 @@ namespace Calrito.Opc.Client
         /// <param name="projectPath">The path to the project file</param>
         internal void StartWithProject(string projectPath)
         {
-            var dataAccesModel = Container.Resolve<IShellViewModel>();
+            var shellViewModel = Container.Resolve<IShellViewModel>();
 
-            dataAccesModel.OpenProject(projectPath);
+            shellViewModel.OpenProject(projectPath);
         }
     }
 }

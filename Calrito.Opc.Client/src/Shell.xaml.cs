@@ -122,18 +122,18 @@ namespace Calrito.Opc.Client
                 //sinchronize documents from view model with documents from layout
                 if (this.dockSite.Documents.Count < _shellViewModel.Documents.Count)
                 {
-                    bool totFind;
+                    bool found;
                     foreach (var item in _shellViewModel.Documents.ToList())
                     {
-                        totFind = false;
+                        found = false;
                         foreach (DockingWindow window in this.dockSite.Documents)
                         {
                             if (window.Name == (item as BaseViewModel).Name)
                             {
-                                totFind = true;
+                                found = true;
                             }
                         }
-                        if (!totFind)
+                        if (!found)
                         {
                             _shellViewModel.Documents.Remove(item);
                         }

@@ -207,21 +207,21 @@ namespace Calrito.Opc.Client
         {
             try
             {
-                var dialogDecriptor = new FileDialogDescriptor()
+                var dialogDescriptor = new FileDialogDescriptor()
                     {
                     Filter = ResTexts.OpenProjectDialgFilter,
                     Title = ResTexts.OpenProjectDialgTlt
                     };
                 // The file dialog comes before CloseProject, so cancelling it leaves the current
                 // project open and untouched.
-                if (_dialogService.ShowOpenFileDialog(dialogDecriptor))
+                if (_dialogService.ShowOpenFileDialog(dialogDescriptor))
                 {
                     if (!CloseProject())
                     {
                         return;
                     }
                         
-                    OpenProject(dialogDecriptor.FileName);
+                    OpenProject(dialogDescriptor.FileName);
                 }
             }
             catch (Exception exc)
@@ -268,7 +268,7 @@ namespace Calrito.Opc.Client
 
         #endregion
 
-        #region OpenRercentlyUsedProjectCommand
+        #region OpenRecentlyUsedProjectCommand
 
         public DelegateCommand<object> OpenRecentlyUsedProjectCommand { get; set; }
 
@@ -729,7 +729,7 @@ namespace Calrito.Opc.Client
             // Commands and bindings that depend on the spinner service cannot see its state until
             // this subscription is made.
             _busySpinnerControlService.PropertyChanged += BusySpinnerControlService_PropertyChanged;
-            ProjectCommands.InitializeGlobalComands(_container);
+            ProjectCommands.InitializeGlobalCommands(_container);
 
             _projectStructure.Sessions.CollectionChanged += Sessions_CollectionChanged;
             

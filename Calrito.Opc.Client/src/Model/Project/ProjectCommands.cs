@@ -23,7 +23,7 @@ namespace Calrito.Opc.Client.Model.Project
         /// </summary>
         public static DelegateCommand<object> AddSessionCommand { get; private set; }
 
-        public static void InitializeGlobalComands(IUnityContainer container)
+        public static void InitializeGlobalCommands(IUnityContainer container)
         {
             _projectStructure = container.Resolve<ProjectStructure>();
             RaiseCanExecuteChanged();
