@@ -644,7 +644,7 @@ namespace Calrito.Opc.Client
         {            
             var assemblyName = AssemblyName.GetAssemblyName(Assembly.GetAssembly(GetType()).Location);
             var aboutBoxView = _container.Resolve<IView<IAboutBoxViewModel>>();
-            ((aboutBoxView as IView).ViewModel as IAboutBoxViewModel).Initialize(Assembly.GetAssembly(GetType()).Location);
+            aboutBoxView.ViewModel.Initialize(Assembly.GetAssembly(GetType()).Location);
             var window = aboutBoxView as Window;
             if (aboutBoxView != null)
             {
@@ -880,7 +880,7 @@ namespace Calrito.Opc.Client
                     new ThreadStart(() =>
                     {
                         var certificateApprovalView = _container.Resolve<IView<ICertificateApprovalViewModel>>();
-                        (certificateApprovalView.ViewModel as ICertificateApprovalViewModel).Message = e.Certificate.ToString();
+                        certificateApprovalView.ViewModel.Message = e.Certificate.ToString();
                         var window = certificateApprovalView as Window;
                         if (certificateApprovalView != null)
                         {
@@ -894,7 +894,7 @@ namespace Calrito.Opc.Client
                             {
                                 if (window.DialogResult.Value)
                                     // We trust the certificate based on user feedback input
-                                    e.ValidationOption = (certificateApprovalView.ViewModel as ICertificateApprovalViewModel).SelectedCertificateApproval;
+                                    e.ValidationOption = certificateApprovalView.ViewModel.SelectedCertificateApproval;
                             }
                         }
                     })
