@@ -642,7 +642,6 @@ namespace Calrito.Opc.Client
 
         private void ExecuteShowAboutBoxCommand(object argument)
         {            
-            var assemblyName = AssemblyName.GetAssemblyName(Assembly.GetAssembly(GetType()).Location);
             var aboutBoxView = _container.Resolve<IView<IAboutBoxViewModel>>();
             aboutBoxView.ViewModel.Initialize(Assembly.GetAssembly(GetType()).Location);
             var window = aboutBoxView as Window;
@@ -819,10 +818,9 @@ namespace Calrito.Opc.Client
 
                 if (File.Exists(ApplicationManagement.FilePathRecentlyUsedProjectsPath))
                 {
-                    var projectsPath = new List<string>();
                     // Only "Name" children of the root are read; other elements are ignored and
                     // each value is taken as a path without checking that it exists.
-                    projectsPath = XDocument.Load(ApplicationManagement.FilePathRecentlyUsedProjectsPath).Root.Elements("Name").Select(
+                    var projectsPath = XDocument.Load(ApplicationManagement.FilePathRecentlyUsedProjectsPath).Root.Elements("Name").Select(
                     element => element.Value).ToList();
 
                     RecentlyProjects.Clear();
@@ -966,9 +964,8 @@ namespace Calrito.Opc.Client
                 _busySpinnerControlService.SetBusyMessage(BusyIndicatorMessageType.Load);
                 _busySpinnerControlService.ShowCancelOnBusy = false;
                 _busySpinnerControlService.IsBusy = true;
-                var projectFile = filePath;
 
-                backgroundWorker.RunWorkerAsync(projectFile);
+                backgroundWorker.RunWorkerAsync(filePath);
             }
             catch (Exception exc)
             {
