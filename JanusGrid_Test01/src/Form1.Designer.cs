@@ -22,17 +22,17 @@ namespace JanusGrid_Test01
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.NewtoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.userToolsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.GenerateKeytoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.copyKeytoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveKeytoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.adminToolsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.EnableRTUSecuritytoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.DisableRTUSecurityToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.transferSecurityToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.RefreshToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.changeAdminPasswordToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem3 = new System.Windows.Forms.ToolStripMenuItem();
+            this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.AbouttoolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.GeneratetoolStripButton = new System.Windows.Forms.ToolStripButton();
@@ -118,9 +118,9 @@ namespace JanusGrid_Test01
             this.menuStrip1.ImageScalingSize = new System.Drawing.Size(25, 25);
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.fileToolStripMenuItem,
-            this.toolStripMenuItem1,
-            this.toolStripMenuItem2,
-            this.toolStripMenuItem3});
+            this.userToolsToolStripMenuItem,
+            this.adminToolsToolStripMenuItem,
+            this.helpToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
             this.menuStrip1.Size = new System.Drawing.Size(646, 29);
@@ -153,16 +153,16 @@ namespace JanusGrid_Test01
             this.exitToolStripMenuItem.Text = "&Exit";
             this.exitToolStripMenuItem.Click += new System.EventHandler(this.ExittoolStripButton_Click);
             // 
-            // toolStripMenuItem1
+            // userToolsToolStripMenuItem
             // 
-            this.toolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.userToolsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.GenerateKeytoolStripMenuItem,
             this.copyKeytoolStripMenuItem,
             this.saveKeytoolStripMenuItem});
-            this.toolStripMenuItem1.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(93, 25);
-            this.toolStripMenuItem1.Text = "&User Tools";
+            this.userToolsToolStripMenuItem.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.userToolsToolStripMenuItem.Name = "userToolsToolStripMenuItem";
+            this.userToolsToolStripMenuItem.Size = new System.Drawing.Size(93, 25);
+            this.userToolsToolStripMenuItem.Text = "&User Tools";
             // 
             // GenerateKeytoolStripMenuItem
             // 
@@ -188,18 +188,18 @@ namespace JanusGrid_Test01
             this.saveKeytoolStripMenuItem.Text = "&Save Key As a File ";
             this.saveKeytoolStripMenuItem.Click += new System.EventHandler(this.SaveKeytoolStripButton_Click);
             // 
-            // toolStripMenuItem2
+            // adminToolsToolStripMenuItem
             // 
-            this.toolStripMenuItem2.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.adminToolsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.EnableRTUSecuritytoolStripMenuItem,
             this.DisableRTUSecurityToolStripMenuItem,
             this.transferSecurityToolStripMenuItem,
             this.RefreshToolStripMenuItem,
             this.changeAdminPasswordToolStripMenuItem});
-            this.toolStripMenuItem2.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new System.Drawing.Size(107, 25);
-            this.toolStripMenuItem2.Text = "&Admin Tools";
+            this.adminToolsToolStripMenuItem.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.adminToolsToolStripMenuItem.Name = "adminToolsToolStripMenuItem";
+            this.adminToolsToolStripMenuItem.Size = new System.Drawing.Size(107, 25);
+            this.adminToolsToolStripMenuItem.Text = "&Admin Tools";
             // 
             // EnableRTUSecuritytoolStripMenuItem
             // 
@@ -241,14 +241,14 @@ namespace JanusGrid_Test01
             this.changeAdminPasswordToolStripMenuItem.Text = "&Change Admin Password";
             this.changeAdminPasswordToolStripMenuItem.Click += new System.EventHandler(this.ChangetoolStripButton_Click);
             // 
-            // toolStripMenuItem3
+            // helpToolStripMenuItem
             // 
-            this.toolStripMenuItem3.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.AbouttoolStripMenuItem});
-            this.toolStripMenuItem3.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.toolStripMenuItem3.Name = "toolStripMenuItem3";
-            this.toolStripMenuItem3.Size = new System.Drawing.Size(54, 25);
-            this.toolStripMenuItem3.Text = "&Help";
+            this.helpToolStripMenuItem.Font = new System.Drawing.Font("Segoe UI", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
+            this.helpToolStripMenuItem.Size = new System.Drawing.Size(54, 25);
+            this.helpToolStripMenuItem.Text = "&Help";
             // 
             // AbouttoolStripMenuItem
             // 
@@ -743,8 +743,8 @@ namespace JanusGrid_Test01
         private Janus.Windows.GridEX.GridEX gridEX1;
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem2;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem adminToolsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem userToolsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem DisableRTUSecurityToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem transferSecurityToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem RefreshToolStripMenuItem;
@@ -781,7 +781,7 @@ namespace JanusGrid_Test01
         private System.Windows.Forms.ToolStripButton copyKeytoolStripButton;
         private System.Windows.Forms.ToolStripMenuItem copyKeytoolStripMenuItem;
         private System.Windows.Forms.SaveFileDialog saveFileDialog1;
-        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem3;
+        private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem AbouttoolStripMenuItem;
         private System.Windows.Forms.StatusStrip statusStrip1;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabel1;
