@@ -61,8 +61,8 @@ namespace JanusGrid_Test01
             this.grpRTUIP = new System.Windows.Forms.GroupBox();
             this.grpUserList = new System.Windows.Forms.GroupBox();
             this.uiTab1 = new Janus.Windows.UI.Tab.UITab();
-            this.uiTabPage1 = new Janus.Windows.UI.Tab.UITabPage();
-            this.uiTabPage2 = new Janus.Windows.UI.Tab.UITabPage();
+            this.userListTabPage = new Janus.Windows.UI.Tab.UITabPage();
+            this.userLogTabPage = new Janus.Windows.UI.Tab.UITabPage();
             this.gridEX2 = new Janus.Windows.GridEX.GridEX();
             this.grpKey = new System.Windows.Forms.GroupBox();
             this.copyKeybutton = new System.Windows.Forms.Button();
@@ -83,8 +83,8 @@ namespace JanusGrid_Test01
             this.grpUserList.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.uiTab1)).BeginInit();
             this.uiTab1.SuspendLayout();
-            this.uiTabPage1.SuspendLayout();
-            this.uiTabPage2.SuspendLayout();
+            this.userListTabPage.SuspendLayout();
+            this.userLogTabPage.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.gridEX2)).BeginInit();
             this.grpKey.SuspendLayout();
             this.statusStrip1.SuspendLayout();
@@ -562,26 +562,26 @@ namespace JanusGrid_Test01
             this.uiTab1.Size = new System.Drawing.Size(600, 245);
             this.uiTab1.TabIndex = 1;
             this.uiTab1.TabPages.AddRange(new Janus.Windows.UI.Tab.UITabPage[] {
-            this.uiTabPage1,
-            this.uiTabPage2});
+            this.userListTabPage,
+            this.userLogTabPage});
             // 
-            // uiTabPage1
+            // userListTabPage
             // 
-            this.uiTabPage1.Controls.Add(this.gridEX1);
-            this.uiTabPage1.Location = new System.Drawing.Point(1, 29);
-            this.uiTabPage1.Name = "uiTabPage1";
-            this.uiTabPage1.Size = new System.Drawing.Size(596, 213);
-            this.uiTabPage1.TabStop = true;
-            this.uiTabPage1.Text = "Registered User List";
+            this.userListTabPage.Controls.Add(this.gridEX1);
+            this.userListTabPage.Location = new System.Drawing.Point(1, 29);
+            this.userListTabPage.Name = "userListTabPage";
+            this.userListTabPage.Size = new System.Drawing.Size(596, 213);
+            this.userListTabPage.TabStop = true;
+            this.userListTabPage.Text = "Registered User List";
             // 
-            // uiTabPage2
+            // userLogTabPage
             // 
-            this.uiTabPage2.Controls.Add(this.gridEX2);
-            this.uiTabPage2.Location = new System.Drawing.Point(1, 29);
-            this.uiTabPage2.Name = "uiTabPage2";
-            this.uiTabPage2.Size = new System.Drawing.Size(596, 213);
-            this.uiTabPage2.TabStop = true;
-            this.uiTabPage2.Text = "User Log";
+            this.userLogTabPage.Controls.Add(this.gridEX2);
+            this.userLogTabPage.Location = new System.Drawing.Point(1, 29);
+            this.userLogTabPage.Name = "userLogTabPage";
+            this.userLogTabPage.Size = new System.Drawing.Size(596, 213);
+            this.userLogTabPage.TabStop = true;
+            this.userLogTabPage.Text = "User Log";
             // 
             // gridEX2
             // 
@@ -725,8 +725,8 @@ namespace JanusGrid_Test01
             this.grpUserList.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.uiTab1)).EndInit();
             this.uiTab1.ResumeLayout(false);
-            this.uiTabPage1.ResumeLayout(false);
-            this.uiTabPage2.ResumeLayout(false);
+            this.userListTabPage.ResumeLayout(false);
+            this.userLogTabPage.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.gridEX2)).EndInit();
             this.grpKey.ResumeLayout(false);
             this.grpKey.PerformLayout();
@@ -792,8 +792,8 @@ namespace JanusGrid_Test01
         private System.Windows.Forms.PictureBox adminpictureBox;
         private System.Windows.Forms.ToolStripMenuItem NewtoolStripMenuItem;
         private Janus.Windows.UI.Tab.UITab uiTab1;
-        private Janus.Windows.UI.Tab.UITabPage uiTabPage1;
-        private Janus.Windows.UI.Tab.UITabPage uiTabPage2;
+        private Janus.Windows.UI.Tab.UITabPage userListTabPage;
+        private Janus.Windows.UI.Tab.UITabPage userLogTabPage;
         private Janus.Windows.GridEX.GridEX gridEX2;
         private System.Windows.Forms.ToolStripButton userlogtoolStripButton;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;

@@ -862,7 +862,7 @@ namespace JanusGrid_Test01
                     US.key
                 });
             }
-            uiTabPage2.Selected = true;
+            userLogTabPage.Selected = true;
         }
 
         private void make_licence_File()

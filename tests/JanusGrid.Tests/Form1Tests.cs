@@ -252,7 +252,7 @@ namespace JanusGrid.Tests
 				ui.Run("userlogtoolStripButton_Click");
 				var log = (System.Data.DataTable)ui.Field<GridEX>("gridEX2").DataSource;
 				Assert.Equal(new object[] { "Login", "Logout", "Login" }, log.Rows.Cast<System.Data.DataRow>().Select(r => r["Action"]));
-				Assert.True(ui.Field<Janus.Windows.UI.Tab.UITabPage>("uiTabPage2").Selected);
+				Assert.True(ui.Field<Janus.Windows.UI.Tab.UITabPage>("userLogTabPage").Selected);
 
 				ui.Run("clearLogtoolStripButton_Click");
 				Assert.Null(Driver.Read(Driver.Log));
