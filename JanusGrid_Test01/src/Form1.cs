@@ -73,7 +73,7 @@ namespace JanusGrid_Test01
             userLogFunction,
             deleteLogFunction
         }
-        private FunctionState Fs;
+        private FunctionState functionState;
 
         public Form1()
         {
@@ -331,7 +331,7 @@ namespace JanusGrid_Test01
         }
         private void SecCheckFucnction()
         {
-            Fs = FunctionState.checkFunction;
+            functionState = FunctionState.checkFunction;
             try
             {
                 updateInfoFunction();
@@ -386,7 +386,7 @@ namespace JanusGrid_Test01
 
         private void delete_Sec_File()
         {
-            Fs = FunctionState.deleteFunction;
+            functionState = FunctionState.deleteFunction;
             try
             {
                 updateInfoFunction();
@@ -435,7 +435,7 @@ namespace JanusGrid_Test01
 
         private void delete_Log_File()
         {
-            Fs = FunctionState.deleteLogFunction;
+            functionState = FunctionState.deleteLogFunction;
             try
             {
                 updateInfoLogFunction();
@@ -484,7 +484,7 @@ namespace JanusGrid_Test01
 
         private void transfer_Sec_File()
         {
-            Fs = FunctionState.transferFunction;
+            functionState = FunctionState.transferFunction;
             try
             {
                 updateInfoFunction();
@@ -588,7 +588,7 @@ namespace JanusGrid_Test01
 
         private void enableFucnction()
         {
-            Fs = FunctionState.enableFunction;
+            functionState = FunctionState.enableFunction;
             try
             {
                 updateInfoFunction();
@@ -636,7 +636,7 @@ namespace JanusGrid_Test01
 
         private void refreshFucnction()
         {
-            Fs = FunctionState.refreshFunction;
+            functionState = FunctionState.refreshFunction;
             try
             {
                 updateInfoFunction();
@@ -685,7 +685,7 @@ namespace JanusGrid_Test01
 
         private void changeFucnction()
         {
-            Fs = FunctionState.changeFunction;
+            functionState = FunctionState.changeFunction;
             try
             {
                 updateInfoFunction();
@@ -740,7 +740,7 @@ namespace JanusGrid_Test01
 
         private void userLogFucnction()
         {
-            Fs = FunctionState.userLogFunction;
+            functionState = FunctionState.userLogFunction;
             try
             {
                 updateInfoLogFunction();
@@ -1086,7 +1086,7 @@ namespace JanusGrid_Test01
             else
                 if (ex is SftpPathNotFoundException)
             {
-                if (Fs == FunctionState.checkFunction)
+                if (functionState == FunctionState.checkFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
@@ -1100,7 +1100,7 @@ namespace JanusGrid_Test01
                         }
                     }));
                 }
-                if (Fs == FunctionState.enableFunction)
+                if (functionState == FunctionState.enableFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
@@ -1116,28 +1116,28 @@ namespace JanusGrid_Test01
                         }
                     }));
                 }
-                if (Fs == FunctionState.deleteFunction)
+                if (functionState == FunctionState.deleteFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
                         MessageBox.Show(this, "RTU Security already disabled", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     }));
                 }
-                if (Fs == FunctionState.userLogFunction)
+                if (functionState == FunctionState.userLogFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
                         MessageBox.Show(this, "There is no user log activity founded for this RTU.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     }));
                 }
-                if (Fs == FunctionState.deleteLogFunction)
+                if (functionState == FunctionState.deleteLogFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
                         MessageBox.Show(this, "User log activity already cleared.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     }));
                 }
-                if (Fs == FunctionState.transferFunction)
+                if (functionState == FunctionState.transferFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
@@ -1151,14 +1151,14 @@ namespace JanusGrid_Test01
                         }
                     }));
                 }
-                if (Fs == FunctionState.refreshFunction)
+                if (functionState == FunctionState.refreshFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
                         MessageBox.Show(this, "RTU Security is disabled.\nPlease first enable it by click on Enable button.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1);
                     }));
                 }
-                if (Fs == FunctionState.changeFunction)
+                if (functionState == FunctionState.changeFunction)
                 {
                     this.Invoke(new Action(() =>
                     {
