@@ -149,10 +149,10 @@ namespace JanusGrid_Test01
             gridEX1.RootTable.Columns[3].HasValueList = true;
             gridEX1.RootTable.Columns[3].LimitToList = true;
             gridEX1.RootTable.Columns[3].EditType = EditType.Combo;
-            GridEXValueListItemCollection items3 = AcesCol.ValueList;
-            items3.Add("Eng", "Engineer");
-            items3.Add("Opt", "Operator");
-            gridEX1.RootTable.Columns[3].EditValueList = items3;
+            GridEXValueListItemCollection accessLevels = AcesCol.ValueList;
+            accessLevels.Add("Eng", "Engineer");
+            accessLevels.Add("Opt", "Operator");
+            gridEX1.RootTable.Columns[3].EditValueList = accessLevels;
 
             gridEX1.RootTable.Columns[0].DefaultValue = false;
             gridEX1.RootTable.Columns[3].DefaultValue = "Eng";
