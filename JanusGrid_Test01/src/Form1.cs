@@ -940,7 +940,7 @@ namespace JanusGrid_Test01
                         {
                             UsersTable.Rows[rowIndex].CancelEdit();
                         }
-                        MessageBox.Show(this, cell.Column.Key.ToString() + " cell could not be empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
+                        MessageBox.Show(this, cell.Column.Key + " cell could not be empty.", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error, MessageBoxDefaultButton.Button1);
                         return;
                     }
                 }
