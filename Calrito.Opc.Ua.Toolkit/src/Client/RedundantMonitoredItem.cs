@@ -876,7 +876,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         {
             var items = new List<RedundantMonitoredItem>(redundantMonitoredItems);
 
-            var primaryItems = new List<MonitoredItem>();
+            var serverItems = new List<MonitoredItem>();
 
             foreach (var item in items)
             {
@@ -892,12 +892,11 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     throw new IndexOutOfRangeException("Redundant server index was out of range.");
                 }
 
-                // Despite the list name, these are the copies on the chosen server, not
-                // necessarily the primaries.
-                primaryItems.Add(item.m_monitoredItems[redundantServerIndex]);
+                // These are the copies on the chosen server, not necessarily the primaries.
+                serverItems.Add(item.m_monitoredItems[redundantServerIndex]);
             }
 
-            MonitoredItem.ReadDatatype(primaryItems);
+            MonitoredItem.ReadDatatype(serverItems);
         }
 
         /// <summary>
@@ -1132,7 +1131,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         {
             MonitoredItem monitoredItem;
             Exception error = null;
-            int noErrorsCount = 0;
+            int errorCount = 0;
             for (int i = 0, count = m_monitoredItems.Count; i < count; i++)
             {
                 monitoredItem = m_monitoredItems[i];
@@ -1156,7 +1155,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 }
                 catch (Exception exception)
                 {
-                    ++noErrorsCount;
+                    ++errorCount;
                     Application.Log(
                         TraceLevels.Error,
                         TraceMasks.ClientAPI,
@@ -1172,9 +1171,8 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
             // The connect succeeds as long as at least one server copy connected; the first error
             // is rethrown only when every copy failed. Example: 3 copies, 2 failures, nothing
-            // thrown; 3 failures, the first exception is thrown. The counter actually counts
-            // failures, despite its name.
-            if (error != null && noErrorsCount == m_monitoredItems.Count)
+            // thrown; 3 failures, the first exception is thrown.
+            if (error != null && errorCount == m_monitoredItems.Count)
             {
                 throw error;
             }
