@@ -51,7 +51,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             this.m_primaryServerIndex = redundantSession.PrimaryServerIndex;
 
             Subscription subToAdd;
-            Session ses;
+            Session session;
             int startIndex = redundantSession.PrimaryServerIndex;
 
             // no primary server, use the first one
@@ -64,13 +64,13 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             // property that forwards to it would throw.
             for (int i = 0, cntSessions = redundantSession.Sessions.Count; i < cntSessions; i++)
             {
-                ses = redundantSession.Sessions[i];
+                session = redundantSession.Sessions[i];
 
                 // Only the primary gets handlers attached; the others are created silent and are
                 // wired later by ChangePrimarySubscription.
                 if (i == startIndex)
                 {
-                    this.m_primarySubscription = new Subscription(ses, displayName);
+                    this.m_primarySubscription = new Subscription(session, displayName);
                     this.m_primarySubscription.StateChanged += this.OnStateChanged;
                     this.m_primarySubscription.DataChangesReceived += this.OnDataChangesReceived;
                     this.m_primarySubscription.EventsReceived += this.OnEventsReceived;
@@ -78,7 +78,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 }
                 else
                 {
-                    subToAdd = new Subscription(ses, displayName);
+                    subToAdd = new Subscription(session, displayName);
                 }
 
                 this.m_subscriptions.Add(subToAdd);
@@ -479,7 +479,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     throw new BaseException("Property DisplayName can be changed only when in the Disconnected state", StatusCodes.BadInvalidState);
                 }
 
-                Exception eout = null;
+                Exception error = null;
 
                 Subscription sub;
 
@@ -502,14 +502,14 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
                         if (sub == this.m_primarySubscription)
                         {
-                            eout = thrown;
+                            error = thrown;
                         }
                     }
                 }
 
-                if (eout != null)
+                if (error != null)
                 {
-                    throw eout;
+                    throw error;
                 }
             }
         }
@@ -647,30 +647,30 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
             List<RedundantMonitoredItem> mItems = new List<RedundantMonitoredItem>();
 
-            RedundantMonitoredItem red;
+            RedundantMonitoredItem redundantItem;
             foreach (MonitoredItem mitem in monitoredItems)
             {
-                red = mitem as RedundantMonitoredItem;
-                if (red == null)
+                redundantItem = mitem as RedundantMonitoredItem;
+                if (redundantItem == null)
                 {
                     Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "RedundantSubscription.DeleteItems",
                         "Not all provided MonitoredItems are of RedundantMonitoredItem type.", null);
                     throw new ArgumentException("Not all provided MonitoredItems are of RedundantMonitoredItem type.");
                 }
 
-                if (red.Parent != this)
+                if (redundantItem.Parent != this)
                 {
                     Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "RedundantSubscription.DeleteItems",
                         "Not all provided RedundantMonitoredItems are children of this RedundantSubscription.", null);
                     throw new ArgumentException("Not all provided RedundantMonitoredItems are children of this RedundantSubscription.");
                 }
 
-                mItems.Add(red);
+                mItems.Add(redundantItem);
             }
 
             {
 
-                Exception eout = null;
+                Exception error = null;
                 List<MonitoredItem> subMonitors;
                 Subscription sub;
 
@@ -700,7 +700,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                             thrown);
                         if (sub == this.m_primarySubscription)
                         {
-                            eout = thrown;
+                            error = thrown;
                         }
                     }
                 }
@@ -716,9 +716,9 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                     }
                 }
 
-                if (eout != null)
+                if (error != null)
                 {
-                    throw eout;
+                    throw error;
                 }
             }
         }
@@ -731,7 +731,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         {
             Subscription sub;
 
-            Exception eout = null;
+            Exception error = null;
 
             // The call throws only when every server failed; it then throws the first error seen.
             // If at least one server connects, failures are logged and swallowed.
@@ -766,16 +766,16 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                         "RedundantSubscription.InternalConnect",
                         "Subscription #" + i + " \"" + sub.DisplayName + "\" connect error: " + thrown.Message,
                         thrown);
-                    if (eout == null)
+                    if (error == null)
                     {
-                        eout = thrown;
+                        error = thrown;
                     }
                 }
             }
 
-            if (eout != null && failCnt == m_subscriptions.Count)
+            if (error != null && failCnt == m_subscriptions.Count)
             {
-                throw eout;
+                throw error;
             }
         }
 
@@ -824,9 +824,9 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         /// </summary>
         internal override void AddItem(MonitoredItem redundantMonitoredItem)
         {
-            RedundantMonitoredItem red = redundantMonitoredItem as RedundantMonitoredItem;
+            RedundantMonitoredItem redundantItem = redundantMonitoredItem as RedundantMonitoredItem;
 
-            if (red == null)
+            if (redundantItem == null)
             {
                 Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "RedundantMonitoredItem.AddItem", "Throwing ArgumentException: parameter is not RedundantMonitoredItem", null);
                 throw new ArgumentException("Provided redundantMonitoredItem parameter is not of RedundantMonitoredItem type");
@@ -836,7 +836,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             // list change together.
             lock (((System.Collections.ICollection)this.m_redundantMonitoredItems).SyncRoot)
             {
-                this.m_redundantMonitoredItems.Add(red);
+                this.m_redundantMonitoredItems.Add(redundantItem);
                 base.AddItem(redundantMonitoredItem);
             }
         }
@@ -846,8 +846,8 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         /// </summary>
         internal override void RemoveItem(MonitoredItem redundantMonitoredItem)
         {
-            RedundantMonitoredItem red = redundantMonitoredItem as RedundantMonitoredItem;
-            if (red == null)
+            RedundantMonitoredItem redundantItem = redundantMonitoredItem as RedundantMonitoredItem;
+            if (redundantItem == null)
             {
                 Application.Log(TraceLevels.Error, TraceMasks.ClientAPI, "RedundantMonitoredItem.RemoveItem", "Throwing ArgumentException: parameter is not RedundantMonitoredItem", null);
                 throw new ArgumentException("Provided redundantMonitoredItem parameter is not of RedundantMonitoredItem type");
@@ -855,7 +855,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
             lock (((System.Collections.ICollection)this.m_redundantMonitoredItems).SyncRoot)
             {
-                this.m_redundantMonitoredItems.Remove(red);
+                this.m_redundantMonitoredItems.Remove(redundantItem);
                 base.RemoveItem(redundantMonitoredItem);
             }
         }
@@ -868,7 +868,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             try
             {
                 Subscription newPrimarySubscription = this.m_subscriptions[primarySubscriptionIndex];
-                int oldPrimarySubscription = m_primaryServerIndex;
+                int oldPrimaryIndex = m_primaryServerIndex;
 
                 // Updated before the identity check, so passing the current primary's index still
                 // records it.
@@ -901,9 +901,9 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                         }
                     }
 
-                    foreach (RedundantMonitoredItem redMitem in GetChildren())
+                    foreach (RedundantMonitoredItem redundantItem in GetChildren())
                     {
-                        redMitem.ChangePrimaryMonitoredItem(primarySubscriptionIndex);
+                        redundantItem.ChangePrimaryMonitoredItem(primarySubscriptionIndex);
                     }
 
                     // New handlers are attached before the old ones are removed. During the
@@ -931,7 +931,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                                 TraceLevels.Error,
                                 TraceMasks.ClientAPI,
                                 "RedundantSubscription.ChangePrimarySubscription",
-                                "Error connecting previously active primary subscription #" + oldPrimarySubscription +
+                                "Error connecting previously active primary subscription #" + oldPrimaryIndex +
                                     "\"" + this.DisplayName + "\": " + thrown.Message,
                                 thrown);
                         }
@@ -963,10 +963,10 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         /// </summary>
         private void OnStateChanged(object sender, EventArgs e)
         {
-            Subscription sen = sender as Subscription;
+            Subscription subscription = sender as Subscription;
             // Filters on identity because state events from a previous primary can still arrive
             // while the primary is being switched.
-            if (sen == null || sen != this.m_primarySubscription)
+            if (subscription == null || subscription != this.m_primarySubscription)
             {
                 return;
             }
