@@ -887,7 +887,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                         {
                             // The second argument is true only for Active; any other
                             // non-disconnected target connects without activating.
-                            newPrimarySubscription.Connect(false, newSubTargetState == State.Active ? true : false);
+                            newPrimarySubscription.Connect(false, newSubTargetState == State.Active);
                         }
                         catch (Exception thrown)
                         {
