@@ -95,7 +95,7 @@ namespace Calrito.Opc.Ua.Toolkit
 					Configuration != null &&
 					Configuration.Trace != null &&
 					(TraceLevels)e.TraceLevel >= Configuration.Trace.Tracelevel &&
-					((uint)e.TraceMask & Configuration.Trace.TraceMask) > 0)
+					(e.TraceMask & Configuration.Trace.TraceMask) > 0)
 				{
 					TraceEventArgs args = new TraceEventArgs(e);
 

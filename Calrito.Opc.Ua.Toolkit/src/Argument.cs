@@ -332,7 +332,7 @@ namespace Calrito.Opc.Ua.Toolkit
 					uint numericId = (uint)dataType.Identifier;
 
 					// use Identifiers to look up the data type.
-					if (numericId <= (uint)DataTypes.DiagnosticInfo)
+					if (numericId <= DataTypes.DiagnosticInfo)
 					{
 						// Ids up to DiagnosticInfo equal the built-in type numbers. String,
 						// XmlElement and ByteString get empty, non-null values instead of the SDK

@@ -166,9 +166,7 @@ namespace Calrito.Opc.Ua.Toolkit
         //     A localized text string.
         public override string ToString()
         {
-            // The cast only picks the parameterless ToString; the wrapped type's own override
-            // still runs.
-            return ((Object)m_wrapped).ToString();
+            return m_wrapped.ToString();
         }
 
         #endregion

@@ -131,9 +131,7 @@ namespace Calrito.Opc.Ua.Toolkit
         //     A System.String representing the qualified name.
         public override string ToString()
         {
-            // The cast only picks the parameterless ToString; the wrapped type's override still
-            // runs.
-            return ((Object)m_wrapped).ToString();
+            return m_wrapped.ToString();
         }
 
         //
@@ -170,7 +168,7 @@ namespace Calrito.Opc.Ua.Toolkit
             // The hash comes from the string form, not from the wrapped hash. Names that are equal
             // under the wrapped Equals must also format to the same string, or hashed collections
             // will miss them.
-            return ((Object)m_wrapped).ToString().GetHashCode();
+            return m_wrapped.ToString().GetHashCode();
         }
 
         #endregion
