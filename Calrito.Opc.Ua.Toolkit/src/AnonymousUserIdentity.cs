@@ -58,10 +58,9 @@ namespace Calrito.Opc.Ua.Toolkit
 				writer.WriteEndElement();
 			}
 
-			string stringRepresentation = xml.ToString();
 			// The text is encoded as UTF-32 before Base64 because Parse decodes with UTF-32. Both
 			// sides must change together.
-			return Convert.ToBase64String(System.Text.Encoding.UTF32.GetBytes(stringRepresentation));
+			return Convert.ToBase64String(System.Text.Encoding.UTF32.GetBytes(xml.ToString()));
 		}
 	}
 }

@@ -183,8 +183,7 @@ namespace Calrito.Opc.Ua.Toolkit
 
 			if(!String.IsNullOrEmpty(discoveryUrl))
 			{
-				Uri uri;
-				uri = new Uri(discoveryUrl);
+				Uri uri = new Uri(discoveryUrl);
 				string message;
 
 				using (DiscoveryClient client = DiscoveryClient.Create(uri))
@@ -441,7 +440,6 @@ namespace Calrito.Opc.Ua.Toolkit
 		/// </returns>
 		public static string GetDefaultDiscoveryUrl(string hostName, TransportProtocols transportProtocol)
 		{
-			string url = string.Empty;
 			string protocol = string.Empty;
 
 			switch (transportProtocol)
@@ -453,9 +451,7 @@ namespace Calrito.Opc.Ua.Toolkit
 				default:							protocol = OpcTcpProtocol; break;
 			}
 
-			url = string.Format(DefaultDiscoveryUrl, protocol, hostName);
-
-			return url;
+			return string.Format(DefaultDiscoveryUrl, protocol, hostName);
 		}
 		#endregion
 

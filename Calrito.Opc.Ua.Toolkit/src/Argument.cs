@@ -438,16 +438,14 @@ namespace Calrito.Opc.Ua.Toolkit
 						{
 							// Enumerations and structures get toolkit wrappers built from the
 							// session factory, not SDK defaults.
-							EnumValue enumeration = new EnumValue(new ExpandedNodeId(dataType), session.Factory);
-							return enumeration;
+							return new EnumValue(new ExpandedNodeId(dataType), session.Factory);
 						}
 
 						if (builtInType == Sdk.BuiltInType.ExtensionObject)
 						{
-							StructuredValue structuredValue = new StructuredValue(
+							return new StructuredValue(
 								NodeId.ToExpandedNodeId(dataType, session.NamespaceUris),
 								session.Factory);
-							return structuredValue;
 						}
 
 						return Sdk.TypeInfo.GetDefaultValue(builtInType);

@@ -84,8 +84,7 @@ namespace Calrito.Opc.Ua.Toolkit
 				writer.WriteEndElement();
 			}
 
-			string docString = builder.ToString();
-			return Convert.ToBase64String(System.Text.Encoding.UTF32.GetBytes(docString));
+			return Convert.ToBase64String(System.Text.Encoding.UTF32.GetBytes(builder.ToString()));
 		}
 	}
 }
