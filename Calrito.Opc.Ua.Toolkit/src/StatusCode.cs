@@ -24,7 +24,7 @@ namespace Calrito.Opc.Ua.Toolkit
         public StatusCode()
         {
             // Zero is the Good code, so a default instance passes IsGood.
-            Wrapped = new Calrito.Opc.Ua.Sdk.StatusCode(0);
+            Wrapped = new Calrito.Opc.Ua.Sdk.StatusCode(StatusCodes.Good);
         }
 
         /// <summary>

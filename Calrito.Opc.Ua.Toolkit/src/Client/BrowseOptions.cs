@@ -10,7 +10,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         public BrowseOptions()
         {
             BrowseDirection = BrowseDirection.Forward;
-            ReferenceTypeId = new NodeId(33u, 0);
+            ReferenceTypeId = new NodeId(Constants.ReferenceTypes.HierarchicalReferences, 0);
             IncludeSubtypes = true;
         }
 
