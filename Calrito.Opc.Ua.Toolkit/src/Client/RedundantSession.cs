@@ -1319,10 +1319,10 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 try
                 {
-                    RedundantServiceLevelChangedArgs builtInArgs =
+                    RedundantServiceLevelChangedArgs args =
                         new RedundantServiceLevelChangedArgs(serviceLevels, request.PrimaryServerIndex);
-                    ServiceLevelChanged(this, builtInArgs);
-                    if (!builtInArgs.DisableAutoSwitchover)
+                    ServiceLevelChanged(this, args);
+                    if (!args.DisableAutoSwitchover)
                     {
                         ScheduleSwitchoverRequest(request);
                     }
@@ -1399,21 +1399,21 @@ namespace Calrito.Opc.Ua.Toolkit.Client
                 serviceLevels.Add(null);
             }
 
-            string sLogSLevel = string.Empty;
+            string serviceLevelsText = string.Empty;
             foreach (DataValue dataValue in serviceLevels)
             {
                 if (dataValue == null)
                 {
-                    sLogSLevel += " NULL";
+                    serviceLevelsText += " NULL";
                 }
                 else
                 {
-                    sLogSLevel += " " + dataValue.Value;
+                    serviceLevelsText += " " + dataValue.Value;
                 }
             }
 
             Application.Log(TraceLevels.Information, TraceMasks.ClientAPI, "RedundantSession.ReadServiceLevel",
-                "Finished reading service levels: " + sLogSLevel, null);
+                "Finished reading service levels: " + serviceLevelsText, null);
             return maxServiceLevelSession;
         }
 
