@@ -190,7 +190,7 @@ namespace Calrito.Opc.Ua.Toolkit
 				{
 					message = String.Format("Finding available servers on {0}", uri);
 					Log(TraceLevels.Debug, TraceMasks.ClientAPI, "Application.Discover", message, null);
-					client.OperationTimeout = Calrito.Opc.Ua.Toolkit.Application.Configuration.Client.DiscoveryOperationTimeout;
+					client.OperationTimeout = Configuration.Client.DiscoveryOperationTimeout;
 
 					try
 					{

@@ -133,7 +133,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 if (CurrentState != State.Disconnected || TargetState != State.Disconnected)
                 {
-                    throw new Opc.Ua.Toolkit.Client.BaseException("The SessionName property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
+                    throw new BaseException("The SessionName property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
                 }
 
                 Session sess;
@@ -173,7 +173,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 if (CurrentState != State.Disconnected || TargetState != State.Disconnected)
                 {
-                    throw new Opc.Ua.Toolkit.Client.BaseException("The Timeout property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
+                    throw new BaseException("The Timeout property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
                 }
 
                 Session sess;
@@ -214,7 +214,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         public override string Url
         {
             get { return m_primarySession.Url; }
-            set { throw new Opc.Ua.Toolkit.Client.BaseException("Cannot set the URL for redundant session."); }
+            set { throw new BaseException("Cannot set the URL for redundant session."); }
         }
 
         public ReadOnlyCollection<string> Urls
@@ -229,7 +229,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 if (CurrentState != State.Disconnected || TargetState != State.Disconnected)
                 {
-                    throw new Opc.Ua.Toolkit.Client.BaseException("The SecurityMode property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
+                    throw new BaseException("The SecurityMode property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
                 }
 
                 Session sess;
@@ -269,7 +269,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 if (CurrentState != State.Disconnected || TargetState != State.Disconnected)
                 {
-                    throw new Opc.Ua.Toolkit.Client.BaseException("The UserIdentity property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
+                    throw new BaseException("The UserIdentity property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
                 }
 
                 Session sess;
@@ -347,7 +347,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 if (CurrentState != State.Disconnected || TargetState != State.Disconnected)
                 {
-                    throw new Opc.Ua.Toolkit.Client.BaseException("The SecurityPolicy property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
+                    throw new BaseException("The SecurityPolicy property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
                 }
 
                 Session sess;
@@ -387,7 +387,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 if (CurrentState != State.Disconnected || TargetState != State.Disconnected)
                 {
-                    throw new Opc.Ua.Toolkit.Client.BaseException("The Encoding property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
+                    throw new BaseException("The Encoding property can only be changed in Disconnected state", StatusCodes.BadInvalidState);
                 }
 
                 Session sess;
@@ -516,7 +516,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
         public override void InitializeWithDiscoveryEndpointDescription(EndpointDescription description)
         {
-            throw new Opc.Ua.Toolkit.Client.BaseException("The RedundantSession cannot be initialized with an endpoint description.");
+            throw new BaseException("The RedundantSession cannot be initialized with an endpoint description.");
         }
 
         /// <summary>
@@ -726,7 +726,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 Application.Log(TraceLevels.Error, TraceMasks.ClientAPI,
                     "RedundantSession.CallAsync", "For primary session with index: " + m_primaryServerIndex, ex);
-                throw new Opc.Ua.Toolkit.Client.BaseException("Redundant session CallAsync failed", ex);
+                throw new BaseException("Redundant session CallAsync failed", ex);
             }
         }
 
@@ -747,7 +747,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             {
                 Application.Log(TraceLevels.Error, TraceMasks.ClientAPI,
                     "RedundantSession.CallAsync", "For redundant session index: " + redundantServerIndex, ex);
-                throw new Opc.Ua.Toolkit.Client.BaseException("Redundant session CallAsync failed", ex);
+                throw new BaseException("Redundant session CallAsync failed", ex);
             }
         }
 
@@ -1344,7 +1344,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         private Session ReadServiceLevel(out List<DataValue> serviceLevels, out int maxServiceLevel)
         {
             serviceLevels = new List<DataValue>();
-            var serviceLevel = new ReadValueId { AttributeId = AttributeId.Value, NodeId = new NodeId(Opc.Ua.Sdk.VariableIds.Server_ServiceLevel) };
+            var serviceLevel = new ReadValueId { AttributeId = AttributeId.Value, NodeId = new NodeId(VariableIds.Server_ServiceLevel) };
             maxServiceLevel = InvalidMaxServiceLevel;
             Session maxServiceLevelSession = null;
             DataValue serviceLevelValue = null;
