@@ -65,7 +65,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             // -1 means no primary server has been chosen yet; copy 0 then acts as primary so
             // m_primaryMonitoredItem is never left null when at least one subscription exists.
             // With no subscriptions it stays null and most getters would throw.
-            if (primaryIndex == -1)
+            if (primaryIndex == RedundantSession.InvalidRedundantServerIndex)
             {
                 primaryIndex = 0;
             }
@@ -133,7 +133,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
 
             int primaryIndex = redundantSubscription.PrimaryServerIndex;
             // Same rule as in the other constructor: -1 means no primary yet and copy 0 is used.
-            if (primaryIndex == -1)
+            if (primaryIndex == RedundantSession.InvalidRedundantServerIndex)
             {
                 primaryIndex = 0;
             }

@@ -15,7 +15,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
         /// <summary>
         /// -1 is the "no server chosen" index. Requests with it resolve to session 0.
         /// </summary>
-        private const int InvalidRedundantServerIndex = -1;
+        internal const int InvalidRedundantServerIndex = -1;
         /// <summary>
         /// This is below every byte level, so any valid reading counts as the maximum.
         /// </summary>

@@ -55,7 +55,7 @@ namespace Calrito.Opc.Ua.Toolkit.Client
             int startIndex = redundantSession.PrimaryServerIndex;
 
             // no primary server, use the first one
-            if (startIndex == -1)
+            if (startIndex == RedundantSession.InvalidRedundantServerIndex)
             {
                 startIndex = 0;
             }
