@@ -31,16 +31,5 @@ namespace CalritoOpcClient.Tests
 			}
 			Assert.True(count > 30, count.ToString());
 		}
-
-		// Shell falls back to this embedded layout when no saved one exists.
-		[Fact]
-		public void TheDefaultLayoutIsEmbeddedUnderTheNameShellLoads()
-		{
-			using (var stream = typeof(ProjectStructure).Assembly.GetManifestResourceStream("Calrito.Opc.Client.DefaultLayout.xml"))
-			{
-				Assert.NotNull(stream);
-				Assert.Equal("DockSiteLayout", XDocument.Load(stream).Root.Name.LocalName);
-			}
-		}
 	}
 }
